@@ -6,7 +6,7 @@ using mercApp;
 using scene.ui;
 using mercApp.core;
 using mercApp.models;
-using mercApp.models.Constants;
+using static mercApp.models.Constants;
 using mercApp.models.types;
 using mercApp.core.actions;
 

@@ -1,3 +1,4 @@
+using Facebook.Unity;
 using mercApp.models;
 using UnityEngine;
 using UnityEngine.UI;

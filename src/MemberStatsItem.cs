@@ -1,6 +1,5 @@
 using mercApp;
 using mercApp.core;
-using mercApp.core.utilities;
 using mercApp.models;
 using UnityEngine;
 using UnityEngine.UI;

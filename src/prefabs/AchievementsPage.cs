@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using mercApp.actions;
 using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using mercApp.models.Constants;
+using static mercApp.models.Constants;
 
 namespace prefabs {
     /// <summary>

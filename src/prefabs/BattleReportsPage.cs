@@ -1,6 +1,5 @@
 using UnityEngine;
 using mercApp.core.actions;
-using mercApp.core.utilities;
 using System.Collections.Generic;
 using System.Linq;
 using mercApp.core;

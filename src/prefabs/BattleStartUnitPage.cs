@@ -3,8 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using mercApp.models;
 using mercApp.core;
-using mercApp.models.Constants;
-using mercApp.core.utilities;
+using static mercApp.models.Constants;
 
 namespace prefabs {
 

@@ -1,7 +1,7 @@
 using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;
-using mercApp.models.Constants;
+using static mercApp.models.Constants;
 using mercApp.models.types;
 using scene.audio;
 using scene.ui;

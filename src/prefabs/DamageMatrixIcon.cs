@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using mercApp.core;
-using mercApp.core.utilities;
 using System;
 
 namespace prefabs {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using mercApp;
 using mercApp.core;
-using mercApp.core.utilities;
 using mercApp.models;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using mercApp.models;
-using mercApp.models.Constants;
+using static mercApp.models.Constants;
 
 namespace prefabs
 {

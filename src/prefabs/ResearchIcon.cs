@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using mercApp.models.Constants;
+using static mercApp.models.Constants;
 
 namespace prefabs
 {

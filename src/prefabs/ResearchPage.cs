@@ -3,7 +3,7 @@ using System.Linq;
 using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;
-using mercApp.models.Constants;
+using static mercApp.models.Constants;
 using mercApp.models.types;
 using scene.audio;
 using UnityEngine;

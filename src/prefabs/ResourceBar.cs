@@ -1,4 +1,3 @@
-using mercApp.actions;
 using mercApp.core;
 using mercApp.models;
 using mercApp.models.types;

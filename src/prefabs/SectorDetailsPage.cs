@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using scene.ui;
 using mercApp.core.actions;
 using mercApp.core;
-using mercApp.core.types;
 using mercApp.models.profiles;
 using battle;
 using UnityEngine;
 using UnityEngine.UI;
 using mercApp.models;
-using mercApp.models.Constants;
-using mercApp.models.Map;
+using static mercApp.models.Constants;
+using static mercApp.models.Map;
 using mercApp.models.types;
 
 

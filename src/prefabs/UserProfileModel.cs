@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;
-using mercApp.models.items;
 using mercApp.models.types;
 using mercApp.models.profiles;
 

@@ -2,7 +2,6 @@ using mercApp;
 using mercApp.core.actions;
 using mercApp.map;
 using mercApp.models;
-using mercApp.models.maps;
 using mercApp.models.payment;
 using mercApp.models.types;
 using mercApp.town;

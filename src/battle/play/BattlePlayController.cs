@@ -4,10 +4,9 @@ using System.Linq;
 using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;
-using mercApp.models.Constants;
+using static mercApp.models.Constants;
 using mercApp.models.profiles;
 using prefabs;
-using scene.screens;
 using scene.ui;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using mercApp.core;
 using mercApp.models;
-using mercApp.models.Constants;
+using static mercApp.models.Constants;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -8,7 +8,7 @@ using mercApp.models;
 using mercApp.models.types;
 using mercApp.tutorial;
 using scene.ui;
-using scene.ui.prefabs;
+using prefabs;
 
 namespace mercApp.town 
 {

@@ -18,7 +18,7 @@ namespace mercApp.town
 
         public void OnClick()
         {
-            scene.ui.prefabs.Window.Show("rewardedAds");
+            prefabs.Window.Show("rewardedAds");
         }
     }
 }

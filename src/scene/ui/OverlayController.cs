@@ -2,7 +2,7 @@ using UnityEngine;
 
 using mercApp.models;
 using mercApp.tutorial;
-using scene.ui.prefabs;
+using prefabs;
 using scene.ui;
 
 namespace scene.ui

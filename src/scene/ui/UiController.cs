@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using scene.ui.prefabs;
+using prefabs;
 
 using mercApp.models;
 using scene.ui;

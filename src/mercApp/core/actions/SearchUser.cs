@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using mercApp.models.profiles;
 using prefabs;
-using scene.ui.overlays;
 using scene.ui;
 using scene.audio;
 using UnityEngine;
