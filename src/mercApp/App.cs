@@ -6,6 +6,7 @@ using BestHTTP.Forms;
 using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using scene;
 using scene.ui;
@@ -27,7 +28,7 @@ namespace mercApp {
 		public delegate void EndRequestDelegate();
 		public static event EndRequestDelegate OnEndRequest;
 		
-		private static readonly string BASE_URL = "https://game-server.example/";
+		private static readonly string BASE_URL = Environment.GetEnvironmentVariable("MERC_SERVER_URL") ?? "https://game-server.example/";
 		private static readonly Uri REQUEST_URL        = new Uri(BASE_URL + "request/unity.rq.php");
 		private static readonly TimeSpan REQUEST_TIMEOUT      = TimeSpan.FromSeconds(30);
 		private static readonly TimeSpan CONNECT_TIMEOUT      = TimeSpan.FromSeconds(10);
@@ -153,21 +154,36 @@ namespace mercApp {
 			}
 			
 			var request = new HTTPRequest(REQUEST_URL, HTTPMethods.Post, delegate(HTTPRequest req, HTTPResponse response) {
-				scene.LeftMenu.loadingAnimation.Pause();
 				if (OnEndRequest != null) {
 					OnEndRequest();
 				}
 				handleHttpState(req.State);
 
-				if (response != null) {
+				if (response == null || !response.IsSuccess) {
+					action.OnHttpError(response);
+				}
+				else {
 					Debug.Log("response " + response.DataAsText);
 					
 					StringBuilder errors = new StringBuilder();
-					Result result = action.HandleResponse(response.DataAsText, (sender, args) => {
-						ErrorContext ctx = args.ErrorContext;
-						errors.Append(" - ").Append(ctx.OriginalObject).Append(": ").Append(ctx.Error.Message).AppendLine();
-						ctx.Handled = true;
-					});
+					Response<T> result = null;
+					try {
+						result = JsonConvert.DeserializeObject<Response<T>>(response.DataAsText, new JsonSerializerSettings {
+							Binder = action.GetBinder(),
+							TypeNameHandling = TypeNameHandling.Auto,
+							Error = (sender, args) => {
+								ErrorContext ctx = args.ErrorContext;
+								errors.Append(" - ").Append(ctx.OriginalObject).Append(": ").Append(ctx.Error.Message).AppendLine();
+								ctx.Handled = true;
+							}
+						});
+						if (result == null || result.result == null) {
+							throw new JsonReaderException("response has no result");
+						}
+					} catch (JsonReaderException e) {
+						result = null;
+						action.OnJsonError(e);
+					}
 					
 					if (errors.Length > 0) {
 						Debug.Log("Json has errors:\n" + errors);
@@ -176,41 +192,16 @@ namespace mercApp {
 						#endif
 					}
 					
-					if (result.HasError()) {
-						// Server reports an error, just post an alert.
-						UiController.HandleApiErrors(result.GetError());
-						
-						// Call OnError.
-						if (action.error != null) {
-							action.error(result);
-						}
-					}
-					else {
-						if (action.openDialogOnSuccess) {
-							LeftMenu.loadingAnimation.Pause();
-							return;
-						}
-						
-						if (action.success != null) {
-							action.success(result);
-						}
-						
-						if (action.updateTimer) {
-							TimerController.instance.Reload();
-						}
-
-						if (ChangeEventSource<Game>.Current == null) {
-							// Later or forced app's version isn't good enough.
-							SendRequest(new GetInit());
-							LeftMenu.loadingAnimation.Pause();
+					if (result != null) {
+						if (result.result.error) {
+							action.OnError(result);
 						}
 						else {
-							action.ApplyData(result);
-							LeftMenu.loadingAnimation.Pause();
+							action.OnSuccess(result);
 						}
 					}
-					result.ShowStatusMessages();
 				}
+				action.OnComplete();
 			});
 			request.ConnectTimeout = CONNECT_TIMEOUT;
 			request.Timeout        = REQUEST_TIMEOUT;

@@ -8,7 +8,7 @@ namespace prefabs {
     /// <summary>
     /// Group profile with the extra fields shown on a group's page. Members are keyed by an int.
     /// </summary>
-    public class GroupProfileModel : GroupProfile {
+    public class GroupProfileModel : GroupProfile, IGroupProfileable {
 
         public int rankPoints { get; set; }
         public Dictionary<int, Group.Member> members { get; set; }

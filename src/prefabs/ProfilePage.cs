@@ -230,7 +230,7 @@ namespace prefabs
 		/// "a.b.c"; the preview must have at least three layers with sprites.
 		/// </summary>
 		public void SaveImage() {
-			LogoPreview _preview = logoEditor.GetComponent<LogoBuilderPage>()._preview;
+			Logo _preview = logoEditor.GetComponent<LogoBuilderPage>()._preview;
 			string strNewImage = _preview._layer [0].sprite.name + "." + _preview._layer [1].sprite.name + "." + _preview._layer [2].sprite.name;
 			new ModifyUser("image", strNewImage).Run(delegate (DefaultResult r) {
 				RefreshLogo();

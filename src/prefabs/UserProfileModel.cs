@@ -13,7 +13,7 @@ namespace prefabs
 	/// friendStatus is one of none, confirmed, pending or active; ProfilePage switches on these
 	/// exact strings.
 	/// </summary>
-	public class UserProfileModel : UserProfile
+	public class UserProfileModel : UserProfile, IUserProfileable
 	{
 		public string profileText { get; set; }
 		public List<Achievement> latestAchievements { get; set; }

@@ -80,7 +80,7 @@ namespace battle.defense
         _defencePositions.Clear();
       }
 
-      ownNamePlate.SetData(Models.user, BattlePartyType.OWN);
+      ownNamePlate.SetData(Models.user, 0);
 
       foreach (var position in Models.con.battlePositions)
       {

@@ -64,7 +64,7 @@ namespace battle.play
     {
       _battle     = battle;
       // Decides which side is shown as "own" for the name plates, icon colours and the win check.
-      _isAttacker = _battle.attacker.userID == Models.user.userID;
+      _isAttacker = (_battle.attacker as IUserProfile)?.userID == Models.user.userID;
       // Stops any replay coroutines still running from an earlier call so they cannot fire on the
       // new units.
       StopAllCoroutines();

@@ -13,7 +13,7 @@ namespace mercApp.models
 {
 	public class Group
 		: ChangeEventSource<Group>,
-		IGroupProfile
+		IGroupProfile, IGroupProfileable
 	{
 		public static readonly int SECTOR_ID = 100;
 		public static readonly int MAX_MEMBERS = 20;

@@ -1,0 +1,3 @@
+namespace mercApp.core.actions {
+	public class DefaultResult : Result {}
+}

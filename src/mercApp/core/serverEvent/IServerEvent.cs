@@ -1,0 +1,5 @@
+namespace mercApp.core.serverEvent {
+	public interface IServerEvent {
+		void Fire();
+	}
+}

@@ -1,0 +1,4 @@
+namespace mercApp.models.profiles {
+	public interface IAdminProfile : IProfile {
+	}
+}

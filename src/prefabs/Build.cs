@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using mercApp.core;
+using UnityEngine;
+
+namespace prefabs
+{
+    /// <summary>
+    /// Overlay holding the build pages as children, each keyed by its tag; one is shown at a time.
+    /// </summary>
+    public class Build : MonoBehaviour
+    {
+        private Dictionary<string, GameObject> _pages;
+
+        public void ShowPage(string pageTag)
+        {
+            if (_pages == null)
+                _pages = gameObject.Children().ToDictionary(go => go.tag);
+
+            if (!_pages.ContainsKey(pageTag))
+                throw new InvalidOperationException("build tag not found (tag = " + pageTag + ")");
+
+            foreach (var p in _pages.Values)
+                p.SetActive(false);
+
+            gameObject.SetActive(true);
+            _pages[pageTag].SetActive(true);
+        }
+
+        public void Hide()
+        {
+            gameObject.SetActive(false);
+        }
+    }
+}
