@@ -8,6 +8,7 @@ using scene;
 using scene.audio;
 using scene.ui;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -17,7 +18,7 @@ namespace Host
     public static partial class Scenes
     {
         // Map regions (sort 1..REGIONS, plus one clan region) and sectors per region: the server stand-in's map has SECTORS.
-        public const int REGIONS = 24, SECTORS = 5;
+        public const int REGIONS = 24, SECTORS = 8;
         public static readonly string[] productionBuildings = { "fuel", "fuel_bonus", "food", "food_bonus", "ammo", "ammo_bonus", "buildingMat", "buildingMat_bonus" };
 
         public static GameObject game, prefabRoot, pvpButton;
@@ -44,6 +45,7 @@ namespace Host
             BuildMap();
             BuildBattle();
             Add<SoundController>(game, "sound");
+            Add<EventSystem>(game, "EventSystem");
             AddTown(); AddMap(); AddBattle(); AddClan(); AddSocial(); AddRanks(); AddShop(); AddSettings();
             gameController = Add<GameController>(game, "GameController", "GameController");
             gameController.town = town.gameObject;
@@ -163,10 +165,10 @@ namespace Host
                 var region = Add<RegionController>(map.regionContainer, "region" + sort);
                 region.sort = sort <= REGIONS ? sort : -1;
                 region.region = Go(region.gameObject, "region", "region");
-                region.region.AddComponent<MeshRenderer>();
+                region.region.AddComponent<Renderer>();
                 region.sectorContainer = Go(region.gameObject, "sectors");
                 for (var i = 0; region.sort > 0 && i < SECTORS; i++)
-                    Add<MeshRenderer>(region.sectorContainer, "sector" + i, "sector").materials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Standard")) };
+                    Add<Renderer>(region.sectorContainer, "sector" + i, "sector").materials = new[] { new Material(), new Material() };
             }
             map.camera = Add<mercApp.map.CameraController>(map.gameObject, "camera", "MainCamera");
             map.camera.gameObject.AddComponent<Camera>();
