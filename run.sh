@@ -3,7 +3,7 @@
 # e.g. `echo screen | ./run.sh`. PORT (default 8085) and MERC_DATA (default ./data) may be set.
 cd "$(dirname "$0")"
 PORT="${PORT:-8085}"
-dotnet build mercApp.sln -nologo -v q -clp:ErrorsOnly >&2 || exit 1
+dotnet build mercApp.sln -nologo -v q "-clp:ErrorsOnly;NoSummary" >&2 || exit 1
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$PORT" >&2 &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT

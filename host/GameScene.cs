@@ -31,6 +31,7 @@ namespace Host
         public static TownController town;
         public static MapController map;
         public static battle.BattleController battleController;
+        public static SoundController sound;
         public static GameController gameController;
 
         static void BuildGame()
@@ -44,7 +45,7 @@ namespace Host
             BuildTown();
             BuildMap();
             BuildBattle();
-            Add<SoundController>(game, "sound");
+            sound = Add<SoundController>(game, "sound");
             Add<EventSystem>(game, "EventSystem");
             AddTown(); AddMap(); AddBattle(); AddClan(); AddSocial(); AddRanks(); AddShop(); AddSettings();
             gameController = Add<GameController>(game, "GameController", "GameController");
@@ -76,6 +77,15 @@ namespace Host
             bar.fuelFlyer = Flyer(bar.gameObject, "fuelFlyer");
             bar.ammoFlyer = Flyer(bar.gameObject, "ammoFlyer");
             bar.coinFlyer = Flyer(bar.gameObject, "coinFlyer");
+            // Collected wares fly to their text; the animation needs distinct, non-zero target positions.
+            var ani = bar.transferWares = Add<TransferWaresAni>(bar.gameObject, "transferWares");
+            ani.gameObject.AddComponent<CanvasGroup>();
+            var targets = new[] { bar._food, bar._buildingMat, bar._fuel, bar._ammo }.Select(t => (RectTransform)t.transform).ToArray();
+            for (var i = 0; i < targets.Length; i++) targets[i].localPosition = new Vector3(100 * (i + 1), 1000, 0);
+            ani.foodTarget = targets[0];
+            ani.buildingMatTarget = targets[1];
+            ani.fuelTarget = targets[2];
+            ani.ammoTarget = targets[3];
             Add<RankBar>(hud.main, "RankBar");
             pvpButton = Go(hud.main, "pvpButton", null, false);
         }

@@ -118,15 +118,15 @@ namespace mercApp {
 		}
 
 		private void OnConstantsChanged(object sender, ChangedArgs<Constants> e) {
-			if (e.Old != null && e.Old.version < e.Now.version) {
-				Debug.Log("writing con - updated " + e.Old.version + " to " + e.Now.version);
+			if (e.Old == null || e.Old.version < e.Now.version) {
+				Debug.Log("writing con - updated " + e.Old?.version + " to " + e.Now.version);
 				e.Now.SaveToFile();
 			}
 		}
 		
 		private void OnLocalizationChanged(object sender, ChangedArgs<Localization> e) {
-			if (e.Old != null && e.Old.version < e.Now.version) {
-				Debug.Log("writing i18n - updated " + e.Old.version + " to " + e.Now.version);
+			if (e.Old == null || e.Old.version < e.Now.version) {
+				Debug.Log("writing i18n - updated " + e.Old?.version + " to " + e.Now.version);
 				e.Now.SaveToFile();
 			}
 		}

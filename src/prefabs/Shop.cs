@@ -28,8 +28,8 @@ namespace prefabs
                 p.gameObject.SetActive(false);
 
             gameObject.SetActive(true);
-            _pages[pageTag].Init();
             _pages[pageTag].gameObject.SetActive(true);
+            _pages[pageTag].Init();
         }
 
         public void Hide()
