@@ -18,6 +18,7 @@ namespace GameServer {
 	public class Request {
 		public string Action;
 		public Dictionary<string, string> Fields;
+		public JArray Events = new JArray();   // events a handler adds to its answer
 	}
 
 	public partial class Server {
@@ -153,7 +154,6 @@ namespace GameServer {
 		JObject Answer(Request q, double serverIn) {
 			var result = new JObject { ["serverIn"] = serverIn, ["serverOut"] = serverIn, ["error"] = false, ["msg"] = "" };
 			var answer = new JObject { ["result"] = result };
-			JToken events = null;
 			if (!Actions.Contains(q.Action)) {
 				result["error"] = true;
 				result["msg"] = "unknown action: " + q.Action;
@@ -171,9 +171,9 @@ namespace GameServer {
 						answer[m[0]] = model.DeepClone();
 					}
 				}
-				events = Load("events/" + q.Action + ".json");
+				if (Load("events/" + q.Action + ".json") is JArray events) q.Events.Merge(events);
 			}
-			answer["events"] = events ?? new JArray();
+			answer["events"] = q.Events;
 			Resolve(answer);
 			result["serverOut"] = Now();
 			return answer;

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServer;
+using Host;
+using Xunit;
+
+namespace mercApp.Tests {
+	// One game per test process, started through the host's own builders against the server stand-in in process:
+	// the game keeps static state (models, UiController), as it would in Unity.
+	public static class Game {
+		public static Server server;
+
+		public static void Start() {
+			if (server != null) return;
+			server = new Server();
+			server.Start();
+			Environment.SetEnvironmentVariable("MERC_SERVER_URL", server.Url);
+			Environment.SetEnvironmentVariable("MERC_DATA", Path.Combine(Path.GetTempPath(), "merc-tests-" + Guid.NewGuid().ToString("N")));
+			Commands.Start();
+		}
+
+		// A host command, and the frames after it.
+		public static string Run(string line) {
+			Start();
+			return Commands.Run(line);
+		}
+
+		public static string Screen() {
+			Start();
+			return Commands.Screen();
+		}
+
+		// The requests of that action that the server stand-in received after `since` requests.
+		public static List<Request> Sent(string action, int since = 0) {
+			return server.Requests.Skip(since).Where(r => r.Action == action).ToList();
+		}
+
+		public static int Count { get { return server.Requests.Count; } }
+
+		// Runs the action through the game's own request path and hands back its answer.
+		public static T Answer<T>(core.actions.AbstractUpdate<T> action) where T : core.actions.Result {
+			Start();
+			T got = null;
+			action.Run(r => got = r);
+			Commands.RunFrames();
+			Assert.NotNull(got);
+			return got;
+		}
+	}
+}
