@@ -27,7 +27,7 @@ public class PurchasableItem {
 
 public static class Unibiller {
 	public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
-	public static BillingPlatform BillingPlatform { get { return BillingPlatform.GooglePlay; } }
+	public static BillingPlatform BillingPlatform { get; set; } = BillingPlatform.GooglePlay;   // a test may set another store
 	public static PurchasableItem[] AllPurchasableItems { get; } = {
 		new PurchasableItem("coins_100", "100 Coins", "$0.99"),
 		new PurchasableItem("coins_550", "550 Coins", "$4.99"),

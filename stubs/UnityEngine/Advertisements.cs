@@ -1,5 +1,6 @@
 // Stands in for Unity Ads (UnityEngine.Advertisements): supported and initialised; an interstitial Show
-// does nothing, a rewarded Show (one with a result callback) answers Finished at once.
+// does nothing, a rewarded Show (one with a result callback) answers Finished at once
+// (or the result a test chose).
 using System;
 
 namespace UnityEngine.Advertisements {
@@ -16,13 +17,14 @@ namespace UnityEngine.Advertisements {
 	public static class Advertisement {
 		public static bool isSupported { get { return true; } }
 		public static bool isShowing { get { return false; } }
+		public static ShowResult rewardedResult = ShowResult.Finished;   // a test may choose another
 
 		public static void Initialize(string appId, bool testMode = false) {
 			Debug.Log("Advertisement initialised: " + appId + (testMode ? " (test mode)" : ""));
 		}
 
 		public static void Show(string zoneId = null, ShowOptions options = null) {
-			if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Finished);
+			if (options != null && options.resultCallback != null) options.resultCallback(rewardedResult);
 		}
 	}
 }

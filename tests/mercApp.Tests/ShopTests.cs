@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Host;
+using mercApp.core.actions;
+using mercApp.models;
+using Newtonsoft.Json.Linq;
+using prefabs;
+using scene.ui;
+using Unibill.Impl;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+using Xunit;
+
+namespace mercApp.Tests {
+	public class ShopTests {
+		// Runs the test with the server's user changed, then hands the client the user as it was.
+		static void WithUser(Action<JObject> change, Action test) {
+			Game.Start();
+			JObject saved;
+			lock (Game.server.State) {
+				saved = (JObject)Game.server.State["user"].DeepClone();
+				change?.Invoke(Game.server.Change("user"));
+			}
+			Game.Answer(new Refresh());
+			try {
+				test();
+			} finally {
+				lock (Game.server.State) {
+					saved["version"] = (int)Game.server.State["user"]["version"] + 1;
+					Game.server.State["user"] = saved;
+				}
+				Game.Answer(new Refresh());
+			}
+		}
+
+		[Fact]
+		public void TheCoinShopListsTheStoresProductsAndAPurchaseStaysUnpaid() {
+			Game.Run("OverlayController.ShowShop shop_coins");
+			Game.Run("OverlayController.ShowShop shop_coins");
+			try {
+				var screen = Game.Screen();
+				Assert.Contains("shop/shop_coins/shopCoinsItem(Clone)/txtProduct: 550 Coins  $4.99", screen);
+				Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("shopCoinsItem(Clone)")));
+				int coin = Models.user.coin, since = Game.Count;
+				Scenes.overlay.shop.GetComponentsInChildren<Button>()[1].onClick.Invoke();
+				Host.Commands.RunFrames();
+				Assert.Equal(since, Game.Count);
+				Assert.Equal(coin, Models.user.coin);
+			} finally {
+				Game.Run("Shop.Hide");
+			}
+		}
+
+		[Fact]
+		public void ACompletedGooglePlayPurchaseSendsItsReceiptAndSignature() {
+			WithUser(null, () => {
+				int coin = Models.user.coin, since = Game.Count;
+				var receipt = new JObject { ["json"] = "{\"productId\":\"coins_100\"}", ["signature"] = "sig" };
+				Unibiller.RaisePurchaseCompleteForTest(new PurchaseEvent(receipt.ToString()));
+				Host.Commands.RunFrames();
+				var pay = Game.Sent("payGooglePayment", since).Single();
+				Assert.Equal("{\"productId\":\"coins_100\"}", pay.Fields["receiptJsonString"]);
+				Assert.Equal("sig", pay.Fields["signature"]);
+				Assert.Equal(coin + 100, Models.user.coin);
+			});
+		}
+
+		[Fact]
+		public void TheAppStoreSendsItsReceiptAsItIsAndOtherStoresAreRefused() {
+			WithUser(null, () => {
+				var since = Game.Count;
+				try {
+					Unibiller.BillingPlatform = BillingPlatform.AppleAppStore;
+					Unibiller.RaisePurchaseCompleteForTest(new PurchaseEvent("{\"productId\":\"coins_550\"}"));
+					Host.Commands.RunFrames();
+					Assert.Equal("{\"productId\":\"coins_550\"}", Game.Sent("payApplePayment", since).Single().Fields["receipt"]);
+					Unibiller.BillingPlatform = BillingPlatform.WindowsPhone8;
+					Assert.Throws<ArgumentException>(() => Unibiller.RaisePurchaseCompleteForTest(new PurchaseEvent("{}")));
+					Host.Commands.RunFrames();
+					Assert.Equal(since + 1, Game.Count);
+				} finally {
+					Unibiller.BillingPlatform = BillingPlatform.GooglePlay;
+				}
+			});
+		}
+
+		[Fact]
+		public void TheVideoIconOpensTheRewardedAdsAndAFinishedAdSendsItsToken() {
+			WithUser(u => u["videoTokens"] = new JArray("video-7", "video-8"), () => {
+				int coin = Models.user.coin, since = Game.Count;
+				Game.Run("VideoAdIcon.OnClick");
+				try {
+					Assert.Contains("rewardedAds/_txtInfo: 2 videos left today.", Game.Screen());
+					Game.Run("RewardedAdsPage.ShowAd");
+					Assert.Equal("video-7", Game.Sent("getVideoCoins", since).Single().Fields["videoToken"]);
+					Assert.Equal(coin + Models.con.game.videoCoins, Models.user.coin);
+					Assert.Contains("rewardedAds/_txtInfo: 1 videos left today.", Game.Screen());
+				} finally {
+					Window.Hide(false);
+				}
+			});
+		}
+
+		[Fact]
+		public void SlotsFollowTheTokensAndASkippedAdOrNoTokenShowsADialog() {
+			Game.Start();
+			var icon = Scenes.town.GetComponentInChildren<mercApp.town.VideoAdIcon>(true).gameObject;
+			var page = Scenes.window.content.GetComponentInChildren<RewardedAdsPage>(true);
+			var since = Game.Count;
+			Game.Run("VideoAdIcon.OnClick");
+			try {
+				WithUser(u => u["videoTokens"] = new JArray("video-9"), () => {
+					Assert.Equal(new[] { true, false, false }, page._content.GetComponentsInChildren<AdButton>().Select(b => b.interactable));
+					Advertisement.rewardedResult = ShowResult.Skipped;
+					Game.Run("RewardedAdsPage.ShowAd");
+					Assert.Contains("dialog/txtText: The video was skipped.", Game.Screen());
+				});
+				WithUser(u => u["videoTokens"] = new JArray(), () => {
+					Assert.False(icon.activeSelf);
+					Game.Run("RewardedAdsPage.ShowAd");
+					Assert.Contains("dialog/txtText: No more videos today.", Game.Screen());
+				});
+				Assert.True(icon.activeSelf);
+				Assert.Empty(Game.Sent("getVideoCoins", since));
+			} finally {
+				Advertisement.rewardedResult = ShowResult.Finished;
+				Scenes.overlay.dialog.SlideOut();
+				Window.Hide(false);
+			}
+		}
+
+		[Fact]
+		public void AdsCountDownToAnInterstitialThenStartANewCountOfEightToFourteen() {
+			Game.Start();
+			var countdown = typeof(UiController).GetField("_adCountdown", BindingFlags.NonPublic | BindingFlags.Instance);
+			var was = countdown.GetValue(Scenes.ui);
+			var showAds = Models.user.showAds;
+			try {
+				Models.user.showAds = false;
+				countdown.SetValue(Scenes.ui, 2);
+				Game.Run("UiController.HandleAdvertising");
+				Assert.Equal(2, countdown.GetValue(Scenes.ui));
+				Models.user.showAds = true;
+				Game.Run("UiController.HandleAdvertising");
+				Assert.Equal(1, countdown.GetValue(Scenes.ui));
+				Game.Run("UiController.HandleAdvertising");
+				Assert.InRange((int)countdown.GetValue(Scenes.ui), 8, 14);
+			} finally {
+				Models.user.showAds = showAds;
+				countdown.SetValue(Scenes.ui, was);
+			}
+		}
+
+		[Fact]
+		public void ShopItemCallsTakeTheirCoinsAndTheAnswersUpdateTheUser() {
+			WithUser(u => u["coin"] = 1000, () => {
+				var since = Game.Count;
+				Game.Answer(new BuyPremiumItem("storageAll"));
+				Game.Answer(new BuySkinItem("desert"));
+				Game.Answer(new ActivateSkinItem("desert"));
+				Game.Answer(new BuyBoosterItem("lootBonus", 2));
+				Assert.Equal("2", Game.Sent("buyBoosterItem", since).Single().Fields["charges"]);
+				Assert.True(Models.user.premiumItems.ContainsKey("storageAll"));
+				Assert.Equal("desert", Models.user.currentSkin);
+				Assert.Equal(2, Models.user.boosterItems["lootBonus"]);
+				Assert.Equal(1000 - 60 - 200 - 2 * 20, Models.user.coin);
+				Assert.Throws<ArgumentException>(() => new ActivateSkinItem("jungle"));
+			});
+		}
+	}
+}
