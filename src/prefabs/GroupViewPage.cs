@@ -121,12 +121,12 @@ namespace prefabs
 			maxMembers.text = Group.MAX_MEMBERS.ToString();
 
 			if (_group.profileText.Trim() != string.Empty) {
-				// The edit field is loaded with the same text, so with no profile text it starts
-				// with the italic placeholder markup.
+				// The edit field is loaded with the same text; with no profile text it starts empty.
 				profileText.text = profileEdit.text = _group.profileText;
 				profileText.alignment = TextAnchor.MiddleLeft;
 			} else {
-				profileText.text = profileEdit.text = "<i>" + Models.i18n.Get("group.noProfileText") + "</i>";
+				profileEdit.text = string.Empty;
+				profileText.text = "<i>" + Models.i18n.Get("group.noProfileText") + "</i>";
 				profileText.alignment = TextAnchor.MiddleCenter;
 			}
 

@@ -4,7 +4,7 @@ namespace mercApp.core.actions {
 		/// Sends no fields; only the name passed to base is sent.
 		/// </summary>
 		public MarkApplicationsRead()
-			: base("markAchievementsRead") {
+			: base("markApplicationsRead") {
 		}
 	}
 }

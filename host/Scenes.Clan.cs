@@ -1,0 +1,120 @@
+using System.Linq;
+using prefabs;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    // What a player types into the create page (it reads the Text each InputField writes into) and presses on a member row.
+    public class ClanCommands : MonoBehaviour
+    {
+        public InputField nameInput, tagInput, profileTextInput;
+
+        public static void Press(string memberName)
+        {
+            Scenes.groupPages.GetComponentsInChildren<GroupMember>().First(m => m.memberName.text == memberName).memberAction.onClick.Invoke();
+        }
+    }
+
+    // The clan window "group": its tab pages "group.create", "group.list", "group.view", "group.mission", and their rows.
+    public static partial class Scenes
+    {
+        public static GroupPages groupPages;
+
+        static partial void AddClan()
+        {
+            groupPages = Page<GroupPages>("group");
+            groupPages.tabContainerPrefab = Prefab("groupTabs");
+            var tab = Prefab<TabButton>("groupTab").gameObject;
+            var member = Prefab<GroupMember>("groupMember");
+            member.userIcon = ClanLogo(member.gameObject, "userIcon");
+            var acv = Prefab<GroupAchievement>("groupAchievement").gameObject;
+            acv.AddComponent<Image>();
+
+            var create = ClanTab<GroupCreatePage>("group.create", tab);
+            var fields = create.gameObject.AddComponent<ClanCommands>();
+            fields.nameInput = ClanInput(create.gameObject, "name", create.nameInput = Add<Text>(create.gameObject, "nameText"));
+            fields.tagInput = ClanInput(create.gameObject, "tag", create.tagInput = Add<Text>(create.gameObject, "tagText"));
+            fields.profileTextInput = ClanInput(create.gameObject, "profileText", create.profileTextInput = Add<Text>(create.gameObject, "profileText"));
+
+            var list = ClanTab<GroupListPage>("group.list", tab);
+            var entry = Prefab<GroupListEntry>("groupListEntry");
+            entry.logo = ClanLogo(entry.gameObject, "logo");
+            list.groupPrefab = entry.gameObject;
+            var scroll = Add<ScrollRect>(list.gameObject, "scroll").gameObject;
+            list.contentContainer = Add<GridLayoutGroup>(scroll, "content").gameObject;
+            var view = list.viewArea = Add<GroupView>(list.gameObject, "viewArea", null, false);
+            view.groupIcon = ClanLogo(view.gameObject, "groupIcon");
+            view.memberPrefab = member.gameObject;
+            view.acvPrefab = acv;
+            view.applicationStart = ClanButton(view.gameObject, "applicationStart");
+            view.applicationStop = ClanButton(view.gameObject, "applicationStop");
+            view.applicationSubmit = ClanButton(view.gameObject, "applicationSubmit");
+            view.applicationCancel = ClanButton(view.gameObject, "applicationCancel");
+            view.noApplication = Add<Text>(view.gameObject, "noApplication");
+            view.noApplication.text = "not recruiting";
+
+            var page = ClanTab<GroupViewPage>("group.view", tab);
+            page.groupIcon = ClanLogo(page.gameObject, "groupIcon");
+            page.memberPrefab = member.gameObject;
+            page.acvPrefab = acv;
+            page.editLogo = ClanButton(page.gameObject, "editLogo");
+            page.editProfileText = ClanButton(page.gameObject, "editProfileText");
+            page.deleteGroup = ClanButton(page.gameObject, "deleteGroup");
+            page.profileEdit = Add<InputField>(page.gameObject, "profileEdit", null, false);
+            page.searching = Go(page.gameObject, "searching");
+            foreach (var n in new[] { "button", "yes", "no" }) Add<Text>(page.searching, n).text = n;
+            var logo = Add<LogoBuilderPage>(page.gameObject, "logoEditor", null, false);
+            page.logoEditor = logo.gameObject;
+            logo._type = "group";
+            logo._preview = ClanLogo(logo.gameObject, "preview");
+            logo._layerSelectors = new[] { "background", "middle", "foreground" }.Select(n =>
+            {
+                var s = Add<LogoLayerSelector>(logo.gameObject, n + "Selector");
+                s._layerName = n;
+                return s;
+            }).ToArray();
+
+            var mission = ClanTab<GroupMissionPage>("group.mission", tab);
+            var stats = Prefab<MemberStatsItem>("memberStats");
+            stats.userIcon = ClanLogo(stats.gameObject, "userIcon");
+            mission.memberStatsPrefab = stats.gameObject;
+            mission.memberStatsScroller = Add<Scrollbar>(mission.gameObject, "scroller").gameObject;
+            mission.totalProgressBar = Add<Slider>(mission.gameObject, "totalProgressBar");
+            mission.totalProgressBar.maxValue = 100;
+        }
+
+        // A tab page of the clan window: an inactive tagged child of the "group" page.
+        static T ClanTab<T>(string tag, GameObject tabPrefab) where T : TabPage
+        {
+            var page = Add<T>(groupPages.gameObject, tag, tag, false);
+            page.tabPrefab = tabPrefab;
+            Size(page.gameObject, 800, 600);
+            return page;
+        }
+
+        // A logo of three layers, named as GroupMember looks them up.
+        static Logo ClanLogo(GameObject parent, string name)
+        {
+            var logo = Add<Logo>(parent, name);
+            logo._layer = new[] { "background", "middle", "foreground" }.Select(n => Add<Image>(logo.gameObject, n)).ToArray();
+            return logo;
+        }
+
+        // A button with its label, so that `screen` shows whether it is there.
+        static Button ClanButton(GameObject parent, string name)
+        {
+            var button = Add<Button>(parent, name);
+            Add<Text>(button.gameObject, "label").text = name;
+            return button;
+        }
+
+        // An InputField that writes what is typed into its Text, as Unity's does.
+        static InputField ClanInput(GameObject parent, string name, Text text)
+        {
+            var input = Add<InputField>(parent, name + "Input");
+            input.onValueChanged.AddListener(s => text.text = s);
+            return input;
+        }
+    }
+}
