@@ -123,7 +123,10 @@ namespace GameServer {
 			while (true) {
 				HttpListenerContext ctx;
 				try { ctx = _listener.GetContext(); } catch (Exception) { return; }
-				Serve(ctx);
+				try { Serve(ctx); } catch (Exception e) {
+					Console.WriteLine("GameServer: " + e.Message);
+					try { ctx.Response.StatusCode = 500; ctx.Response.Close(); } catch (Exception) { }
+				}
 			}
 		}
 
