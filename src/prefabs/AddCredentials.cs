@@ -22,10 +22,11 @@ namespace prefabs
 
         public void OnEmailInputChanged()
         {
-            // Any length of 5 or more counts as valid for the button, but nothing turns the field
-            // back from red once the text grows longer.
+            // Any length of 5 or more counts as valid for the button.
             if (emailInput.text.Length <= 4)
                 emailInput.GetComponent<Image>().color = Color.red;
+            else
+                emailInput.GetComponent<Image>().color = Color.white;
         }
 
         public void OnAddCredentialsClicked()

@@ -27,6 +27,8 @@ namespace prefabs
             // Any length of 5 or more is accepted, matching the check in OnSendDevicePinClicked.
             if (usernameOrEmailInput.text.Length < MIN_LENGTH)
                 usernameOrEmailInput.GetComponent<Image>().color = Color.red;
+            else
+                usernameOrEmailInput.GetComponent<Image>().color = Color.white;
         }
 
         public void OnSendDevicePinClicked()

@@ -21,11 +21,13 @@ namespace prefabs
         void OnEnable () 
         {
             Localization.Changed += OnLocalizationChanged;
+            User.Changed += OnUserChanged;
         }
 
         void OnDisable()
         {
             Localization.Changed -= OnLocalizationChanged;
+            User.Changed -= OnUserChanged;
         }
 
         void OnLocalizationChanged(object sender, ChangedArgs<Localization> e)
@@ -33,10 +35,11 @@ namespace prefabs
             Refresh();
         }
 
-        /// <summary>
-        /// Runs only on localization changes, so linking an email does not recolour the row until
-        /// the next one.
-        /// </summary>
+        void OnUserChanged(object sender, ChangedArgs<User> e)
+        {
+            Refresh();
+        }
+
         void Refresh()
         {
             buttonImage.color = Models.user.hasEmail ? buttonColorOn : buttonColorOff;

@@ -24,6 +24,8 @@ namespace UnityEngine {
 		public static List<Touch> touches { get; } = new List<Touch>();
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 		public static List<GameObject> Roots() { return objects.FindAll(g => g.tr._parent == null); }
+		// The app goes to the background (true) or comes back (false): OnApplicationPause to every live MonoBehaviour.
+		public static void Pause(bool paused) { foreach (var b in behaviours.ToArray()) if (b is MonoBehaviour) Send(b, "OnApplicationPause", paused); }
 
 		public static void LoadScene(string name) {
 			var build = scenes[name];

@@ -1,0 +1,250 @@
+using System;
+using System.Linq;
+using Host;
+using mercApp.core.actions;
+using mercApp.models;
+using mercApp.models.types;
+using Newtonsoft.Json.Linq;
+using prefabs;
+using UnityEngine;
+using UTNotifications;
+using Xunit;
+
+namespace mercApp.Tests {
+	public class SettingsTests {
+		static T Row<T>(string name) where T : Component {
+			return Scenes.settings.transform.Find(name).GetComponent<T>();
+		}
+
+		// Runs the job against a copy of the server's user, then puts the user back and closes what the job opened.
+		static void WithUser(Action job) {
+			Game.Start();
+			var saved = (JObject)Game.server.State["user"].DeepClone();
+			try {
+				job();
+			} finally {
+				lock (Game.server.State) { saved["version"] = (int)Game.server.State["user"]["version"] + 1; Game.server.State["user"] = saved; }
+				Game.Answer(new Refresh());
+				Scenes.fullscreen.Hide();
+				Scenes.overlay.dialog.SlideOut();
+				if (prefabs.Window.IsVisible()) prefabs.Window.Hide(false);
+			}
+		}
+
+		// A quitting job: checks the quit and clears it, so the shared game goes on.
+		static void Quits(string command) {
+			try {
+				Game.Run(command);
+				Assert.True(EngineLoop.quitRequested);
+			} finally {
+				typeof(EngineLoop).GetProperty("quitRequested").SetValue(null, false);
+				Commands.RunFrames();
+			}
+		}
+
+		[Fact]
+		public void SettingRowsToggleTheLocalSettingsAndPushMessages() {
+			WithUser(() => {
+				Game.Run("Window.Show settings");
+				var since = Game.Count;
+				var push = Models.user.settings["pushMessages"];
+				Game.Run("SettingsEntity.OnButtonClicked");
+				var q = Game.Sent("modifyUser", since).Single();
+				Assert.Equal(push ? "0" : "1", q.Fields["value"]);
+				Assert.Equal(!push, (bool)Game.server.State["user"]["settings"]["pushMessages"]);
+				Assert.Contains("settings/pushMessages/buttonText: " + (push ? "Off" : "On"), Game.Screen());
+				Game.Run("SettingsEntity.OnButtonClicked");
+
+				var mixer = Scenes.sound.master;
+				foreach (var name in new[] { "music", "sound", "buildingLevel" }) {
+					var on = Settings.instance[name].IsEnabled();
+					Row<SettingsEntity>(name).OnButtonClicked();
+					Assert.Equal(!on, Settings.instance[name].IsEnabled());
+					Assert.Equal(on ? 0 : 1, PlayerPrefs.GetInt("setting_" + name));
+					Assert.Equal(on ? "Off" : "On", Row<SettingsEntity>(name).buttonText.text);
+					if (name != "buildingLevel") Assert.True(mixer.GetFloat(name == "music" ? "musicVol" : "soundVol", out var vol) && (vol == -80) == on);
+					else Assert.Equal(!on, Scenes.town._buildingList.First(b => !Models.town.next.Values.Any(n => n.type == b.tag)).infoText.gameObject.activeSelf);
+					Row<SettingsEntity>(name).OnButtonClicked();
+				}
+			});
+		}
+
+		[Fact]
+		public void TheWebAccountAndFacebookRowsLinkTheAccount() {
+			WithUser(() => {
+				Game.Run("Window.Show settings");
+				var since = Game.Count;
+				Game.Run("WebAccountSettingEntity.OnButtonClicked");
+				Assert.Equal("addCredentials", Scenes.fullscreen.activeTag);
+				Game.Run("AddCredentials.emailInput = me@example.org");
+				Game.Run("AddCredentials.OnAddCredentialsClicked");
+				Assert.Equal("me@example.org", Game.Sent("addCredentials", since).Single().Fields["email"]);
+				Assert.False(Scenes.fullscreen.gameObject.activeSelf);
+				var screen = Game.Screen();
+				Assert.Contains("dialog/txtTitle: Account saved", screen);
+				Assert.Contains("settings/webAccount/buttonText: Connected", screen);
+
+				Game.Run("FacebookSettingEntity.OnButtonClicked");
+				Assert.Contains("settings/facebook/buttonText: Connected", Game.Screen());
+				Game.Run("OverlayController.ShowFullscreen addCredentials");
+				Game.Run("AddCredentials.OnAddFacebookCredentialsClicked");
+				Assert.Equal(2, Game.Sent("addCredentialsFacebook", since).Count(r => r.Fields["facebookToken"].Length > 0));
+				Assert.False(Scenes.fullscreen.gameObject.activeSelf);
+			});
+		}
+
+		[Fact]
+		public void ShortFieldsTurnRedAndBackWhenLongEnough() {
+			Game.Start();
+			try {
+				foreach (var w in new[] { "addCredentials", "loginWithCredentials" }) {
+					Game.Run("OverlayController.ShowFullscreen " + w);
+					var field = w == "addCredentials" ? "AddCredentials.emailInput" : "LoginWithCredentials.usernameOrEmailInput";
+					var image = Scenes.fullscreen.transform.Find(w).GetComponentInChildren<UnityEngine.UI.Image>();
+					Game.Run(field + " = abc");
+					Assert.Equal(Color.red, image.color);
+					Game.Run(field + " = abcde");
+					Assert.Equal(Color.white, image.color);
+				}
+			} finally {
+				Scenes.fullscreen.Hide();
+			}
+		}
+
+		[Fact]
+		public void TheAccountCallsSendTheirFields() {
+			WithUser(() => {
+				var since = Game.Count;
+				Game.Answer(new CreateCredentials("me@example.org", "secret"));
+				Game.Answer(new ForgotPassword("Commander"));
+				var name = Game.Answer(new CheckNameExists("commander"));
+				Assert.Equal("secret", Game.Sent("createCredentials", since).Single().Fields["password"]);
+				Assert.Equal("Commander", Game.Sent("forgotPassword", since).Single().Fields["username"]);
+				Assert.True(name.nameExists);
+				Assert.True(name.credentialsExist);
+				Assert.False(Game.Answer(new CheckNameExists("Nobody")).nameExists);
+			});
+		}
+
+		[Fact]
+		public void ANewDeviceJoinsByPinOrFacebook() {
+			WithUser(() => {
+				var since = Game.Count;
+				Game.Run("OverlayController.ShowFullscreen loginWithCredentials");
+				Game.Run("LoginWithCredentials.usernameOrEmailInput = Commander");
+				Game.Run("LoginWithCredentials.OnSendDevicePinClicked");
+				var pin = Game.Sent("sendDevicePin", since).Single();
+				Assert.Equal(SystemInfo.deviceUniqueIdentifier, pin.Fields["udid"]);
+				Assert.Equal("Commander", pin.Fields["email"]);
+				Assert.Equal("enterPin", Scenes.fullscreen.activeTag);
+				Game.Run("EnterPin.OnCloseClicked");
+				Assert.Equal("loginWithCredentials", Scenes.fullscreen.activeTag);
+				Game.Run("LoginWithCredentials.OnEnterPinClicked");
+				Game.Run("EnterPin.pinInput = 1234");
+				Game.Run("EnterPin.OnVerifyCodeClicked");
+				Assert.Equal("1234", Game.Sent("addDeviceWithPin", since).Single().Fields["pin"]);
+				Assert.NotEmpty(Game.Sent("refresh", since));
+				Assert.Contains("dialog/txtTitle: Device added", Game.Screen());
+				Assert.False(Scenes.fullscreen.gameObject.activeSelf);
+
+				Game.Run("OverlayController.ShowFullscreen loginWithCredentials");
+				Game.Run("LoginWithCredentials.OnFacebookLoginClicked");
+				Assert.NotEmpty(Game.Sent("addDeviceWithFacebook", since).Single().Fields["facebookToken"]);
+				Game.Run("LoginWithCredentials.OnCloseClicked");
+				Assert.Equal("nameOrLogin", Scenes.fullscreen.activeTag);
+			});
+		}
+
+		[Fact]
+		public void AUserWithoutANameGetsNameOrLogin() {
+			WithUser(() => {
+				Game.server.Change("user")["name"] = "";
+				Game.Answer(new Refresh());
+				Assert.Equal("nameOrLogin", Scenes.fullscreen.activeTag);
+				Assert.True(Scenes.fullscreen.transform.Find("nameOrLogin").gameObject.activeSelf);
+			});
+		}
+
+		[Fact]
+		public void ResetAndDeleteAskFirstThenSendAndQuit() {
+			WithUser(() => {
+				Game.Run("Window.Show settings");
+				foreach (var (row, action, title) in new[] { ("ResetAccountSettingEntity", "resetUser", "Reset account?"), ("DeleteAccountSettingEntity", "deleteUser", "Delete account?") }) {
+					var since = Game.Count;
+					Game.Run(row + ".OnButtonClicked");
+					Assert.Contains("dialog/txtTitle: " + title, Game.Screen());
+					Game.Run("Dialog.OnButton2Clicked");
+					Assert.Empty(Game.Sent(action, since));
+					Game.Run(row + ".OnButtonClicked");
+					Quits("Dialog.OnButton1Clicked");
+					Assert.Single(Game.Sent(action, since));
+				}
+			});
+		}
+
+		[Fact]
+		public void TheMenuOpensWindowsAndLogsOut() {
+			WithUser(() => {
+				Game.Run("Window.Show menu");
+				Game.Run("MenuPage.OnContentButtonClick settings");
+				Assert.Contains("Window/title/txtTitle: Settings", Game.Screen());
+				Game.Run("Window.Show menu");
+				var since = Game.Count;
+				Quits("MenuPage.OnLogoutButtonClick");
+				Assert.Single(Game.Sent("logoutUser", since));
+			});
+		}
+
+		[Fact]
+		public void SupportSendsTheTicketWithItsCategory() {
+			WithUser(() => {
+				Game.server.Change("user")["email"] = "me@example.org";
+				Game.Answer(new Refresh());
+				Game.Run("Window.Show support");
+				var screen = Game.Screen();
+				Assert.Contains("support/_textUserID: " + Models.user.userID, screen);
+				Assert.Contains("support/_textUsername: " + Models.user.name, screen);
+				Assert.Contains("support/_inputMail: me@example.org", screen);
+				Game.Run("ListBox.Select 2");
+				Assert.Contains("_ddlCategories/txtTitle:   Account", Game.Screen());
+				Game.Run("SupportPage._inputMessage = Help");
+				var since = Game.Count;
+				Game.Run("SupportPage.SendTicket");
+				var q = Game.Sent("requestSupport", since).Single();
+				Assert.Equal(("me@example.org", "49", "10", "Help"), (q.Fields["email"], q.Fields["category"], q.Fields["subcategory"], q.Fields["message"]));
+				Assert.False(prefabs.Window.IsVisible());
+				Assert.Contains("dialog/txtText: Your message was sent.", Game.Screen());
+			});
+		}
+
+		[Fact]
+		public void SupportRefusesAMissingMailMessageOrSubject() {
+			WithUser(() => {
+				Game.Run("Window.Show support");
+				var since = Game.Count;
+				foreach (var (mail, message, select, text) in new[] { ("me.example", "Help", 2, "Please enter your email address."),
+						("me@example.org", "", 2, "Please enter a message."), ("me@example.org", "Help", 0, "Please choose a subject.") }) {
+					Game.Run("SupportPage._inputMail = " + mail);
+					Game.Run("SupportPage._inputMessage = " + message);
+					Game.Run("ListBox.Select " + select);
+					Game.Run("SupportPage.SendTicket");
+					Assert.Contains("dialog/txtText: " + text, Game.Screen());
+				}
+				Assert.Empty(Game.Sent("requestSupport", since));
+			});
+		}
+
+		[Fact]
+		public void PushRegistersTheDeviceAndNotifiesOnlyWhilePaused() {
+			Game.Start();
+			var push = Game.Sent("setDevicePush").First();
+			Assert.Equal("GooglePlay", push.Fields["providerName"]);
+			Assert.NotEmpty(push.Fields["registrationId"]);
+			Assert.False(Manager.Instance.NotificationsEnabled());
+			Game.Run("Device.Pause true");
+			Assert.True(Manager.Instance.NotificationsEnabled());
+			Game.Run("Device.Pause false");
+			Assert.False(Manager.Instance.NotificationsEnabled());
+		}
+	}
+}
