@@ -104,6 +104,7 @@ namespace Host
         {
             if (t == typeof(string)) return s;
             if (t.IsEnum) return Enum.Parse(t, s.Replace('|', ','), true);
+            if (t == typeof(Vector2)) { var xy = s.Split(','); return new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)); }
             var u = Nullable.GetUnderlyingType(t);
             return System.Convert.ChangeType(s, u ?? t, CultureInfo.InvariantCulture);
         }

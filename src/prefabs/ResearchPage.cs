@@ -90,8 +90,8 @@ namespace prefabs
         }
 
         /// <summary>
-        /// Costs, thumbnail and requirements are only filled when a next level exists; in the NEXT
-        /// and END states the previous values stay on screen.
+        /// Costs and requirements are only shown when a next level can be started; in the NEXT and
+        /// END states the costs are hidden.
         /// </summary>
         public void ChangeActive(Research research)
         {
@@ -105,12 +105,14 @@ namespace prefabs
 
             var level = Models.town.research[_current.type];
             var next = Models.town.GetNextResearch(_current.type);
+            thumbnail.sprite = _current.GetThumbnail();
+            var startable = next == null && _current.costs.Count > level && _current.duration.Count > level;
+            foreach (var cost in new[] { food, ammo, fuel, duration }) cost.gameObject.SetActive(startable);
 
             if( next != null ) {
                 _state = FormState.NEXT;
             } else if( _current.costs.Count > level && _current.duration.Count > level ) {
                 var costs = _current.costs[level];
-                thumbnail.sprite = _current.GetThumbnail();
                 food.SetValues(costs.food,Models.town.wares.food);
                 ammo.SetValues(costs.ammo,Models.town.wares.ammo);
                 fuel.SetValues(costs.fuel,Models.town.wares.fuel);

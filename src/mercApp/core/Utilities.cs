@@ -52,8 +52,8 @@ namespace mercApp.core {
 		}
 
 		/// <summary>
-		/// Numbers below 1000 keep their exact value. Larger numbers are floored, not rounded, so
-		/// 1999 gives "1.99" plus the thousand unit and 15678 gives "15.6" plus the unit.
+		/// Numbers below 1000 keep their exact value. Larger magnitudes are floored, not rounded, so
+		/// 1999 gives "1.99" plus the thousand unit and -15678 gives "-15.6" plus the unit.
 		/// </summary>
 		public static string ShortNum(int num, bool signed = false) {
 			int val = Math.Abs(num);
@@ -63,7 +63,7 @@ namespace mercApp.core {
 				string sign = num > 0 ? "+" : string.Empty;
 				return (signed ? sign : string.Empty) + num.ToString("N0");
 			} else {
-				double shortVal = num;
+				double shortVal = val;
 				string unit;
 				if(val < 1000000) {
 					shortVal *= 0.001;
@@ -83,7 +83,7 @@ namespace mercApp.core {
 				} else {
 					str = string.Format("{0:F0}{1}", Math.Floor(shortVal), unit);
 				}
-				return signed ? (num > 0 ? "+" : string.Empty) + str : str;
+				return (num < 0 ? "-" : signed ? "+" : string.Empty) + str;
 			}
 		}
 

@@ -24,7 +24,7 @@ namespace mercApp.town
         {
             // The info text follows the building-level setting, but it stays visible during an
             // upgrade even when the setting is off.
-            infoText.gameObject.SetActive(Settings.BUILDING_LEVEL.IsEnabled());
+            infoText.gameObject.SetActive(Settings.BUILDING_LEVEL.IsEnabled() || _upgradeTotalSeconds > 0);
 
             Settings.BUILDING_LEVEL.Changed += (object sender, Settings.SettingChangedEvent e) =>
             {
@@ -82,6 +82,8 @@ namespace mercApp.town
 
         private void SetUpgradeInfo(Town.NextEntry entry)
         {
+            // The previous upgrade's timer stops first, so it cannot tick against the new total.
+            TimerController.DeregisterTimer(_duration);
             if (entry != null)
             {
                 SetUpgradingIconVisibility(true);
