@@ -12,14 +12,9 @@ using Xunit;
 
 namespace mercApp.Tests {
 	public class TownTests {
-		// A coin shop page for a scene that has none yet.
-		class CoinsPage : AShopPage { public override void Init() { } }
-
 		// Runs the body, then closes what it opened, puts back the server's town, user and wares, and refreshes.
 		static void Restoring(Action body) {
 			Game.Start();
-			if (!Scenes.overlay.shop.gameObject.Children().Any(g => g.tag == "shop_coins"))
-				Scenes.Add<CoinsPage>(Scenes.overlay.shop.gameObject, "shop_coins", "shop_coins", false);
 			var saved = new[] { "town", "user", "wares" }.ToDictionary(m => m, m => (JObject)Game.server.State[m].DeepClone());
 			var delta = App.serverTimeDelta;
 			try {
