@@ -45,6 +45,7 @@ namespace battle {
 		}
 		
 		public void ShowBattleStart(BattleTargetModel target) {
+			_returnFlags = BattleReturnFlag.Base;
 			HideViews();
 			GameController.instance.ShowBattle();
 			battleStart.gameObject.SetActive(true);
@@ -53,6 +54,7 @@ namespace battle {
 		}
 		
 		public void ShowBattleDefense() {
+			_returnFlags = BattleReturnFlag.Base;
 			HideViews();
 			GameController.instance.ShowBattle();
 			battleDefense.gameObject.SetActive(true);

@@ -60,9 +60,9 @@ namespace battle {
 		public event EventHandler<BattleUnitModelAmountEvent> AmountChanged;
 		
 		public void ApplyDamage(int damage) {
-			// Not clamped at zero, so damage larger than amount drives it negative and the event
-			// delta reports the full damage.
-			amount -= damage;
+			// Clamped at zero, so damage larger than amount kills the group and the event delta
+			// reports only the units lost.
+			amount = Math.Max(0, amount - damage);
 		}
 		
 		public class BattleUnitModelAmountEvent : EventArgs {
