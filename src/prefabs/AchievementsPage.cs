@@ -156,19 +156,19 @@ namespace prefabs
 
             // stages
             progressStages.value = stages.GetProgress();
+            text = progressStages.GetComponentInChildren<Text>();
             if (text != null)
             {
-                text = progressStages.GetComponentInChildren<Text>();
+                text.text = string.Format("{0}: {1} / {2}", Models.i18n.Get("acvStages"), stages.value, stages.total);
             }
-            text.text = string.Format("{0}: {1} / {2}", Models.i18n.Get("acvStages"), stages.value, stages.total);
 
             // score
             progressScore.value = score.GetProgress();
+            text = progressScore.GetComponentInChildren<Text>();
             if (text != null)
             {
-                text = progressScore.GetComponentInChildren<Text>();
+                text.text = string.Format("{0}: {1} / {2}", Models.i18n.Get("acvScore"), score.value, score.total);
             }
-            text.text = string.Format("{0}: {1} / {2}", Models.i18n.Get("acvScore"), score.value, score.total);
         }
 
         private List<int> GetSortedAchievementIDs()

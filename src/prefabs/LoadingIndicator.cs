@@ -17,7 +17,9 @@ namespace prefabs
         }
         private void OnEnable()
         {
-            this.gameObject.SetActive(false);
+            // Starts hidden; Show enables it with a request open.
+            if (_views < 1)
+                this.gameObject.SetActive(false);
         }
         
         public void Show()
