@@ -1,4 +1,4 @@
-// Stands in for the game server's battles: the replays in data/battles.json, the town defense and booster purchases.
+// Stands in for the game server's battles: the replays in data/battles.json, the town defense (booster purchases are the shop's).
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -16,14 +16,6 @@ namespace GameServer {
 				var town = Change("town");
 				town["defensePositions"] = p["positions"];
 				town["defenseBoosters"] = p["boosters"];
-			};
-			Handlers["buyBoosterItem"] = (q, r) => {
-				var item = State["con"]["boosterItems"][q.Fields["type"]];
-				int num = int.Parse(q.Fields["charges"]), coins = (int)item["coin"] * num;
-				if ((int)State["user"]["coin"] < coins) { r["error"] = true; r["msg"] = "not enough coins"; return; }
-				var user = Change("user");
-				user["coin"] = (int)user["coin"] - coins;
-				user["boosterItems"][q.Fields["type"]] = ((int?)user["boosterItems"][q.Fields["type"]] ?? 0) + num;
 			};
 		}
 	}
