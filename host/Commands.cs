@@ -58,6 +58,8 @@ namespace Host
             line = line.Trim();
             if (line == "" || line == "quit") return "";
             if (line == "screen") return Screen();
+            // `wait N`: N seconds of game time pass (a battle replay runs on it).
+            if (line.StartsWith("wait ")) { for (var t = 0f; t < float.Parse(line.Substring(5), CultureInfo.InvariantCulture); t += 0.05f) Frame(); return ""; }
             string output;
             try { output = Execute(line); }
             catch (TargetInvocationException e) { output = "error: " + e.InnerException.Message + "\n"; }
