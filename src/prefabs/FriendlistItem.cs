@@ -33,8 +33,7 @@ namespace prefabs {
             _pendingLayer.SetActive(_model.status != "active");
             _textName.text = _model.name;
 
-            // The rank must be a valid key in rankIcons, or the lookup throws.
-            _imgRank.sprite = Models.con.rankIcons[_model.rank];
+            _imgRank.sprite = Models.con.GetRankSprite(_model.rank);
             _logo.SetData(_model);
             _imgOnline.color = _model.online ? _colorOnline : _colorOffline;
         }

@@ -1,0 +1,304 @@
+using System;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using Host;
+using mercApp.core;
+using mercApp.core.actions;
+using mercApp.models;
+using mercApp.models.profiles;
+using prefabs;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace mercApp.Tests {
+	public class SocialTests {
+		static T[] All<T>() where T : Component { return Scenes.window.GetComponentsInChildren<T>(); }
+		static T One<T>() where T : Component { return Scenes.window.GetComponentInChildren<T>(); }
+		static ThreadItem Thread(string writer) { return All<ThreadItem>().First(i => i.writerName.text == writer); }
+		static string Field(string action, int since, string field) { return Game.Sent(action, since).Last().Fields[field]; }
+
+		static string Log(Action run) {
+			var console = Console.Out;
+			var log = new StringWriter();
+			Console.SetOut(log);
+			try { run(); } finally { Console.SetOut(console); }
+			return log.ToString();
+		}
+
+		static void Close() {
+			Window.Hide(false);
+			Scenes.overlay.dialog.SlideOut();
+		}
+
+		[Fact]
+		public void ThreadsAreListedOpenedIgnoredAndUnignored() {
+			Game.Start();
+			var since = Game.Count;
+			try {
+				Game.Run("Window.Show messages.user");
+				Assert.Equal("user", Field("getThreads", since, "readAs"));
+				var screen = Game.Screen();
+				Assert.Contains("threadItem(Clone)/participants/participantList: Carla", screen);
+				Assert.Contains("threadItem(Clone)/messageStub: Welcome to the front, commander!", screen);
+				var admin = Thread("Admin");
+				Assert.False(admin.ignoreThread.gameObject.activeSelf || admin.unignoreThread.gameObject.activeSelf);
+				Assert.True(Thread("Carla").unignoreThread.gameObject.activeSelf);
+				var bob = Thread("Bob");
+				bob.Ignore();
+				Commands.RunFrames();
+				Assert.Equal("1", Field("setIgnoreThread", since, "ignoreThread"));
+				Assert.True(bob.unignoreThread.gameObject.activeSelf);
+				bob.Unignore();
+				Commands.RunFrames();
+				Assert.Equal("0", Field("setIgnoreThread", since, "ignoreThread"));
+				Assert.True(bob.ignoreThread.gameObject.activeSelf);
+				bob.ShowThread();
+				Commands.RunFrames();
+				Assert.Equal("1", Field("getThread", since, "threadID"));
+				Assert.Contains("threadDisplay/postList/threadPost(Clone)/nameAndDate: Bob, ", Game.Screen());
+			} finally {
+				Close();
+			}
+		}
+
+		[Fact]
+		public void TheClanTabListsTheClansThreadsOnlyWithTheMassMailRight() {
+			Game.Start();
+			var old = Models.group;
+			try {
+				// The last case leaves the clan tab disabled, as it is without a clan.
+				foreach (var (rights, readAs) in new[] { (Group.Rights.MASS_MAIL, "group"), (Group.Rights.EDIT_GROUP, "user") }) {
+					Group.SetData(new Group { groupID = 7, name = "Iron Wolves", tag = "IW", userRights = rights,
+						version = (int?)Game.server.State["group"]?["version"] ?? 0 });
+					Game.Start();
+			var since = Game.Count;
+					Game.Run("Window.Show messages.group");
+					Assert.Equal(readAs, Field("getThreads", since, "readAs"));
+					Window.Hide(false);
+				}
+			} finally {
+				Group.SetData(old);
+				Close();
+			}
+		}
+
+		[Fact]
+		public void AReplyShowsTheReturnedPostsAndAdminThreadsTakeNone() {
+			Game.Start();
+			var since = Game.Count;
+			try {
+				Game.Run("Window.Show messages.user");
+				Thread("Admin").ShowThread();
+				Commands.RunFrames();
+				var view = One<ViewThreadPage>();
+				Assert.False(view.replyField.activeSelf);
+				Thread("Bob").ShowThread();
+				Commands.RunFrames();
+				Assert.True(view.replyField.activeSelf);
+				Assert.False(view.replyButton.interactable);
+				Game.Run("ViewThreadPage.replyInput = Count me in.");
+				Assert.True(view.replyButton.interactable);
+				Game.Run("ViewThreadPage.SendReply");
+				var sent = Game.Sent("sendReply", since).Single().Fields;
+				Assert.Equal(("Count me in.", "user", "1"), (sent["message"], sent["replyAs"], sent["threadID"]));
+				Assert.Contains("threadPost(Clone)/message: Count me in.", Game.Screen());
+				Assert.Equal("", view.replyInput.text);
+			} finally {
+				Close();
+			}
+		}
+
+		[Fact]
+		public void AMessageGoesToTheChosenRecipientsAndShowsTheUsersThreads() {
+			Game.Start();
+			var since = Game.Count;
+			Game.Run("Window.Show messages.compose");
+			var page = One<ComposeMessagePage>();
+			try {
+				Game.Run("ComposeMessagePage.searchInput = bo");
+				Game.Run("ComposeMessagePage.StartGetSuggestions");
+				Assert.Equal("bo", Field("getSuggestions", since, "name"));
+				Assert.Equal("{\"user\":[],\"group\":[]}", Field("getSuggestions", since, "excluded"));
+				Game.Run("RecipientItem.Select");
+				var bob = page.recipientsList.GetComponentInChildren<RecipientItem>();
+				Assert.Equal("Bob", bob.recipientName.text);
+				Assert.False(page.choiceContainer.activeSelf);
+				Game.Run("ComposeMessagePage.StartGetSuggestions");
+				Assert.Equal("{\"user\":[2],\"group\":[]}", Field("getSuggestions", since, "excluded"));
+				var bobby = page.choiceContainer.GetComponentInChildren<RecipientItem>();
+				bobby.Select();
+				Assert.Equal(2, page.recipientsList.GetComponentsInChildren<RecipientItem>().Length);
+				bobby.Delete();
+				Game.Run("ComposeMessagePage.message = Hello there");
+				Assert.True(page.submitButton.interactable);
+				Game.Run("ComposeMessagePage.Send");
+				Assert.Equal("[{\"id\":2,\"type\":\"user\"}]", Field("sendMessage", since, "recipients"));
+				Assert.Equal("Hello there", Field("sendMessage", since, "message"));
+				Assert.Contains("Window/title/txtTitle: Messages", Game.Screen());
+				Assert.Contains("threadItem(Clone)/messageStub: Hello there", Game.Screen());
+			} finally {
+				foreach (var item in page.recipientsList.GetComponentsInChildren<RecipientItem>()) item.Delete();
+				page.searchInput.text = page.message.text = "";
+				Close();
+			}
+		}
+
+		[Fact]
+		public void FriendsShowTheirOwnRankIconAndTheInvitationsGoOut() {
+			Game.Start();
+			var token = AccessToken.CurrentAccessToken;
+			try {
+				Game.Run("Window.Show friends");
+				Assert.NotEmpty(Models.user.friendList);
+				foreach (var friend in Models.user.friendList) {
+					var item = All<FriendlistItem>().Single(i => i._textName.text == friend.name);
+					Assert.Same(Models.con.GetRankSprite(friend.rank), item._imgRank.sprite);
+					Assert.Equal(friend.status != "active", item._pendingLayer.activeSelf);
+				}
+				One<FriendlistPage>().contentContainer.GetComponentsInChildren<Button>().Last().onClick.Invoke();
+				var popup = One<InvitationPopup>();
+				Commands.RunFrames();
+				Assert.Contains("OpenURL mailto:?subject=Join me&body=" + Models.user.name + " invites you", Log(() => popup._btnMail.onClick.Invoke()));
+				Assert.False(popup._btnWhatsApp.gameObject.activeSelf);
+				if (!FB.IsLoggedIn) {
+					popup._btnFacebook.onClick.Invoke();
+					Assert.Equal(Models.i18n.Get("friends.errFbNotLoggedIn"), Scenes.overlay.dialog.txtText.text);
+				}
+				FacebookHelper.GetAccessToken(t => { });
+				Assert.Contains("FB.AppRequest Join me: " + Models.user.name + " invites you", Log(() => popup._btnFacebook.onClick.Invoke()));
+			} finally {
+				typeof(AccessToken).GetProperty("CurrentAccessToken").SetValue(null, token);
+				One<InvitationPopup>()?.gameObject.SetActive(false);
+				Close();
+			}
+		}
+
+		[Fact]
+		public void AnotherUsersProfileAddsAndRemovesTheFriendSendsMailAndShowsMedals() {
+			Game.Start();
+			var since = Game.Count;
+			try {
+				Game.Run("UserHelpers.DisplayProfile 4");
+				Assert.Equal("4", Field("getUser", since, "userID"));
+				var page = One<ProfilePage>();
+				Assert.Contains("profile.view/usernameBox/caption: Bobby", Game.Screen());
+				Assert.Contains("profile.view/addFriend/caption: Add friend", Game.Screen());
+				Game.Run("ProfilePage.AddFriend");
+				Assert.Equal("4", Field("addFriend", since, "userID"));
+				Assert.Contains("profile.view/removeFriend/caption: Cancel request", Game.Screen());
+				Game.Run("ProfilePage.RemoveFriend");
+				Assert.Equal("4", Field("removeFriend", since, "userID"));
+				Assert.Contains("profile.view/addFriend/caption: Add friend", Game.Screen());
+
+				Game.Run("ProfilePage.ShowSendMailBox");
+				page.sendMailBox.transform.Find("message").GetComponent<InputField>().text = "Welcome aboard";
+				Game.Run("ProfilePage.SendMail");
+				Assert.Equal("[{\"id\":4,\"type\":\"user\"}]", Field("sendMessage", since, "recipients"));
+				Assert.False(page.sendMailBox.activeSelf);
+
+				Game.Run("ProfileAchievement.OnClick");
+				Assert.Equal(Models.con.achievements[1].GetTitle(), Scenes.overlay.dialog.txtTitle.text);
+				Game.Run("Window.Show profile.medals");
+				var medals = All<Medal>();
+				Assert.Equal(MedalsPage.NUM_MEDALS, medals.Length);
+				Assert.Equal(new[] { 1f, 1, 0.2f }, medals.Take(3).Select(m => m._icon.GetComponent<CanvasGroup>().alpha));
+				Game.Run("UserHelpers.DisplayProfile 4");
+				Game.Run("ProfilePage.SwitchToGroup");
+				Assert.Equal("7", Field("getGroup", since, "groupID"));
+			} finally {
+				Close();
+			}
+		}
+
+		[Fact]
+		public void TheOwnProfileShowsWithoutARequestAndEditsNameLogoAndText() {
+			Game.Start();
+			var since = Game.Count;
+			var user = Models.user;
+			string name = user.name, image = user.image;
+			try {
+				Game.Run("UserHelpers.DisplayProfile " + user.userID);
+				Assert.Empty(Game.Sent("getUser", since));
+				var page = One<ProfilePage>();
+				Game.Run("ProfilePage.ShowNameEditor");
+				page.editUsernameBox.transform.Find("newName").GetComponent<InputField>().text = " Major Tom ";
+				Game.Run("ProfilePage.SaveUsername");
+				Assert.Equal(("name", "Major Tom"), (Field("modifyUser", since, "field"), Field("modifyUser", since, "value")));
+				Assert.Contains("profile.view/usernameBox/caption: Major Tom", Game.Screen());
+
+				Game.Run("ProfilePage.ShowLogoEditor");
+				Game.Run("LogoLayerSelector.ShowPrev");
+				Game.Run("ProfilePage.SaveImage");
+				var layers = image.Split('.');
+				var prev = int.Parse(layers[0]) > 1 ? int.Parse(layers[0]) - 1 : Logo.limits["user"]["background"];
+				Assert.Equal(prev + "." + layers[1] + "." + layers[2], Field("modifyUser", since, "value"));
+				Game.Run("ProfilePage.ShowLogoEditor");
+				Game.Run("LogoLayerSelector.ShowNext");
+				Game.Run("ProfilePage.SaveImage");
+				Assert.Equal(image, Field("modifyUser", since, "value"));
+
+				Game.Run("ProfilePage.ShowProfileTextEditor");
+				Game.Run("ProfilePage.editProfileText = Veteran of the north.");
+				Game.Run("ProfilePage.SaveProfileText");
+				Assert.Equal(("profileText", "Veteran of the north."), (Field("modifyUser", since, "field"), Field("modifyUser", since, "value")));
+				Assert.Contains("profile.view/profileText: Veteran of the north.", Game.Screen());
+			} finally {
+				Game.Answer(new ModifyUser("name", name));
+				Game.Answer(new ModifyUser("profileText", user.profileText));
+				Close();
+			}
+		}
+
+		[Fact]
+		public void SearchCancelAndRejectRunAsCalls() {
+			Game.Start();
+			var since = Game.Count;
+			var found = Game.Answer(new SearchUser("bob"));
+			Assert.Equal("bob", Field("searchUsers", since, "name"));
+			Assert.Equal(new[] { "Bob", "Bobby" }, found.users.Select(u => u.name));
+			var carla = Game.server.State["user"]["friendList"].First(f => (int)f["userID"] == 3).DeepClone();
+			try {
+				Game.Answer(new RejectFriend(3));
+				Assert.Equal("3", Field("rejectFriend", since, "userID"));
+				Assert.DoesNotContain(Models.user.friendList, f => f.userID == 3);
+				Game.Answer(new CancelFriend(9));
+				Assert.Equal("9", Field("cancelFriend", since, "userID"));
+			} finally {
+				lock (Game.server.State) ((Newtonsoft.Json.Linq.JArray)Game.server.Change("user")["friendList"]).Add(carla);
+				Game.Answer(new Refresh());
+			}
+		}
+
+		[Fact]
+		public void BlankNamesTextsAndRecipientsAreRefusedWithADialog() {
+			Game.Start();
+			var since = Game.Count;
+			try {
+				Game.Run("Window.Show messages.compose");
+				Game.Run("ComposeMessagePage.Send");
+				Assert.Equal(Models.i18n.Get("message.compose.noMessage"), Scenes.overlay.dialog.txtText.text);
+				Game.Run("UserHelpers.DisplayProfile " + Models.user.userID);
+				var page = One<ProfilePage>();
+				Game.Run("ProfilePage.ShowNameEditor");
+				foreach (var name in new[] { " ab ", new string('x', 33) }) {
+					Scenes.overlay.dialog.SlideOut();
+					page.editUsernameBox.transform.Find("newName").GetComponent<InputField>().text = name;
+					Game.Run("ProfilePage.SaveUsername");
+					Assert.Equal(Models.i18n.Get("username.minLengthError"), Scenes.overlay.dialog.txtText.text);
+				}
+				Game.Run("UserHelpers.DisplayProfile 2");
+				Game.Run("ProfilePage.ShowSendMailBox");
+				page.sendMailBox.transform.Find("message").GetComponent<InputField>().text = "   ";
+				Scenes.overlay.dialog.SlideOut();
+				Game.Run("ProfilePage.SendMail");
+				Assert.True(Scenes.overlay.dialog.gameObject.activeSelf);
+				Assert.Empty(Game.Sent("sendMessage", since));
+				Assert.Empty(Game.Sent("modifyUser", since));
+			} finally {
+				Close();
+			}
+		}
+	}
+}
