@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer {
 	public partial class Server {
-		JArray _threads;   // every thread (from results/getThreads.json), each with the "readAs" it is listed for
+		JArray _threads;   // every thread (from results/getThreads.json), each with the "readAs" it is listed for (and "userWriter" for a clan's)
 		readonly Dictionary<int, JArray> _posts = new Dictionary<int, JArray>();
 
 		partial void MessageHandlers() {
@@ -92,7 +92,7 @@ namespace GameServer {
 		JArray Posts(JObject t) {
 			int id = (int)t["threadID"];
 			if (!_posts.TryGetValue(id, out var posts))
-				_posts[id] = posts = new JArray(new JObject { ["messageID"] = id * 100, ["dt"] = t["dt"], ["message"] = t["message"], ["writer"] = t["writer"], ["userWriter"] = t["writer"] });
+				_posts[id] = posts = new JArray(new JObject { ["messageID"] = id * 100, ["dt"] = t["dt"], ["message"] = t["message"], ["writer"] = t["writer"], ["userWriter"] = t["userWriter"] ?? t["writer"] });
 			return posts;
 		}
 

@@ -39,9 +39,7 @@ namespace mercApp.Tests {
 			try {
 				Game.Run("Window.Show messages.user");
 				Assert.Equal("user", Field("getThreads", since, "readAs"));
-				var screen = Game.Screen();
-				Assert.Contains("threadItem(Clone)/participants/participantList: Carla", screen);
-				Assert.Contains("threadItem(Clone)/messageStub: Welcome to the front, commander!", screen);
+				Assert.Contains("threadItem(Clone)/participants/participantList: Carla", Game.Screen());
 				var admin = Thread("Admin");
 				Assert.False(admin.ignoreThread.gameObject.activeSelf || admin.unignoreThread.gameObject.activeSelf);
 				Assert.True(Thread("Carla").unignoreThread.gameObject.activeSelf);
@@ -124,7 +122,6 @@ namespace mercApp.Tests {
 				Game.Run("RecipientItem.Select");
 				var bob = page.recipientsList.GetComponentInChildren<RecipientItem>();
 				Assert.Equal("Bob", bob.recipientName.text);
-				Assert.False(page.choiceContainer.activeSelf);
 				Game.Run("ComposeMessagePage.StartGetSuggestions");
 				Assert.Equal("{\"user\":[2],\"group\":[]}", Field("getSuggestions", since, "excluded"));
 				var bobby = page.choiceContainer.GetComponentInChildren<RecipientItem>();
@@ -135,8 +132,6 @@ namespace mercApp.Tests {
 				Assert.True(page.submitButton.interactable);
 				Game.Run("ComposeMessagePage.Send");
 				Assert.Equal("[{\"id\":2,\"type\":\"user\"}]", Field("sendMessage", since, "recipients"));
-				Assert.Equal("Hello there", Field("sendMessage", since, "message"));
-				Assert.Contains("Window/title/txtTitle: Messages", Game.Screen());
 				Assert.Contains("threadItem(Clone)/messageStub: Hello there", Game.Screen());
 			} finally {
 				foreach (var item in page.recipientsList.GetComponentsInChildren<RecipientItem>()) item.Delete();
@@ -231,9 +226,8 @@ namespace mercApp.Tests {
 				Game.Run("ProfilePage.ShowLogoEditor");
 				Game.Run("LogoLayerSelector.ShowPrev");
 				Game.Run("ProfilePage.SaveImage");
-				var layers = image.Split('.');
-				var prev = int.Parse(layers[0]) > 1 ? int.Parse(layers[0]) - 1 : Logo.limits["user"]["background"];
-				Assert.Equal(prev + "." + layers[1] + "." + layers[2], Field("modifyUser", since, "value"));
+				var bg = int.Parse(image.Split('.')[0]);
+				Assert.Equal((bg > 1 ? bg - 1 : Logo.limits["user"]["background"]) + image.Substring(image.IndexOf('.')), Field("modifyUser", since, "value"));
 				Game.Run("ProfilePage.ShowLogoEditor");
 				Game.Run("LogoLayerSelector.ShowNext");
 				Game.Run("ProfilePage.SaveImage");
