@@ -58,7 +58,7 @@ namespace Host
             var reports = Page<BattleReportsPage>("battleReports");
             reports.layoutContainer = Go(reports.gameObject, "layoutContainer");
             var entry = Prefab<BattleEntry>("battleEntry");
-            entry.opponentLogo = BattleLogo(entry.gameObject, "opponentLogo");
+            entry.opponentLogo = LayeredLogo(entry.gameObject, "opponentLogo");
             reports.battleEntryPrefab = entry.gameObject;
 
             var unitPage = Page<BattleDefenseUnitPage>("battleDefenseUnit");
@@ -89,18 +89,10 @@ namespace Host
         {
             var plate = Add<BattlePartyOverlayController>(parent, name);
             plate.userContainer = Go(plate.gameObject, "userContainer");
-            plate.logo = BattleLogo(plate.userContainer, "logo");
+            plate.logo = LayeredLogo(plate.userContainer, "logo");
             plate.username = Add<Text>(plate.userContainer, "username");
             plate.rankName = Add<Text>(plate.userContainer, "rankName");
             return plate;
-        }
-
-        // A logo's three layers: background, middle, foreground.
-        static Logo BattleLogo(GameObject parent, string name)
-        {
-            var logo = Add<Logo>(parent, name);
-            logo._layer = new[] { "background", "middle", "foreground" }.Select(l => Add<Image>(logo.gameObject, l)).ToArray();
-            return logo;
         }
     }
 }

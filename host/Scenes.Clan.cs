@@ -27,24 +27,24 @@ namespace Host
             groupPages.tabContainerPrefab = Prefab("groupTabs");
             var tab = Prefab<TabButton>("groupTab").gameObject;
             var member = Prefab<GroupMember>("groupMember");
-            member.userIcon = ClanLogo(member.gameObject, "userIcon");
+            member.userIcon = LayeredLogo(member.gameObject, "userIcon");
             var acv = Prefab<GroupAchievement>("groupAchievement").gameObject;
             acv.AddComponent<Image>();
 
-            var create = ClanTab<GroupCreatePage>("group.create", tab);
+            var create = Tab<GroupCreatePage>(groupPages.gameObject, "group.create", tab);
             var fields = create.gameObject.AddComponent<ClanCommands>();
             fields.nameInput = ClanInput(create.gameObject, "name", create.nameInput = Add<Text>(create.gameObject, "nameText"));
             fields.tagInput = ClanInput(create.gameObject, "tag", create.tagInput = Add<Text>(create.gameObject, "tagText"));
             fields.profileTextInput = ClanInput(create.gameObject, "profileText", create.profileTextInput = Add<Text>(create.gameObject, "profileText"));
 
-            var list = ClanTab<GroupListPage>("group.list", tab);
+            var list = Tab<GroupListPage>(groupPages.gameObject, "group.list", tab);
             var entry = Prefab<GroupListEntry>("groupListEntry");
-            entry.logo = ClanLogo(entry.gameObject, "logo");
+            entry.logo = LayeredLogo(entry.gameObject, "logo");
             list.groupPrefab = entry.gameObject;
             var scroll = Add<ScrollRect>(list.gameObject, "scroll").gameObject;
             list.contentContainer = Add<GridLayoutGroup>(scroll, "content").gameObject;
             var view = list.viewArea = Add<GroupView>(list.gameObject, "viewArea", null, false);
-            view.groupIcon = ClanLogo(view.gameObject, "groupIcon");
+            view.groupIcon = LayeredLogo(view.gameObject, "groupIcon");
             view.memberPrefab = member.gameObject;
             view.acvPrefab = acv;
             view.applicationStart = ClanButton(view.gameObject, "applicationStart");
@@ -54,8 +54,8 @@ namespace Host
             view.noApplication = Add<Text>(view.gameObject, "noApplication");
             view.noApplication.text = "not recruiting";
 
-            var page = ClanTab<GroupViewPage>("group.view", tab);
-            page.groupIcon = ClanLogo(page.gameObject, "groupIcon");
+            var page = Tab<GroupViewPage>(groupPages.gameObject, "group.view", tab);
+            page.groupIcon = LayeredLogo(page.gameObject, "groupIcon");
             page.memberPrefab = member.gameObject;
             page.acvPrefab = acv;
             page.editLogo = ClanButton(page.gameObject, "editLogo");
@@ -67,7 +67,7 @@ namespace Host
             var logo = Add<LogoBuilderPage>(page.gameObject, "logoEditor", null, false);
             page.logoEditor = logo.gameObject;
             logo._type = "group";
-            logo._preview = ClanLogo(logo.gameObject, "preview");
+            logo._preview = LayeredLogo(logo.gameObject, "preview");
             logo._layerSelectors = new[] { "background", "middle", "foreground" }.Select(n =>
             {
                 var s = Add<LogoLayerSelector>(logo.gameObject, n + "Selector");
@@ -75,30 +75,13 @@ namespace Host
                 return s;
             }).ToArray();
 
-            var mission = ClanTab<GroupMissionPage>("group.mission", tab);
+            var mission = Tab<GroupMissionPage>(groupPages.gameObject, "group.mission", tab);
             var stats = Prefab<MemberStatsItem>("memberStats");
-            stats.userIcon = ClanLogo(stats.gameObject, "userIcon");
+            stats.userIcon = LayeredLogo(stats.gameObject, "userIcon");
             mission.memberStatsPrefab = stats.gameObject;
             mission.memberStatsScroller = Add<Scrollbar>(mission.gameObject, "scroller").gameObject;
             mission.totalProgressBar = Add<Slider>(mission.gameObject, "totalProgressBar");
             mission.totalProgressBar.maxValue = 100;
-        }
-
-        // A tab page of the clan window: an inactive tagged child of the "group" page.
-        static T ClanTab<T>(string tag, GameObject tabPrefab) where T : TabPage
-        {
-            var page = Add<T>(groupPages.gameObject, tag, tag, false);
-            page.tabPrefab = tabPrefab;
-            Size(page.gameObject, 800, 600);
-            return page;
-        }
-
-        // A logo of three layers, named as GroupMember looks them up.
-        static Logo ClanLogo(GameObject parent, string name)
-        {
-            var logo = Add<Logo>(parent, name);
-            logo._layer = new[] { "background", "middle", "foreground" }.Select(n => Add<Image>(logo.gameObject, n)).ToArray();
-            return logo;
         }
 
         // A button with its label, so that `screen` shows whether it is there.

@@ -20,10 +20,8 @@ namespace Host
             var entry = RankingRow(prefabRoot, "rankingEntry");
             foreach (var type in rankingTypes)
             {
-                var page = Add<RankingsPage>(rankings.gameObject, "rankings." + type, "rankings." + type, false);
-                Size(page.gameObject, 800, 600);
+                var page = Tab<RankingsPage>(rankings.gameObject, "rankings." + type, tab);
                 page.rankingType = type;
-                page.tabPrefab = tab;
                 page._rankingPrefab = entry;
                 page._scrollArea = Go(page.gameObject, "scrollArea");
                 page._contentContainer = Go(page._scrollArea, "content");

@@ -18,27 +18,27 @@ namespace Host
             messages.tabContainerPrefab = tabContainer;
             var threadItem = Prefab<ThreadItem>("threadItem");
             threadItem.gameObject.AddComponent<CanvasGroup>();
-            threadItem.writerIcon = SocialLogo(threadItem.gameObject, "writerIcon");
+            threadItem.writerIcon = LayeredLogo(threadItem.gameObject, "writerIcon");
             var participants = Go(threadItem.gameObject, "participants");
             threadItem.participantCount = Add<Text>(participants, "participantCount");
             threadItem.participantList = Add<Text>(participants, "participantList");
             var post = Prefab<ThreadPost>("threadPost");
-            post.writerIcon = SocialLogo(post.gameObject, "writerIcon");
+            post.writerIcon = LayeredLogo(post.gameObject, "writerIcon");
             foreach (var type in new[] { "user", "group" })
             {
-                var threads = SocialTab<ViewThreadsPage>(messages, "messages." + type, tabButton);
+                var threads = Tab<ViewThreadsPage>(messages.gameObject, "messages." + type, tabButton);
                 threads.type = type;
                 threads.threadList = Go(threads.gameObject, "threadList");
                 threads.threadsContainer = Go(threads.threadList, "threads");
                 threads.threadItemPrefab = threadItem.gameObject;
                 var view = threads.threadDisplay = Add<ViewThreadPage>(threads.gameObject, "threadDisplay", null, false);
-                view.userIcon = SocialLogo(view.gameObject, "userIcon");
+                view.userIcon = LayeredLogo(view.gameObject, "userIcon");
                 view.ownPostPrefab = view.otherPostPrefab = post.gameObject;
                 view.replyField = Go(view.gameObject, "replyField");
                 view.replyInput = Add<InputField>(view.replyField, "replyInput");
                 view.replyInput.onValueChanged.AddListener(s => view.OnReplyValueChanged());
             }
-            var compose = SocialTab<ComposeMessagePage>(messages, "messages.compose", tabButton);
+            var compose = Tab<ComposeMessagePage>(messages.gameObject, "messages.compose", tabButton);
             compose.message = Add<InputField>(compose.gameObject, "messageInput");
             compose.message.onValueChanged.AddListener(s => compose.OnMessageValueChanged());
             compose.submitButton = Add<Button>(compose.gameObject, "send");
@@ -51,23 +51,23 @@ namespace Host
             var friends = Page<FriendlistPage>("friends");
             var friend = Prefab<FriendlistItem>("friendlistItem");
             friend.gameObject.AddComponent<Button>();
-            friend._logo = SocialLogo(friend.gameObject, "logo");
+            friend._logo = LayeredLogo(friend.gameObject, "logo");
             friends.friendlistItemPrefab = friend.gameObject;
             friends.addFriendButtonPrefab = Prefab<Button>("addFriendButton").gameObject;
             friends.invitationPopup = Add<InvitationPopup>(friends.gameObject, "invitationPopup", null, false);
 
             var profiles = Page<ProfilePages>("profile");
             profiles.tabContainerPrefab = tabContainer;
-            var profile = profiles._profile = SocialTab<ProfilePage>(profiles, "profile.view", tabButton);
+            var profile = profiles._profile = Tab<ProfilePage>(profiles.gameObject, "profile.view", tabButton);
             profile._parent = profiles;
-            profile.userIcon = SocialLogo(profile.gameObject, "userIcon");
+            profile.userIcon = LayeredLogo(profile.gameObject, "userIcon");
             profile.usernameBox = Go(profile.gameObject, "usernameBox");
             Add<Text>(profile.usernameBox, "caption");
             Go(profile.usernameBox, "edit");
             profile.editUsernameBox = Go(profile.gameObject, "editUsernameBox", null, false);
             Add<InputField>(profile.editUsernameBox, "newName");
             profile.groupBox = Go(profile.gameObject, "groupBox");
-            profile.groupIcon = SocialLogo(profile.groupBox, "groupIcon");
+            profile.groupIcon = LayeredLogo(profile.groupBox, "groupIcon");
             profile.groupName = Add<Text>(profile.groupBox, "groupName");
             profile.groupStatus = Add<Text>(profile.groupBox, "groupStatus");
             profile.addFriend = Go(profile.gameObject, "addFriend");
@@ -81,37 +81,20 @@ namespace Host
             var logoBuilder = Add<LogoBuilderPage>(profile.gameObject, "logoEditor", null, false);
             profile.logoEditor = logoBuilder.gameObject;
             logoBuilder._type = "user";
-            logoBuilder._preview = SocialLogo(logoBuilder.gameObject, "preview");
+            logoBuilder._preview = LayeredLogo(logoBuilder.gameObject, "preview");
             logoBuilder._layerSelectors = new[] { "background", "middle", "foreground" }.Select(layer =>
             {
                 var selector = Add<LogoLayerSelector>(logoBuilder.gameObject, layer);
                 selector._layerName = layer;
                 return selector;
             }).ToArray();
-            var medals = profiles._medals = SocialTab<MedalsPage>(profiles, "profile.medals", tabButton);
+            var medals = profiles._medals = Tab<MedalsPage>(profiles.gameObject, "profile.medals", tabButton);
             medals._parent = profiles;
             Go(medals.gameObject, "content");
             var medal = Prefab<Medal>("medal");
             medal._icon = Add<Image>(medal.gameObject, "icon");
             medal._icon.gameObject.AddComponent<CanvasGroup>();
             medals._medalPrefab = medal.gameObject;
-        }
-
-        // A tab of a page collection: an inactive child keyed by its tag.
-        static T SocialTab<T>(PageCollection collection, string tag, GameObject tabButton) where T : TabPage
-        {
-            var page = Add<T>(collection.gameObject, tag, tag, false);
-            page.tabPrefab = tabButton;
-            Size(page.gameObject, 800, 600);
-            return page;
-        }
-
-        // A logo with its three layers.
-        static Logo SocialLogo(GameObject parent, string name)
-        {
-            var logo = Add<Logo>(parent, name);
-            logo._layer = new[] { "background", "middle", "foreground" }.Select(layer => Add<Image>(logo.gameObject, layer)).ToArray();
-            return logo;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using mercApp;
 using prefabs;
 using scene;
@@ -84,6 +85,23 @@ namespace Host
             var rt = (RectTransform)go.transform;
             rt.sizeDelta = new Vector2(width, height);
             return rt;
+        }
+
+        // A tab page of a page collection: an inactive child keyed by its tag.
+        public static T Tab<T>(GameObject collection, string tag, GameObject tabPrefab) where T : TabPage
+        {
+            var page = Add<T>(collection, tag, tag, false);
+            page.tabPrefab = tabPrefab;
+            Size(page.gameObject, 800, 600);
+            return page;
+        }
+
+        // A logo of three layers, named as GroupMember looks them up.
+        public static Logo LayeredLogo(GameObject parent, string name)
+        {
+            var logo = Add<Logo>(parent, name);
+            logo._layer = new[] { "background", "middle", "foreground" }.Select(n => Add<Image>(logo.gameObject, n)).ToArray();
+            return logo;
         }
     }
 }
