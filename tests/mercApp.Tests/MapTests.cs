@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Host;
@@ -29,24 +30,22 @@ namespace mercApp.Tests {
 			Host.Commands.RunFrames();
 		}
 
-		static bool Active(GameObject go) { return go.activeSelf; }
-
 		[Fact]
 		public void ToggleMapSwitchesBetweenTownAndMapAndQueuesTheMapHint() {
 			Game.Start();
 			PlayerPrefs.DeleteKey("mapView");
 			Game.Run("GameController.ToggleMap");
 			try {
-				Assert.True(Active(Scenes.map.gameObject));
-				Assert.False(Active(Scenes.town.gameObject) || Active(Scenes.battleController.gameObject));
+				Assert.True(Scenes.map.gameObject.activeSelf);
+				Assert.False(Scenes.town.gameObject.activeSelf || Scenes.battleController.gameObject.activeSelf);
 				Assert.Contains("HUD/map/regionDetails/_txtInfo: Target: Region 1", Game.Screen());
 				Assert.Equal(1, PlayerPrefs.GetInt("mapView"));
 				Assert.Contains(Scenes.feedback.GetComponentsInChildren<TutorialFeedback>(true), f => f.GetComponentInChildren<UnityEngine.UI.Text>(true).text == "Commander, pick a sector to liberate.");
 			} finally {
 				Game.Run("GameController.ToggleMap");
 			}
-			Assert.True(Active(Scenes.town.gameObject));
-			Assert.False(Active(Scenes.map.gameObject) || Active(Scenes.battleController.gameObject));
+			Assert.True(Scenes.town.gameObject.activeSelf);
+			Assert.False(Scenes.map.gameObject.activeSelf || Scenes.battleController.gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -76,6 +75,7 @@ namespace mercApp.Tests {
 				restoreUser();
 				restoreMap();
 				regions[1].SetDisplayMode();
+				regions[1].HideSectors();
 				Scenes.map.sectorDetails.gameObject.SetActive(false);
 				Scenes.gameController.ShowTown();
 				Host.Commands.RunFrames();
@@ -107,28 +107,29 @@ namespace mercApp.Tests {
 			Game.Start();
 			var since = Game.Count;
 			var coins = Models.user.coin;
-			var map = Game.server.State["map"].DeepClone();
+			var restore = new[] { Swap("map", m => { }), Swap("user", u => { }) };
 			ShowSector(3);
+			var icons = Scenes.window.content.GetComponentInChildren<SectorDetailsPage>()._unitContainer;
+			string Defenders() => string.Concat(icons.GetComponentsInChildren<UnityEngine.UI.Image>().Select(i => i.color.a == 1 ? 1 : 0));
 			try {
 				Assert.Contains("sectorDetails/_txtUnitNum: 17", Game.Screen());
 				Assert.Contains("sectorDetails/_food/value: 170", Game.Screen());
+				Assert.Equal("110000", Defenders());
 				Game.Run("SectorDetailsPage.OnChangeOpponent");
 				Assert.Contains("dialog/txtText: Change the opponent for 5 coins?", Game.Screen());
 				Game.Run("Dialog.OnButton1Clicked");
 				Assert.Equal("3", Game.Sent("changeOpponent", since).Single().Fields["sectorID"]);
 				Assert.Equal(coins - 5, Models.user.coin);
 				Assert.Contains("sectorDetails/_txtUnitNum: 21", Game.Screen());
+				Assert.Equal("000110", Defenders());
 			} finally {
 				Window.Hide();
-				map["version"] = (int)Game.server.State["map"]["version"] + 1;
-				Game.server.State["map"] = (JObject)map;
-				Game.server.Change("user")["coin"] = coins;
-				Game.Answer(new Refresh());
+				foreach (var r in restore) r();
 			}
 		}
 
 		[Fact]
-		public void ShortCoinsARunningBattleAndTheClanSectorTakeTheirOwnWays() {
+		public void ShortCoinsAndARunningBattleLeaveTheSectorAsItIs() {
 			Game.Start();
 			var since = Game.Count;
 			var restore = Swap("map", m => m["sectors"][5]["dtBattleEnd"] = "now+600");
@@ -156,6 +157,160 @@ namespace mercApp.Tests {
 				Scenes.overlay.shop.Hide();
 				Window.Hide();
 				restore();
+			}
+		}
+
+		[Fact]
+		public void AttackingASectorPlacesUnitsAndSendsStartBattleWhoseAnswerPlays() {
+			Game.Start();
+			var since = Game.Count;
+			var restore = Swap("user", u => { });
+			ShowSector(3);
+			try {
+				Game.Run("SectorDetailsPage.OnStartBattle");
+				Assert.True(Scenes.battleController.battleStart.gameObject.activeSelf);
+				Assert.False(Scenes.map.gameObject.activeSelf || Scenes.town.gameObject.activeSelf);
+				Assert.Contains("opponentNamePlate/start: 17", Game.Screen());
+				Game.Run("StartPositionController.OnClick");
+				Assert.Contains("Window/title/txtTitle: Position: 1", Game.Screen());
+				Game.Run("BattleStartUnitPage.input = 5");
+				Game.Run("BattleStartUnitPage.OnSubmit");
+				Game.Run("BoosterController.OnBoosterButton medEvac");
+				Assert.Contains("ownNamePlate/losses: 5", Game.Screen());
+				Game.Run("BattleStartController.OnStartButtonClicked");
+				Assert.Equal("{\"sectorID\":3,\"units\":{\"trooper\":5},\"positions\":{\"trooper\":0},\"boosters\":[\"medEvac\"]}",
+					Game.Sent("startBattle", since).Single().Fields["params"]);
+				Assert.True(Scenes.battleController.battlePlay.gameObject.activeSelf);
+				Assert.False(Scenes.battleController.battleStart.gameObject.activeSelf);
+			} finally {
+				Window.Hide();
+				Scenes.gameController.ShowTown();
+				restore();
+			}
+		}
+
+		[Fact]
+		public void TheUnitPageClampsToTheFreeUnitsAndZeroClearsThePosition() {
+			Game.Start();
+			Scenes.battleController.ShowBattleStart(new battle.BattleTargetModel(2, new mercApp.models.profiles.NpcProfile(), Models.map.sectors[2].units, "LPH"));
+			Host.Commands.RunFrames();
+			try {
+				var free = UnitClass.BATTLE.GetUnitCount();
+				Game.Run("StartPositionController.OnClick");
+				Game.Run("BattleStartUnitPage.input = 9999");
+				Assert.Contains("battleStartUnit/input: " + free, Game.Screen());
+				Game.Run("BattleStartUnitPage.OnSubmit");
+				Assert.True(Scenes.battleController.battleStart.startButton.gameObject.activeSelf);
+				Assert.True(Scenes.battleController.battleStart.isTypeAssigned("trooper"));
+				Game.Run("StartPositionController.OnClick");
+				Game.Run("BattleStartUnitPage.input = 0");
+				Game.Run("BattleStartUnitPage.OnSubmit");
+				Assert.False(Scenes.battleController.battleStart.startButton.gameObject.activeSelf);
+				Assert.Contains("ownNamePlate/current: " + free, Game.Screen());
+			} finally {
+				Window.Hide();
+				Scenes.gameController.ShowTown();
+			}
+		}
+
+		[Fact]
+		public void TheDuelShowsTheOpponentAndAChangeCostsFuelAfterAConfirm() {
+			Game.Start();
+			var since = Game.Count;
+			var duel = Game.server.State.GetValueOrDefault("duel");
+			var town = Swap("town", t => { });
+			try {
+				Game.Run("GameController.ShowPvPDetails");
+				Assert.Single(Game.Sent("getDuelOpponent", since));
+				Assert.Contains("pvpDetails/_txtOpponentName: Vasquez", Game.Screen());
+				Assert.Contains("pvpDetails/_txtUnitNum: 20", Game.Screen());
+				Game.Run("PvPDetailsPage.OnChangeOpponent");
+				Assert.Contains("dialog/txtText: Change the opponent for " + Models.town.production.fuel + " fuel?", Game.Screen());
+				var fuel = Models.town.wares.fuel;
+				Game.Run("Dialog.OnButton1Clicked");
+				Assert.Single(Game.Sent("changeDuelOpponent", since));
+				Assert.Contains("pvpDetails/_txtOpponentName: Okafor", Game.Screen());
+				Assert.Equal(fuel - Models.town.production.fuel, Models.town.wares.fuel);
+				Game.Run("PvPDetailsPage.OnStartBattle");
+				Assert.Contains("opponentNamePlate/username: Okafor", Game.Screen());
+			} finally {
+				Window.Hide();
+				Scenes.gameController.ShowTown();
+				if (duel == null) Game.server.State.Remove("duel"); else Game.server.State["duel"] = duel;
+				town();
+			}
+		}
+
+		[Fact]
+		public void ARunningDuelShortFuelAndZeroRankPointsKeepTheDuelClosed() {
+			Game.Start();
+			var since = Game.Count;
+			var handler = Game.server.Handlers["getDuelOpponent"];
+			Game.server.Handlers["getDuelOpponent"] = (q, r) => r["duel"]["dtBattleEnd"] = "now+600";
+			try {
+				Game.Run("GameController.ShowPvPDetails");
+				Assert.Contains("dialog/txtText: A battle is in progress.", Game.Screen());
+				Assert.False(Window.IsVisible());
+			} finally {
+				Game.server.Handlers["getDuelOpponent"] = handler;
+				Scenes.overlay.dialog.SlideOut();
+			}
+			var town = Swap("town", t => t["wares"]["fuel"] = 10);
+			try {
+				Game.Run("GameController.ShowPvPDetails");
+				Game.Run("PvPDetailsPage.OnChangeOpponent");
+				Assert.Contains("dialog/txtText: You need " + Models.town.production.fuel + " fuel.", Game.Screen());
+				Assert.Empty(Game.Sent("changeDuelOpponent", since));
+			} finally {
+				Scenes.overlay.dialog.SlideOut();
+				Window.Hide();
+				town();
+			}
+			Assert.True(Scenes.pvpButton.activeSelf);
+			var user = Swap("user", u => u["rankPoints"] = 0);
+			try {
+				Assert.False(Scenes.pvpButton.activeSelf);
+			} finally {
+				user();
+			}
+			Assert.True(Scenes.pvpButton.activeSelf);
+		}
+
+		[Fact]
+		public void TheClanMissionShowsTheClanMapsStatsAndTheClanSectorChangesItsOpponent() {
+			Game.Start();
+			var since = Game.Count;
+			var group = Game.server.State["group"];
+			Game.server.State["group"] = JObject.Parse(@"{'version':" + (((int?)group?["version"] ?? 0) + 1) + @",'groupID':5,'name':'Wolves','tag':'WLF','image':'1.2.3',
+				'members':{'1':{'userID':1,'name':'Commander','image':'1.1.1','rank':1,'boss':true},'7':{'userID':7,'name':'Bob','image':'2.2.2','rank':3}},
+				'groupMap':{'units':{'trooper2':12,'gunner':8}},
+				'groupMapStats':{'faction':'rebels','total':40,'start':'now-3600','members':[{'userID':1,'ops':3,'killed':4,'lost':2},{'userID':7,'ops':5,'killed':6,'lost':1}]}}");
+			try {
+				Game.Answer(new Refresh());
+				Window.Show("groupMission");
+				Host.Commands.RunFrames();
+				var screen = Game.Screen();
+				Assert.Contains("groupMission/totalRatio: " + 0.25f.ToString("P2"), screen);
+				Assert.Contains("groupMission/totalProgress: 10 / 40", screen);
+				Assert.Matches(@"memberStats\(Clone\)/username: Bob\n(.*\n)*.*memberStats\(Clone\)/username: Commander", screen);
+				Assert.Contains("memberStats(Clone)/ratio: " + 0.6f.ToString("P1"), screen);
+				Window.Hide();
+
+				ShowSector(Group.SECTOR_ID);
+				Assert.Contains("Window/title/txtTitle: Clan sector", Game.Screen());
+				Assert.Contains("sectorDetails/_txtUnitNum: 20", Game.Screen());
+				Game.Run("SectorDetailsPage.OnChangeOpponent");
+				Game.Run("Dialog.OnButton1Clicked");
+				Assert.Single(Game.Sent("changeGroupOpponent", since));
+				Assert.Empty(Game.Sent("changeOpponent", since));
+				Assert.Contains("sectorDetails/_txtUnitNum: 24", Game.Screen());
+			} finally {
+				Window.Hide();
+				Game.server.Change("user")["coin"] = Models.user.coin + 5;
+				if (group != null) group["version"] = (int)Game.server.State["group"]["version"] + 1;
+				Game.server.State["group"] = group;
+				if (group == null) Group.SetData(null);
+				Game.Answer(new Refresh());
 			}
 		}
 	}
