@@ -25,15 +25,7 @@ namespace Host
             var pvp = Page<PvPDetailsPage>("pvpDetails");
             pvp.battleController = battleController;
             pvp._unitPrefab = unitIcon.gameObject;
-            pvp._opponentLogo = MapLogo(pvp.gameObject, "_opponentLogo");
-
-            var mission = Page<GroupMissionPage>("groupMission");
-            mission.totalProgressBar = Add<Slider>(mission.gameObject, "totalProgressBar");
-            mission.totalProgressBar.maxValue = 100;
-            mission.memberStatsScroller = Add<Scrollbar>(mission.gameObject, "memberStatsScroller").gameObject;
-            var stats = Prefab<MemberStatsItem>("memberStats");
-            stats.userIcon = MapLogo(stats.gameObject, "userIcon");
-            mission.memberStatsPrefab = stats.gameObject;
+            pvp._opponentLogo = LayeredLogo(pvp.gameObject, "_opponentLogo");
 
             // The unit page: one selector per battle unit type (its name is the type), amount typed or slid.
             var unitPage = Page<BattleStartUnitPage>("battleStartUnit");
@@ -65,8 +57,8 @@ namespace Host
                 start.unitPrefabs[i] = unit.gameObject;
             }
             start.unitUiPrefab = Prefab<BattleDefenseUnitUi>("startUnitUi");
-            start.ownNamePlate = MapNamePlate(hud.battleStart, "ownNamePlate");
-            start.opponentNamePlate = MapNamePlate(hud.battleStart, "opponentNamePlate");
+            start.ownNamePlate = BattleNamePlate(hud.battleStart, "ownNamePlate");
+            start.opponentNamePlate = BattleNamePlate(hud.battleStart, "opponentNamePlate");
             start.startButton = Add<Button>(hud.battleStart, "startButton");
             start.booster = Add<BoosterController>(hud.battleStart, "booster");
             start.booster.buttons = new[] { "powerOffensive", "lootBonus", "medEvac" }.Select(type =>
@@ -76,21 +68,6 @@ namespace Host
                 Add<Text>(b.gameObject, "txtCharges");
                 return b;
             }).ToArray();
-        }
-
-        // A logo of three layers (background, middle, foreground).
-        static Logo MapLogo(GameObject parent, string name)
-        {
-            var logo = Add<Logo>(parent, name);
-            logo._layer = new[] { Add<Image>(logo.gameObject, "background"), Add<Image>(logo.gameObject, "middle"), Add<Image>(logo.gameObject, "foreground") };
-            return logo;
-        }
-
-        static BattlePartyOverlayController MapNamePlate(GameObject parent, string name)
-        {
-            var plate = Add<BattlePartyOverlayController>(parent, name);
-            plate.logo = MapLogo(plate.gameObject, "logo");
-            return plate;
         }
     }
 }

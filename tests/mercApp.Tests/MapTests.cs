@@ -232,7 +232,7 @@ namespace mercApp.Tests {
 				Assert.Contains("pvpDetails/_txtOpponentName: Okafor", Game.Screen());
 				Assert.Equal(fuel - Models.town.production.fuel, Models.town.wares.fuel);
 				Game.Run("PvPDetailsPage.OnStartBattle");
-				Assert.Contains("opponentNamePlate/username: Okafor", Game.Screen());
+				Assert.Contains("opponentNamePlate/userContainer/username: Okafor", Game.Screen());
 			} finally {
 				Window.Hide();
 				Scenes.gameController.ShowTown();
@@ -287,11 +287,11 @@ namespace mercApp.Tests {
 				'groupMapStats':{'faction':'rebels','total':40,'start':'now-3600','members':[{'userID':1,'ops':3,'killed':4,'lost':2},{'userID':7,'ops':5,'killed':6,'lost':1}]}}");
 			try {
 				Game.Answer(new Refresh());
-				Window.Show("groupMission");
+				Window.Show("group.mission");
 				Host.Commands.RunFrames();
 				var screen = Game.Screen();
-				Assert.Contains("groupMission/totalRatio: " + 0.25f.ToString("P2"), screen);
-				Assert.Contains("groupMission/totalProgress: 10 / 40", screen);
+				Assert.Contains("group.mission/totalRatio: " + 0.25f.ToString("P2"), screen);
+				Assert.Contains("group.mission/totalProgress: 10 / 40", screen);
 				Assert.Matches(@"memberStats\(Clone\)/username: Bob\n(.*\n)*.*memberStats\(Clone\)/username: Commander", screen);
 				Assert.Contains("memberStats(Clone)/ratio: " + 0.6f.ToString("P1"), screen);
 				Window.Hide();
