@@ -7,11 +7,11 @@ using UnityEngine;
 namespace prefabs
 {
     /// <summary>
-    /// Overlay holding the build pages as children, each keyed by its tag; one is shown at a time.
+    /// Overlay holding its pages as children, each keyed by its tag; one is shown at a time.
     /// </summary>
     public class Build : MonoBehaviour
     {
-        private Dictionary<string, GameObject> _pages;
+        protected Dictionary<string, GameObject> _pages;
 
         public void ShowPage(string pageTag)
         {
@@ -19,7 +19,7 @@ namespace prefabs
                 _pages = gameObject.Children().ToDictionary(go => go.tag);
 
             if (!_pages.ContainsKey(pageTag))
-                throw new InvalidOperationException("build tag not found (tag = " + pageTag + ")");
+                throw new InvalidOperationException("page tag not found (tag = " + pageTag + ")");
 
             foreach (var p in _pages.Values)
                 p.SetActive(false);

@@ -146,7 +146,7 @@ namespace mercApp.Tests {
 				var coins = Models.user.coin;
 				Models.user.coin = 2;
 				var output = Game.Run("Dialog.OnButton1Clicked");
-				Assert.True(Scenes.overlay.shop.gameObject.activeSelf || output.Contains("shop_coins"), output);
+				Assert.True(Scenes.overlay.shop.gameObject.activeSelf, output);
 				// Too few coins from the start: an error Dialog.
 				Game.Run("SectorDetailsPage.OnChangeOpponent");
 				Models.user.coin = coins;
