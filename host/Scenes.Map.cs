@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    // The map's pages (sector details, duel, clan mission) and the attack set-up with its unit page and boosters.
+    // The map's pages (sector details, duel) and the attack set-up with its unit page and boosters.
     public static partial class Scenes
     {
         static partial void AddMap()
