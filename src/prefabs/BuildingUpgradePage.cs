@@ -53,7 +53,7 @@ namespace prefabs
         /// A running job is finished for coins first; a free upgrade needs no job coins and enough
         /// wares; otherwise coins for missing wares plus GetJobCoins are charged.
         /// </summary>
-        public void OnUpgradeButtonClick()
+        private void OnUpgradeButtonClick()
         {
             var building = Models.town.buildings[type];
             var next = building.GetNext();

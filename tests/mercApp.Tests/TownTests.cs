@@ -79,14 +79,14 @@ namespace mercApp.Tests {
 				Game.Run("HeadUpDisplayController.ShowBuildingMenu main");
 				Game.Run("BuildingMenu.OnUpgradeButtonClick");
 				Assert.Contains("buildingUpgrade/_textLevel: Level " + level, Game.Screen());
-				Game.Run("BuildingUpgradePage.OnUpgradeButtonClick");
+				Game.Run("BuildingUpgradePage.SendMessage OnUpgradeButtonClick");
 				Assert.Equal("main", Game.Sent("upgradeBuilding", since).Single().Fields["type"]);
 				var next = Models.town.buildings["main"].GetNext();
 				Assert.Contains("_btnUpgrade/label: Complete for " + next.GetCompletionCoins(), Game.Screen());
 				App.serverTimeDelta += TimeSpan.FromSeconds(2);
 				Commands.RunFrames(null, 2);
 				Assert.Matches("town/main/infoText: \\d+ ?%", Game.Screen());
-				Game.Run("BuildingUpgradePage.OnUpgradeButtonClick");
+				Game.Run("BuildingUpgradePage.SendMessage OnUpgradeButtonClick");
 				Assert.Equal(next.nextID.ToString(), Game.Sent("finishNext", since).Single().Fields["nextID"]);
 				Assert.Contains("_textLevel: Level " + (level + 1), Game.Screen());
 			});
@@ -101,7 +101,7 @@ namespace mercApp.Tests {
 				Game.Run("HeadUpDisplayController.ShowBuildingMenu main");
 				Game.Run("BuildingMenu.OnUpgradeButtonClick");
 				Assert.Contains("_btnUpgrade/label: Start for 8", Game.Screen());
-				Game.Run("BuildingUpgradePage.OnUpgradeButtonClick");
+				Game.Run("BuildingUpgradePage.SendMessage OnUpgradeButtonClick");
 				Assert.Single(Game.Sent("buyAndStartBuilding", since));
 				Assert.Equal(coin - 8, Models.user.coin);
 
@@ -114,7 +114,7 @@ namespace mercApp.Tests {
 				SetServer("user", "coin", 0);
 				Game.Run("HeadUpDisplayController.ShowBuildingMenu lab");
 				Game.Run("BuildingMenu.OnUpgradeButtonClick");
-				Game.Run("BuildingUpgradePage.OnUpgradeButtonClick");
+				Game.Run("BuildingUpgradePage.SendMessage OnUpgradeButtonClick");
 				Assert.True(Scenes.overlay.shop.gameObject.activeSelf);
 				Assert.Single(Game.Sent("buyAndStartBuilding", since));
 			});
