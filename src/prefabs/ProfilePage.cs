@@ -242,11 +242,10 @@ namespace prefabs
 
 
 		/// <summary>
-		/// The editor starts from the displayed text, so for an empty profile it holds the
-		/// localized placeholder, not an empty string.
+		/// The editor starts from the profile text; for an empty profile it starts empty.
 		/// </summary>
 		public void ShowProfileTextEditor() {
-			editProfileText.text = profileText.text;
+			editProfileText.text = string.IsNullOrEmpty(_parent.user.profileText) ? string.Empty : profileText.text;
 			profileText.gameObject.SetActive(false);
 			editProfileText.gameObject.SetActive(true);
 		}

@@ -55,9 +55,10 @@ namespace prefabs
 		public void OnUserChanged(object sender, ChangedArgs<User> args) {
 			_user = args.Now;
 			RefreshUser();
+			RefreshGroup();
 		}
 		public void OnGroupChanged(object sender, ChangedArgs<Group> args) {
-			// Group changes carrying no group are ignored, so the box keeps its last group.
+			// Group changes carrying no group are ignored; the user's changes redraw the box.
 			if (args.Now == null) return;
 			RefreshGroup();
 		}

@@ -209,7 +209,8 @@ namespace mercApp.Tests {
 
 		[Fact]
 		public void TheOwnProfileShowsWithoutARequestAndEditsNameLogoAndText() {
-			Game.Start();
+			// Another user's profile with a clan first: the own one, without a clan, shows no clan box.
+			Game.Run("UserHelpers.DisplayProfile 4");
 			var since = Game.Count;
 			var user = Models.user;
 			string name = user.name, image = user.image;
@@ -217,6 +218,7 @@ namespace mercApp.Tests {
 				Game.Run("UserHelpers.DisplayProfile " + user.userID);
 				Assert.Empty(Game.Sent("getUser", since));
 				var page = One<ProfilePage>();
+				Assert.False(page.groupBox.activeSelf);
 				Game.Run("ProfilePage.ShowNameEditor");
 				page.editUsernameBox.transform.Find("newName").GetComponent<InputField>().text = " Major Tom ";
 				Game.Run("ProfilePage.SaveUsername");
@@ -234,6 +236,7 @@ namespace mercApp.Tests {
 				Assert.Equal(image, Field("modifyUser", since, "value"));
 
 				Game.Run("ProfilePage.ShowProfileTextEditor");
+				Assert.Equal("", page.editProfileText.text);
 				Game.Run("ProfilePage.editProfileText = Veteran of the north.");
 				Game.Run("ProfilePage.SaveProfileText");
 				Assert.Equal(("profileText", "Veteran of the north."), (Field("modifyUser", since, "field"), Field("modifyUser", since, "value")));
