@@ -39,6 +39,20 @@ namespace mercApp.Tests {
 
 		public static int Count { get { return server.Requests.Count; } }
 
+		// Copies those models of the server stand-in; the returned action puts them back (with a newer
+		// version, so the client takes them) and refreshes.
+		public static Action Keep(params string[] models) {
+			Start();
+			var saved = models.ToDictionary(m => m, m => server.State[m]?.DeepClone() as Newtonsoft.Json.Linq.JObject);
+			return () => {
+				lock (server.State) foreach (var kv in saved) {
+					if (kv.Value?["version"] != null) kv.Value["version"] = (int)server.State[kv.Key]["version"] + 1;
+					server.State[kv.Key] = kv.Value;
+				}
+				Answer(new core.actions.Refresh());
+			};
+		}
+
 		// Runs the action through the game's own request path and hands back its answer.
 		public static T Answer<T>(core.actions.AbstractUpdate<T> action) where T : core.actions.Result {
 			Start();

@@ -15,14 +15,10 @@ namespace mercApp.Tests {
 	public class MapTests {
 		// Changes a model of the server stand-in for one test; the returned action puts it back (with a newer version).
 		static Action Swap(string model, Action<JObject> change) {
-			var saved = Game.server.State[model]?.DeepClone() as JObject;
+			var restore = Game.Keep(model);
 			change(Game.server.Change(model));
 			Game.Answer(new Refresh());
-			return () => {
-				saved["version"] = (int)Game.server.State[model]["version"] + 1;
-				Game.server.State[model] = saved;
-				Game.Answer(new Refresh());
-			};
+			return restore;
 		}
 
 		static void ShowSector(int sectorID) {

@@ -18,13 +18,11 @@ namespace mercApp.Tests {
 
 		// Runs the job against a copy of the server's user, then puts the user back and closes what the job opened.
 		static void WithUser(Action job) {
-			Game.Start();
-			var saved = (JObject)Game.server.State["user"].DeepClone();
+			var restore = Game.Keep("user");
 			try {
 				job();
 			} finally {
-				lock (Game.server.State) { saved["version"] = (int)Game.server.State["user"]["version"] + 1; Game.server.State["user"] = saved; }
-				Game.Answer(new Refresh());
+				restore();
 				Scenes.fullscreen.Hide();
 				Scenes.overlay.dialog.SlideOut();
 				if (prefabs.Window.IsVisible()) prefabs.Window.Hide(false);

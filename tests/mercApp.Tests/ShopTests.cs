@@ -16,21 +16,13 @@ namespace mercApp.Tests {
 	public class ShopTests {
 		// Runs the test with the server's user changed, then hands the client the user as it was.
 		static void WithUser(Action<JObject> change, Action test) {
-			Game.Start();
-			JObject saved;
-			lock (Game.server.State) {
-				saved = (JObject)Game.server.State["user"].DeepClone();
-				change?.Invoke(Game.server.Change("user"));
-			}
+			var restore = Game.Keep("user");
+			lock (Game.server.State) change?.Invoke(Game.server.Change("user"));
 			Game.Answer(new Refresh());
 			try {
 				test();
 			} finally {
-				lock (Game.server.State) {
-					saved["version"] = (int)Game.server.State["user"]["version"] + 1;
-					Game.server.State["user"] = saved;
-				}
-				Game.Answer(new Refresh());
+				restore();
 			}
 		}
 

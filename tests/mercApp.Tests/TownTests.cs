@@ -14,8 +14,7 @@ namespace mercApp.Tests {
 	public class TownTests {
 		// Runs the body, then closes what it opened, puts back the server's town, user and wares, and refreshes.
 		static void Restoring(Action body) {
-			Game.Start();
-			var saved = new[] { "town", "user", "wares" }.ToDictionary(m => m, m => (JObject)Game.server.State[m].DeepClone());
+			var restore = Game.Keep("town", "user", "wares");
 			var delta = App.serverTimeDelta;
 			try {
 				body();
@@ -25,11 +24,7 @@ namespace mercApp.Tests {
 				Scenes.overlay.shop.Hide();
 				Scenes.overlay.dialog.SlideOut();
 				Scenes.hud.HideBuildingMenu();
-				foreach (var kv in saved) {
-					if (kv.Value["version"] != null) kv.Value["version"] = (int)Game.server.State[kv.Key]["version"] + 1;
-					Game.server.State[kv.Key] = kv.Value;
-				}
-				Game.Answer(new Refresh());
+				restore();
 			}
 		}
 
