@@ -110,7 +110,8 @@ namespace Host
             pin.pinInput = Add<InputField>(pin.gameObject, "pinInput");
             pin.pinInput.gameObject.AddComponent<Image>();
             pin.pinInput.onValueChanged.AddListener(s => pin.OnPinValueChanged());
-            FullscreenPage<FullscreenWindow>("nameOrLogin");
+            var name = FullscreenPage<NameOrLogin>("nameOrLogin");
+            name.nameInput = Add<InputField>(name.gameObject, "nameInput");
             overlay.sectorLiberation = FullscreenPage<SectorLiberation>("sectorLiberation");
             overlay.clanSectorLiberation = FullscreenPage<ClanSectorLiberation>("clanSectorLiberation");
             overlay.battleVictory = FullscreenPage<BattleResultController>("battleVictory");

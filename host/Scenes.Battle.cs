@@ -40,6 +40,7 @@ namespace Host
             def.saveStateImage = Add<Text>(hud.battleDefence, "saveStateImage", null, false).gameObject;
             def.saveStateImage.GetComponent<Text>().text = "saved";
             var booster = def.booster = Add<BoosterController>(hud.battleDefence, "booster");
+            booster.defenseScreen = true;
             booster.buttons = new[] { "healthDefensive", "medEvac" }.Select(type =>
             {
                 var b = Add<Button>(booster.gameObject, type);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using mercApp.models;
 using scene.ui;
 using UnityEngine;
@@ -7,7 +8,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The overlay's message box: a title, a text and up to two buttons. A button's callback gets the
 /// dialog and closes it itself (SlideOut); a button without a callback just closes it. The first
-/// button always shows, as "ok" when no label is given.
+/// button always shows, as "ok" when no label is given. A dialog shown while another is open
+/// waits until that one closes.
 /// </summary>
 public class Dialog : MonoBehaviour
 {
@@ -20,12 +22,17 @@ public class Dialog : MonoBehaviour
 
 	private Action<Dialog> _on1;
 	private Action<Dialog> _on2;
+	private static readonly Queue<Action<Dialog>> _waiting = new Queue<Action<Dialog>>();
 
 	public static void Show(string title, string text, string btn1 = null, Action<Dialog> on1 = null, string btn2 = null, Action<Dialog> on2 = null)
 	{
 		Dialog dialog = UiController.overlay != null ? UiController.overlay.dialog : null;
 		if (dialog == null) {
 			Debug.Log("dialog: " + title + " - " + text);
+			return;
+		}
+		if (dialog.gameObject.activeSelf) {
+			_waiting.Enqueue(d => d.Open(title, text, btn1, on1, btn2, on2));
 			return;
 		}
 		dialog.Open(title, text, btn1, on1, btn2, on2);
@@ -71,5 +78,8 @@ public class Dialog : MonoBehaviour
 	public void SlideOut()
 	{
 		gameObject.SetActive(false);
+		if (_waiting.Count > 0) {
+			_waiting.Dequeue()(this);
+		}
 	}
 }

@@ -19,18 +19,19 @@ namespace prefabs
         public Button[] buttons;
         public Color activeColor;
         public Color inactiveColor;
+        public bool defenseScreen;
 
         private List<string> _active = new List<string>();
 
         /// <summary>
-        /// The defense screen starts from the boosters saved with the town defense; a screen whose
-        /// buttons offer none of them starts with none active.
+        /// The defense screen (defenseScreen set) starts from the boosters saved with the town defense;
+        /// the other screens start with none active.
         /// </summary>
         private void OnEnable()
         {
             UiController.InitializedEvent += () =>
             {
-                _active = Models.town.defenseBoosters.Where(type => buttons.Any(b => b.name == type)).ToList();
+                _active = defenseScreen ? Models.town.defenseBoosters.Where(type => buttons.Any(b => b.name == type)).ToList() : new List<string>();
                 ChangeEventSource<User>.Changed += OnUserChanged;
             };
         }

@@ -155,7 +155,7 @@ namespace mercApp.Tests {
 				Assert.Contains("You have no defense units.", Game.Screen());
 			} finally {
 				Models.town.units["trooper2"] = units;
-				Scenes.overlay.dialog.gameObject.SetActive(false);
+				Game.CloseDialogs();
 				Leave();
 			}
 		}

@@ -25,7 +25,7 @@ namespace mercApp.Tests {
 			Game.Answer(new CancelApplication(7));
 			Group.SetData(null);
 			GroupViewPage._group = null;
-			Scenes.overlay.dialog.SlideOut();
+			Game.CloseDialogs();
 			Scenes.window.HideWindow(false);
 			Notices();
 		}

@@ -37,6 +37,11 @@ namespace mercApp.Tests {
 			return server.Requests.Skip(since).Where(r => r.Action == action).ToList();
 		}
 
+		// Closes the open dialog and those waiting behind it.
+		public static void CloseDialogs() {
+			while (Scenes.overlay.dialog.gameObject.activeSelf) Scenes.overlay.dialog.SlideOut();
+		}
+
 		public static int Count { get { return server.Requests.Count; } }
 
 		// Copies those models of the server stand-in; the returned action puts them back (with a newer

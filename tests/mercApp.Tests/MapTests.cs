@@ -149,7 +149,7 @@ namespace mercApp.Tests {
 				Assert.Contains("dialog/txtText: You need 5 coins.", Game.Screen());
 				Assert.Empty(Game.Sent("changeOpponent", since));
 			} finally {
-				Scenes.overlay.dialog.SlideOut();
+				Game.CloseDialogs();
 				Scenes.overlay.shop.Hide();
 				Window.Hide();
 				restore();
@@ -160,7 +160,8 @@ namespace mercApp.Tests {
 		public void AttackingASectorPlacesUnitsAndSendsStartBattleWhoseAnswerPlays() {
 			Game.Start();
 			var since = Game.Count;
-			var restore = Swap("user", u => { });
+			// A saved defense medEvac is not pre-selected here: the click below switches it on.
+			var restore = Game.Keep("user") + Swap("town", t => t["defenseBoosters"] = new JArray("medEvac"));
 			ShowSector(3);
 			try {
 				Game.Run("SectorDetailsPage.OnStartBattle");
@@ -249,7 +250,7 @@ namespace mercApp.Tests {
 				Assert.False(Window.IsVisible());
 			} finally {
 				Game.server.Handlers["getDuelOpponent"] = handler;
-				Scenes.overlay.dialog.SlideOut();
+				Game.CloseDialogs();
 			}
 			var town = Swap("town", t => t["wares"]["fuel"] = 10);
 			try {
@@ -258,7 +259,7 @@ namespace mercApp.Tests {
 				Assert.Contains("dialog/txtText: You need " + Models.town.production.fuel + " fuel.", Game.Screen());
 				Assert.Empty(Game.Sent("changeDuelOpponent", since));
 			} finally {
-				Scenes.overlay.dialog.SlideOut();
+				Game.CloseDialogs();
 				Window.Hide();
 				town();
 			}

@@ -126,6 +126,7 @@ namespace mercApp.Tests {
 			go.GetComponent<ProfileAchievement>().Init(2, 2);
 			go.GetComponent<ProfileAchievement>().OnClick();
 			Assert.Equal("Reach headquarters level 10.", Scenes.overlay.dialog.txtText.text);
+			Game.Run("Dialog.OnButton1Clicked");
 			go.GetComponent<GroupAchievement>().Init(3, 2);
 			go.GetComponent<GroupAchievement>().OnClick();
 			Assert.Equal("Clan warrior", Scenes.overlay.dialog.txtTitle.text);

@@ -24,7 +24,7 @@ namespace mercApp.Tests {
 			} finally {
 				restore();
 				Scenes.fullscreen.Hide();
-				Scenes.overlay.dialog.SlideOut();
+				Game.CloseDialogs();
 				if (prefabs.Window.IsVisible()) prefabs.Window.Hide(false);
 			}
 		}
@@ -154,12 +154,21 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void AUserWithoutANameGetsNameOrLogin() {
+		public void AUserWithoutANameGetsNameOrLoginWhichSavesAFreeName() {
 			WithUser(() => {
 				Game.server.Change("user")["name"] = "";
 				Game.Answer(new Refresh());
 				Assert.Equal("nameOrLogin", Scenes.fullscreen.activeTag);
 				Assert.True(Scenes.fullscreen.transform.Find("nameOrLogin").gameObject.activeSelf);
+				Game.Run("NameOrLogin.OnLoginClicked");
+				Assert.Equal("loginWithCredentials", Scenes.fullscreen.activeTag);
+				Game.Run("LoginWithCredentials.OnCloseClicked");
+				var since = Game.Count;
+				Game.Run("NameOrLogin.nameInput = Rex");
+				Game.Run("NameOrLogin.OnNameClicked");
+				Assert.Equal("Rex", Game.Sent("checkNameExists", since).Single().Fields["name"]);
+				Assert.Equal("Rex", Models.user.name);
+				Assert.False(Scenes.fullscreen.gameObject.activeSelf);
 			});
 		}
 
@@ -176,6 +185,7 @@ namespace mercApp.Tests {
 					Game.Run(row + ".OnButtonClicked");
 					Quits("Dialog.OnButton1Clicked");
 					Assert.Single(Game.Sent(action, since));
+					Game.CloseDialogs();
 				}
 			});
 		}
@@ -227,6 +237,7 @@ namespace mercApp.Tests {
 					Game.Run("ListBox.Select " + select);
 					Game.Run("SupportPage.SendTicket");
 					Assert.Contains("dialog/txtText: " + text, Game.Screen());
+					Game.Run("Dialog.OnButton1Clicked");
 				}
 				Assert.Empty(Game.Sent("requestSupport", since));
 			});

@@ -107,6 +107,7 @@ namespace mercApp.Tests {
 					Advertisement.rewardedResult = ShowResult.Skipped;
 					Game.Run("RewardedAdsPage.ShowAd");
 					Assert.Contains("dialog/txtText: The video was skipped.", Game.Screen());
+					Game.Run("Dialog.OnButton1Clicked");
 				});
 				WithUser(u => u["videoTokens"] = new JArray(), () => {
 					Assert.False(icon.activeSelf);
@@ -117,7 +118,7 @@ namespace mercApp.Tests {
 				Assert.Empty(Game.Sent("getVideoCoins", since));
 			} finally {
 				Advertisement.rewardedResult = ShowResult.Finished;
-				Scenes.overlay.dialog.SlideOut();
+				Game.CloseDialogs();
 				Window.Hide(false);
 			}
 		}

@@ -29,7 +29,7 @@ namespace mercApp.Tests {
 
 		static void Close() {
 			Window.Hide(false);
-			Scenes.overlay.dialog.SlideOut();
+			Game.CloseDialogs();
 		}
 
 		[Fact]
@@ -275,12 +275,14 @@ namespace mercApp.Tests {
 			try {
 				Game.Run("Window.Show messages.compose");
 				Game.Run("ComposeMessagePage.Send");
+				Assert.Equal(Models.i18n.Get("message.compose.noRecipient"), Scenes.overlay.dialog.txtText.text);
+				Game.Run("Dialog.OnButton1Clicked");
 				Assert.Equal(Models.i18n.Get("message.compose.noMessage"), Scenes.overlay.dialog.txtText.text);
 				Game.Run("UserHelpers.DisplayProfile " + Models.user.userID);
 				var page = One<ProfilePage>();
 				Game.Run("ProfilePage.ShowNameEditor");
 				foreach (var name in new[] { " ab ", new string('x', 33) }) {
-					Scenes.overlay.dialog.SlideOut();
+					Game.CloseDialogs();
 					page.editUsernameBox.transform.Find("newName").GetComponent<InputField>().text = name;
 					Game.Run("ProfilePage.SaveUsername");
 					Assert.Equal(Models.i18n.Get("username.minLengthError"), Scenes.overlay.dialog.txtText.text);
@@ -288,7 +290,7 @@ namespace mercApp.Tests {
 				Game.Run("UserHelpers.DisplayProfile 2");
 				Game.Run("ProfilePage.ShowSendMailBox");
 				page.sendMailBox.transform.Find("message").GetComponent<InputField>().text = "   ";
-				Scenes.overlay.dialog.SlideOut();
+				Game.CloseDialogs();
 				Game.Run("ProfilePage.SendMail");
 				Assert.True(Scenes.overlay.dialog.gameObject.activeSelf);
 				Assert.Empty(Game.Sent("sendMessage", since));

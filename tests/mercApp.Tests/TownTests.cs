@@ -22,7 +22,7 @@ namespace mercApp.Tests {
 				App.serverTimeDelta = delta;
 				Window.Hide(false);
 				Scenes.overlay.shop.Hide();
-				Scenes.overlay.dialog.SlideOut();
+				Game.CloseDialogs();
 				Scenes.hud.HideBuildingMenu();
 				restore();
 			}

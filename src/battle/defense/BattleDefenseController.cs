@@ -80,7 +80,7 @@ namespace battle.defense
         _defencePositions.Clear();
       }
 
-      ownNamePlate.SetData(Models.user, 0);
+      ownNamePlate.SetData(Models.user, (int)BattlePartyType.OWN);
 
       foreach (var position in Models.con.battlePositions)
       {

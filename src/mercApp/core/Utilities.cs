@@ -52,8 +52,8 @@ namespace mercApp.core {
 		}
 
 		/// <summary>
-		/// Numbers below 1000 keep their exact value. Larger magnitudes are floored, not rounded, so
-		/// 1999 gives "1.99" plus the thousand unit and -15678 gives "-15.6" plus the unit.
+		/// Numbers below 1000 keep their exact value. Larger numbers are floored, not rounded, so
+		/// 1999 gives "1.99" plus the thousand unit and 15678 gives "15.6" plus the unit.
 		/// </summary>
 		public static string ShortNum(int num, bool signed = false) {
 			int val = Math.Abs(num);
