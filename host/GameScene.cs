@@ -143,7 +143,7 @@ namespace Host
             window.contentPrefabs = Go(window.gameObject, "contentPrefabs");
         }
 
-        // One building per type, tagged with it; production buildings carry the wares icon "icon".
+        // One building per type, tagged with it, with the Renderer a selection tints; production buildings carry the wares icon "icon".
         static void BuildTown()
         {
             town = Add<TownController>(game, "town");
@@ -151,6 +151,7 @@ namespace Host
             foreach (var type in Constants.buildingStrategic.Concat(Constants.buildingResource).Concat(Constants.buildingStorage))
             {
                 var b = Add<BuildingController>(town.gameObject, type, type);
+                b.gameObject.AddComponent<Renderer>();
                 if (productionBuildings.Contains(type))
                 {
                     var icon = Add<WaresIcon>(b.gameObject, "icon", null, false);
@@ -162,7 +163,8 @@ namespace Host
             town._buildingList = buildings.ToArray();
             Add<VideoAdIcon>(town.gameObject, "videoAdIcon").gameObject.AddComponent<VideoAdController>();
             Go(town.gameObject, "rewardedAds", "rewardedAds");
-            Add<Camera>(town.gameObject, "camera", "MainCamera").gameObject.AddComponent<mercApp.town.CameraController>();
+            // The camera stands back from the buildings, so that each has a point on the screen (a tap's).
+            Add<Camera>(town.gameObject, "camera", "MainCamera").gameObject.AddComponent<mercApp.town.CameraController>().transform.position = new Vector3(0, 0, -10);
         }
 
         // Sector children are in Models.map.sectors order; each sector's Renderer has two materials.

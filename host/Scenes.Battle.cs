@@ -35,6 +35,7 @@ namespace Host
             play.opponentNamePlate = BattleNamePlate(hud.battlePlay, "opponentNamePlate");
 
             var def = battleController.battleDefense;
+            def.worldCamera = Add<Camera>(def.gameObject, "worldCamera", "MainCamera");
             def.ownNamePlate = BattleNamePlate(hud.battleDefence, "ownNamePlate");
             def.saveButton = Add<Button>(hud.battleDefence, "saveButton", null, false);
             def.saveStateImage = Add<Text>(hud.battleDefence, "saveStateImage", null, false).gameObject;

@@ -5,25 +5,12 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    // What a player types into the create page (it reads the Text each InputField writes into) and presses on a member row.
-    public class ClanCommands : MonoBehaviour
-    {
-        public InputField nameInput, tagInput, profileTextInput;
-
-        public static void Press(string memberName)
-        {
-            Scenes.groupPages.GetComponentsInChildren<GroupMember>().First(m => m.memberName.text == memberName).memberAction.onClick.Invoke();
-        }
-    }
-
     // The clan window "group": its tab pages "group.create", "group.list", "group.view", "group.mission", and their rows.
     public static partial class Scenes
     {
-        public static GroupPages groupPages;
-
         static partial void AddClan()
         {
-            groupPages = Page<GroupPages>("group");
+            var groupPages = Page<GroupPages>("group");
             groupPages.tabContainerPrefab = Prefab("groupTabs");
             var tab = Prefab<TabButton>("groupTab").gameObject;
             var member = Prefab<GroupMember>("groupMember");
@@ -32,10 +19,9 @@ namespace Host
             acv.AddComponent<Image>();
 
             var create = Tab<GroupCreatePage>(groupPages.gameObject, "group.create", tab);
-            var fields = create.gameObject.AddComponent<ClanCommands>();
-            fields.nameInput = ClanInput(create.gameObject, "name", create.nameInput = Add<Text>(create.gameObject, "nameText"));
-            fields.tagInput = ClanInput(create.gameObject, "tag", create.tagInput = Add<Text>(create.gameObject, "tagText"));
-            fields.profileTextInput = ClanInput(create.gameObject, "profileText", create.profileTextInput = Add<Text>(create.gameObject, "profileText"));
+            ClanInput(create.gameObject, "name", create.nameInput = Add<Text>(create.gameObject, "nameText"));
+            ClanInput(create.gameObject, "tag", create.tagInput = Add<Text>(create.gameObject, "tagText"));
+            ClanInput(create.gameObject, "profileText", create.profileTextInput = Add<Text>(create.gameObject, "profileText"));
 
             var list = Tab<GroupListPage>(groupPages.gameObject, "group.list", tab);
             var entry = Prefab<GroupListEntry>("groupListEntry");

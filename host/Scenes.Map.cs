@@ -48,6 +48,7 @@ namespace Host
             start.worldCamera = Add<Camera>(start.gameObject, "worldCamera", "MainCamera");
             start.positionContainer = Go(start.gameObject, "positions");
             start.startPositionPrefab = Prefab<StartPositionController>("startPosition").gameObject;
+            Go(start.startPositionPrefab, "Hexa");
             start.unitPrefabs = new GameObject[battleUnitTypes.Length];
             for (var i = 0; i < battleUnitTypes.Length; i++)
             {

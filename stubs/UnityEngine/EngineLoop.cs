@@ -22,6 +22,8 @@ namespace UnityEngine {
 
 		public static bool quitRequested { get; internal set; }
 		public static List<Touch> touches { get; } = new List<Touch>();
+		// The object that the host last tapped: the only one Physics.Raycast hits.
+		public static Transform tapped { get; set; }
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 		public static List<GameObject> Roots() { return objects.FindAll(g => g.tr._parent == null); }
 		// The app goes to the background (true) or comes back (false): OnApplicationPause to every live MonoBehaviour.

@@ -20,9 +20,12 @@ namespace UnityEngine {
 		public Transform transform { get; internal set; }
 	}
 
-	// No physics: nothing is ever hit.
+	// No physics: a ray hits only the object that the host last tapped, while it is active.
 	public static class Physics {
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
+			hitInfo = new RaycastHit { transform = EngineLoop.tapped };
+			return EngineLoop.tapped && EngineLoop.tapped.gameObject.activeInHierarchy;
+		}
 	}
 
 	// A pinhole camera over Screen's size, enough for consistent screen/world conversions.
