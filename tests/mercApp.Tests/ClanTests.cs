@@ -17,6 +17,12 @@ namespace mercApp.Tests {
 
 		static GameServer.Request Only(string action, int since) { return Assert.Single(Game.Sent(action, since)); }
 
+		// Presses the button of the member row of that name, the row found by its place on the screen.
+		static string Press(string name) {
+			var names = System.Text.RegularExpressions.Regex.Matches(Game.Screen(), @"groupMember\(Clone\)/memberName: (.*)").Select(m => m.Groups[1].Value).ToList();
+			return Run("press groupMember(Clone)#" + (names.IndexOf(name) + 1) + "/memberAction");
+		}
+
 		// The user leaves every clan and window, on the server and in the client.
 		static void NoClan() {
 			Game.Start();
@@ -78,14 +84,14 @@ namespace mercApp.Tests {
 				Assert.Equal(new[] { true, true, false, false }, Tabs());
 				var since = Game.Count;
 				foreach (var (name, tag, error) in new[] { ("Li", "ILN", "name"), ("Iron Lions", "IRONL", "tag"), ("Iron Lions", "I", "tag") }) {
-					Run("ClanCommands.nameInput = " + name);
-					Run("ClanCommands.tagInput = " + tag);
+					Run("group.create/nameInput/InputField.text = " + name);
+					Run("group.create/tagInput/InputField.text = " + tag);
 					Run("GroupCreatePage.OnSubmit");
 					Assert.Equal(Models.i18n.Get("group.create." + error + "LengthError"), Scenes.overlay.dialog.txtText.text);
 					Run("Dialog.OnButton1Clicked");
 				}
 				Assert.Empty(Game.Sent("createGroup", since));
-				Run("ClanCommands.tagInput = ILN");
+				Run("group.create/tagInput/InputField.text = ILN");
 				Run("GroupCreatePage.OnSubmit");
 				var create = Only("createGroup", since);
 				Assert.Equal("Iron Lions", create.Fields["name"]);
@@ -158,14 +164,14 @@ namespace mercApp.Tests {
 				var screen = Game.Screen();
 				Assert.Contains("groupMember(Clone)/memberName: Rookie", screen);
 				Assert.Contains("groupMember(Clone)/memberRank: Applicant", screen);
-				Run("ClanCommands.Press Rookie");
+				Press("Rookie");
 				Assert.Equal("Application from Rookie", Scenes.overlay.dialog.txtTitle.text);
 				Run("Dialog.OnButton1Clicked");
 				Assert.Equal("22", Only("addMember", since).Fields["userID"]);
-				Run("ClanCommands.Press Drifter");
+				Press("Drifter");
 				Run("Dialog.OnButton2Clicked");
 				Assert.Equal("23", Only("rejectApplication", since).Fields["userID"]);
-				Run("ClanCommands.Press Scout");
+				Press("Scout");
 				Run("Dialog.OnButton1Clicked");
 				Assert.Equal("21", Only("removeMember", since).Fields["userID"]);
 				screen = Game.Screen();
@@ -228,7 +234,8 @@ namespace mercApp.Tests {
 				Run("Window.Show group.view");
 				Assert.Contains("groupMember(Clone)/memberName: Commander", Game.Screen());
 				var since = Game.Count;
-				Run("ClanCommands.Press Commander");
+				Assert.Equal("error: memberAction is inactive or not interactable\n", Press("Wolf"));
+				Press("Commander");
 				Assert.Equal("Leave clan", Scenes.overlay.dialog.txtTitle.text);
 				Run("Dialog.OnButton1Clicked");
 				Only("leaveGroup", since);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Host;
 using mercApp.core.actions;
 using mercApp.map;
@@ -45,7 +44,7 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void TheMapColoursRegionsAndSectorsAndCountsDownToTheNextLiberation() {
+		public void ATappedRegionShowsItsColouredSectorsAndCountdownAndATappedSectorItsPage() {
 			Game.Start();
 			Scenes.gameController.ShowMap();
 			Host.Commands.RunFrames();
@@ -58,18 +57,26 @@ namespace mercApp.Tests {
 				Assert.Contains("regionDetails/_txtInfo: Target: Region 2", Game.Screen());
 				Assert.Equal((Color)new Color32(52, 229, 126, 1), Region(0));
 				Assert.Equal((Color)new Color32(36, 145, 210, 1), Region(1));
-				// The current region's sectors: liberated green, a running battle red, open blue.
-				typeof(MapController).GetMethod("ShowRegionDetails", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Scenes.map, new object[] { regions[1] });
+				// A tap on the current region shows its sectors: liberated green, a running battle red, open blue.
+				Game.Run("tap region2/region");
 				Assert.Equal((Color)new Color32(52, 229, 126, 1), Sector(0));
 				Assert.Equal((Color)new Color32(195, 95, 95, 1), Sector(3));
 				Assert.Equal((Color)new Color32(36, 145, 210, 1), Sector(4));
 				App.serverTimeDelta += TimeSpan.FromSeconds(1.5);
 				Host.Commands.RunFrames();
 				Assert.Matches(@"sectorDetails/_txtInfo: Target: Region 2\n.*sectorDetails/_txtCountdown: Next liberation in 23h \d\dm", Game.Screen());
+				// A tap on a sector in battle shows a Dialog instead of the details; on an open one, its own units.
+				Game.Run("tap region2/sectors/sector3");
+				Assert.Contains("dialog/txtText: A battle is in progress.", Game.Screen());
+				Assert.False(Window.IsVisible());
+				Game.Run("Dialog.OnButton1Clicked");
+				Game.Run("tap region2/sectors/sector4");
+				Assert.Contains("sectorDetails/_txtUnitNum: 20", Game.Screen());
 			} finally {
 				App.serverTimeDelta -= TimeSpan.FromSeconds(1.5);
 				restoreUser();
 				restoreMap();
+				Window.Hide();
 				regions[1].SetDisplayMode();
 				regions[1].HideSectors();
 				Scenes.map.sectorDetails.gameObject.SetActive(false);
@@ -125,17 +132,10 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void ShortCoinsAndARunningBattleLeaveTheSectorAsItIs() {
+		public void ShortCoinsLeaveTheSectorAsItIs() {
 			Game.Start();
 			var since = Game.Count;
-			var restore = Swap("map", m => m["sectors"][5]["dtBattleEnd"] = "now+600");
 			try {
-				// A running battle shows a Dialog instead of the details.
-				typeof(MapController).GetMethod("ShowSectorDetails", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Scenes.map, new object[] { 5 });
-				Assert.Contains("dialog/txtText: A battle is in progress.", Game.Screen());
-				Assert.False(Window.IsVisible());
-				Game.Run("Dialog.OnButton1Clicked");
-
 				// Coins that drop while the confirm is open lead to the coin shop.
 				ShowSector(4);
 				Game.Run("SectorDetailsPage.OnChangeOpponent");
@@ -152,7 +152,6 @@ namespace mercApp.Tests {
 				Scenes.overlay.dialog.SlideOut();
 				Scenes.overlay.shop.Hide();
 				Window.Hide();
-				restore();
 			}
 		}
 
@@ -167,14 +166,14 @@ namespace mercApp.Tests {
 				Assert.True(Scenes.battleController.battleStart.gameObject.activeSelf);
 				Assert.False(Scenes.map.gameObject.activeSelf || Scenes.town.gameObject.activeSelf);
 				Assert.Contains("opponentNamePlate/start: 17", Game.Screen());
-				Game.Run("StartPositionController.OnClick");
-				Assert.Contains("Window/title/txtTitle: Position: 1", Game.Screen());
+				Game.Run("tap startPosition(Clone)#3/Hexa");
+				Assert.Contains("Window/title/txtTitle: Position: 3", Game.Screen());
 				Game.Run("BattleStartUnitPage.input = 5");
 				Game.Run("BattleStartUnitPage.OnSubmit");
 				Game.Run("BoosterController.OnBoosterButton medEvac");
 				Assert.Contains("ownNamePlate/losses: 5", Game.Screen());
 				Game.Run("BattleStartController.OnStartButtonClicked");
-				Assert.Equal("{\"sectorID\":3,\"units\":{\"trooper\":5},\"positions\":{\"trooper\":0},\"boosters\":[\"medEvac\"]}",
+				Assert.Equal("{\"sectorID\":3,\"units\":{\"trooper\":5},\"positions\":{\"trooper\":2},\"boosters\":[\"medEvac\"]}",
 					Game.Sent("startBattle", since).Single().Fields["params"]);
 				Assert.True(Scenes.battleController.battlePlay.gameObject.activeSelf);
 				Assert.False(Scenes.battleController.battleStart.gameObject.activeSelf);

@@ -25,8 +25,7 @@ namespace mercApp.Tests {
 			Assert.Contains("rankings.hof/myRank/_textTop: Commander", screen);
 			Assert.Contains("rankings.hof/myRank/_textPosition: 2", screen);
 			Assert.Contains("rankings.hof/scrollArea/content/rankingEntry(Clone)/_textBottom: [WLF] Wolves", screen);
-			Shown<RankingsPage>()._contentContainer.GetComponentsInChildren<RankingEntry>().First(e => e._textTop.text == "Bob")._button.onClick.Invoke();
-			Commands.RunFrames();
+			Game.Run("press rankings.hof/scrollArea/content/rankingEntry(Clone)#1/_button");
 			Assert.Equal("7", Game.Sent("getUser", since).Single().Fields["userID"]);
 			Game.Run("Window.Hide");
 		}

@@ -56,13 +56,13 @@ namespace mercApp.Tests {
 				var mixer = Scenes.sound.master;
 				foreach (var name in new[] { "music", "sound", "buildingLevel" }) {
 					var on = Settings.instance[name].IsEnabled();
-					Row<SettingsEntity>(name).OnButtonClicked();
+					Game.Run("settings/" + name + "/SettingsEntity.OnButtonClicked");
 					Assert.Equal(!on, Settings.instance[name].IsEnabled());
 					Assert.Equal(on ? 0 : 1, PlayerPrefs.GetInt("setting_" + name));
 					Assert.Equal(on ? "Off" : "On", Row<SettingsEntity>(name).buttonText.text);
 					if (name != "buildingLevel") Assert.True(mixer.GetFloat(name == "music" ? "musicVol" : "soundVol", out var vol) && (vol == -80) == on);
 					else Assert.Equal(!on, Scenes.town._buildingList.First(b => !Models.town.next.Values.Any(n => n.type == b.tag)).infoText.gameObject.activeSelf);
-					Row<SettingsEntity>(name).OnButtonClicked();
+					Game.Run("settings/" + name + "/SettingsEntity.OnButtonClicked");
 				}
 			});
 		}

@@ -9,7 +9,6 @@ using prefabs;
 using scene.ui;
 using Unibill.Impl;
 using UnityEngine.Advertisements;
-using UnityEngine.UI;
 using Xunit;
 
 namespace mercApp.Tests {
@@ -35,8 +34,7 @@ namespace mercApp.Tests {
 				Assert.Contains("shop/shop_coins/shopCoinsItem(Clone)/txtProduct: 550 Coins  $4.99", screen);
 				Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("shopCoinsItem(Clone)")));
 				int coin = Models.user.coin, since = Game.Count;
-				Scenes.overlay.shop.GetComponentsInChildren<Button>()[1].onClick.Invoke();
-				Host.Commands.RunFrames();
+				Game.Run("press shopCoinsItem(Clone)#2");
 				Assert.Equal(since, Game.Count);
 				Assert.Equal(coin, Models.user.coin);
 			} finally {

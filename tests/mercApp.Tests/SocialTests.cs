@@ -152,17 +152,15 @@ namespace mercApp.Tests {
 					Assert.Same(Models.con.GetRankSprite(friend.rank), item._imgRank.sprite);
 					Assert.Equal(friend.status != "active", item._pendingLayer.activeSelf);
 				}
-				One<FriendlistPage>().contentContainer.GetComponentsInChildren<Button>().Last().onClick.Invoke();
-				var popup = One<InvitationPopup>();
-				Commands.RunFrames();
-				Assert.Contains("OpenURL mailto:?subject=Join me&body=" + Models.user.name + " invites you", Log(() => popup._btnMail.onClick.Invoke()));
-				Assert.False(popup._btnWhatsApp.gameObject.activeSelf);
+				Game.Run("press addFriendButton(Clone)");
+				Assert.Contains("OpenURL mailto:?subject=Join me&body=" + Models.user.name + " invites you", Log(() => Game.Run("press _btnMail")));
+				Assert.StartsWith("error: _btnWhatsApp is inactive", Game.Run("press _btnWhatsApp"));
 				if (!FB.IsLoggedIn) {
-					popup._btnFacebook.onClick.Invoke();
+					Game.Run("press _btnFacebook");
 					Assert.Equal(Models.i18n.Get("friends.errFbNotLoggedIn"), Scenes.overlay.dialog.txtText.text);
 				}
 				FacebookHelper.GetAccessToken(t => { });
-				Assert.Contains("FB.AppRequest Join me: " + Models.user.name + " invites you", Log(() => popup._btnFacebook.onClick.Invoke()));
+				Assert.Contains("FB.AppRequest Join me: " + Models.user.name + " invites you", Log(() => Game.Run("press _btnFacebook")));
 			} finally {
 				typeof(AccessToken).GetProperty("CurrentAccessToken").SetValue(null, token);
 				One<InvitationPopup>()?.gameObject.SetActive(false);

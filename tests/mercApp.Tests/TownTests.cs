@@ -53,8 +53,9 @@ namespace mercApp.Tests {
 		[Fact]
 		public void SelectingABuildingOpensItsMenuWhosePagesOpenFromThere() {
 			Restoring(() => {
-				Game.Run("HeadUpDisplayController.ShowBuildingMenu barracks");
+				Game.Run("tap town/barracks");
 				Assert.Contains("buildingMenu/title: Barracks", Game.Screen());
+				Assert.Equal(new Color(0.6f, 0.6f, 0.6f, 1), Scenes.town.transform.Find("barracks").GetComponent<Renderer>().material.color);
 				Game.Run("BuildingMenu.OnPageButtonClick");
 				Assert.False(Scenes.hud.buildingMenu.gameObject.activeSelf);
 				Assert.Contains("Window/title/txtTitle: Offense", Game.Screen());
@@ -121,13 +122,13 @@ namespace mercApp.Tests {
 				var fuel = Models.town.wares.fuel;
 				var gain = Models.wares.buildings["fuel"].wares;
 				var since = Game.Count;
-				Game.Run("WaresIcon.OnClick 300,200");
+				Game.Run("tap fuel/icon");
 				Assert.Equal("fuel", Game.Sent("transferWares", since).Single().Fields["type"]);
 				Assert.Equal(fuel + gain, Models.town.wares.fuel);
 				Assert.Contains("transferWares/amount: +" + gain, Game.Screen());
 
 				SetServer("town", "wares.food", Models.town.maxWares.food);
-				Scenes.town.transform.Find("food/icon").GetComponent<WaresIcon>().OnClick(new Vector2(300, 200));
+				Game.Run("tap food/icon");
 				Assert.Contains("dialog/txtTitle: Storage full", Game.Screen());
 				Assert.Single(Game.Sent("transferWares", since));
 			});
@@ -154,10 +155,8 @@ namespace mercApp.Tests {
 			Restoring(() => {
 				Game.Run("Window.Show research");
 				var page = Scenes.window.GetComponentInChildren<ResearchPage>();
-				ResearchIcon Icon(string type) => page.iconContainer.GetComponentsInChildren<ResearchIcon>()[Models.con.research.Keys.ToList().IndexOf(type)];
 				Models.town.research["trooper"] = 0;
-				Icon("support").OnClick();
-				Commands.RunFrames();
+				Game.Run("researchIcon(Clone)#3/ResearchIcon.OnClick");
 				var screen = Game.Screen();
 				Assert.Contains("buildingRequirement(Clone)/text: Laboratory Level 2", screen);
 				Assert.Contains("researchRequirement(Clone)/text: Trooper training Level 1", screen);
@@ -165,9 +164,9 @@ namespace mercApp.Tests {
 
 				Models.town.research["trooper"] = 1;
 				Game.Answer(new StartResearch("trooper"));
-				Icon("engineer").OnClick();
+				Game.Run("researchIcon(Clone)#2/ResearchIcon.OnClick");
 				Assert.Contains("research/food/value: 200", Game.Screen());
-				Icon("trooper").OnClick();
+				Game.Run("researchIcon(Clone)#1/ResearchIcon.OnClick");
 				Assert.Equal("0", page.thumbnail.sprite.name);
 				Assert.DoesNotContain("research/food/value", Game.Screen());
 			});
