@@ -2,7 +2,6 @@ using System.Linq;
 using battle;
 using battle.defense;
 using battle.play;
-using mercApp.models;
 using prefabs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,7 +14,6 @@ namespace Host
         static partial void AddBattle()
         {
             var defenseUnitTypes = new[] { "trooper2", "gunner", "support2", "assault2", "sniper", "response" };
-            var battleUnitTypes = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" };
             // One unit prefab per catalogue index (battleUnits for attackers, defenseUnits for defenders).
             var units = Enumerable.Range(0, 6).Select(i =>
             {

@@ -1,4 +1,3 @@
-using System.Linq;
 using prefabs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,10 +32,7 @@ namespace Host
             view.groupIcon = LayeredLogo(view.gameObject, "groupIcon");
             view.memberPrefab = member.gameObject;
             view.acvPrefab = acv;
-            view.applicationStart = ClanButton(view.gameObject, "applicationStart");
-            view.applicationStop = ClanButton(view.gameObject, "applicationStop");
-            view.applicationSubmit = ClanButton(view.gameObject, "applicationSubmit");
-            view.applicationCancel = ClanButton(view.gameObject, "applicationCancel");
+            ClanButtons(view, "applicationStart", "applicationStop", "applicationSubmit", "applicationCancel");
             view.noApplication = Add<Text>(view.gameObject, "noApplication");
             view.noApplication.text = "not recruiting";
 
@@ -44,22 +40,11 @@ namespace Host
             page.groupIcon = LayeredLogo(page.gameObject, "groupIcon");
             page.memberPrefab = member.gameObject;
             page.acvPrefab = acv;
-            page.editLogo = ClanButton(page.gameObject, "editLogo");
-            page.editProfileText = ClanButton(page.gameObject, "editProfileText");
-            page.deleteGroup = ClanButton(page.gameObject, "deleteGroup");
+            ClanButtons(page, "editLogo", "editProfileText", "deleteGroup");
             page.profileEdit = Add<InputField>(page.gameObject, "profileEdit", null, false);
             page.searching = Go(page.gameObject, "searching");
             foreach (var n in new[] { "button", "yes", "no" }) Add<Text>(page.searching, n).text = n;
-            var logo = Add<LogoBuilderPage>(page.gameObject, "logoEditor", null, false);
-            page.logoEditor = logo.gameObject;
-            logo._type = "group";
-            logo._preview = LayeredLogo(logo.gameObject, "preview");
-            logo._layerSelectors = new[] { "background", "middle", "foreground" }.Select(n =>
-            {
-                var s = Add<LogoLayerSelector>(logo.gameObject, n + "Selector");
-                s._layerName = n;
-                return s;
-            }).ToArray();
+            page.logoEditor = LogoEditor(page.gameObject, "group");
 
             var mission = Tab<GroupMissionPage>(groupPages.gameObject, "group.mission", tab);
             var stats = Prefab<MemberStatsItem>("memberStats");
@@ -70,12 +55,15 @@ namespace Host
             mission.totalProgressBar.maxValue = 100;
         }
 
-        // A button with its label, so that `screen` shows whether it is there.
-        static Button ClanButton(GameObject parent, string name)
+        // Buttons with their labels, so that `screen` shows whether they are there, in the component's fields of those names.
+        static void ClanButtons(Component component, params string[] names)
         {
-            var button = Add<Button>(parent, name);
-            Add<Text>(button.gameObject, "label").text = name;
-            return button;
+            foreach (var name in names)
+            {
+                var button = Add<Button>(component.gameObject, name);
+                Add<Text>(button.gameObject, "label").text = name;
+                component.GetType().GetField(name).SetValue(component, button);
+            }
         }
 
         // An InputField that writes what is typed into its Text, as Unity's does.

@@ -2,7 +2,6 @@ using System.Linq;
 using battle;
 using battle.defense;
 using battle.start;
-using mercApp.models;
 using prefabs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,9 +11,10 @@ namespace Host
     // The map's pages (sector details, duel) and the attack set-up with its unit page and boosters.
     public static partial class Scenes
     {
+        static readonly string[] battleUnitTypes = { "trooper", "engineer", "support", "assault", "recon", "specops" };
+
         static partial void AddMap()
         {
-            var battleUnitTypes = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" };
             var unitIcon = Prefab<UnitImage>("unitImage");
             unitIcon.gameObject.AddComponent<Image>();
 

@@ -78,8 +78,7 @@ namespace Host
         {
             var row = Add<RankingEntry>(parent, name);
             row._positionSprites = Enumerable.Range(0, 4).Select(i => new Sprite()).ToArray();
-            row._logo = Add<Logo>(row.gameObject, "logo");
-            row._logo._layer = Enumerable.Range(0, 3).Select(i => Add<Image>(row._logo.gameObject, "layer" + i)).ToArray();
+            row._logo = LayeredLogo(row.gameObject, "logo");
             return row.gameObject;
         }
     }

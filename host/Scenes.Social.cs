@@ -1,4 +1,3 @@
-using System.Linq;
 using prefabs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -78,16 +77,7 @@ namespace Host
             profile.acvPrefab.AddComponent<Image>();
             profile.sendMailBox = Go(profile.gameObject, "sendMailBox", null, false);
             Add<InputField>(profile.sendMailBox, "message");
-            var logoBuilder = Add<LogoBuilderPage>(profile.gameObject, "logoEditor", null, false);
-            profile.logoEditor = logoBuilder.gameObject;
-            logoBuilder._type = "user";
-            logoBuilder._preview = LayeredLogo(logoBuilder.gameObject, "preview");
-            logoBuilder._layerSelectors = new[] { "background", "middle", "foreground" }.Select(layer =>
-            {
-                var selector = Add<LogoLayerSelector>(logoBuilder.gameObject, layer);
-                selector._layerName = layer;
-                return selector;
-            }).ToArray();
+            profile.logoEditor = LogoEditor(profile.gameObject, "user");
             var medals = profiles._medals = Tab<MedalsPage>(profiles.gameObject, "profile.medals", tabButton);
             medals._parent = profiles;
             Go(medals.gameObject, "content");

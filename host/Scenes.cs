@@ -100,8 +100,25 @@ namespace Host
         public static Logo LayeredLogo(GameObject parent, string name)
         {
             var logo = Add<Logo>(parent, name);
-            logo._layer = new[] { "background", "middle", "foreground" }.Select(n => Add<Image>(logo.gameObject, n)).ToArray();
+            logo._layer = logoLayers.Select(n => Add<Image>(logo.gameObject, n)).ToArray();
             return logo;
+        }
+
+        static readonly string[] logoLayers = { "background", "middle", "foreground" };
+
+        // The inactive logo editor of a user or clan: a preview and a selector per layer.
+        static GameObject LogoEditor(GameObject parent, string type)
+        {
+            var editor = Add<LogoBuilderPage>(parent, "logoEditor", null, false);
+            editor._type = type;
+            editor._preview = LayeredLogo(editor.gameObject, "preview");
+            editor._layerSelectors = logoLayers.Select(n =>
+            {
+                var selector = Add<LogoLayerSelector>(editor.gameObject, n + "Selector");
+                selector._layerName = n;
+                return selector;
+            }).ToArray();
+            return editor.gameObject;
         }
     }
 }

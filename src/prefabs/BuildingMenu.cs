@@ -43,12 +43,6 @@ namespace prefabs
             Window.Show(GetPageTag());
         }
 
-        public void OnNextListButtonClick()
-        {
-            Hide();
-            Window.Show("nextList");
-        }
-
         /// <summary>
         /// The recruit pages are tagged with their building's type, which picks their unit class.
         /// </summary>

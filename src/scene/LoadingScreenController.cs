@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
-using UnityEngine.SceneManagement;
 using System.Collections;
 using mercApp.models;
 using UnityEngine.UI;

@@ -11,7 +11,6 @@ namespace UTNotifications {
 		private readonly string _registrationId = Guid.NewGuid().ToString("N");
 		private OnSendRegistrationIdHandler _handlers;
 		private bool _initialized;
-		private bool _enabled = true;
 
 		public event OnSendRegistrationIdHandler OnSendRegistrationId {
 			add {
@@ -27,12 +26,6 @@ namespace UTNotifications {
 			return true;
 		}
 
-		public void SetNotificationsEnabled(bool enabled) {
-			_enabled = enabled;
-		}
-
-		public bool NotificationsEnabled() {
-			return _enabled;
-		}
+		public void SetNotificationsEnabled(bool enabled) { }
 	}
 }

@@ -21,9 +21,7 @@ namespace UnityEngine {
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-		public static bool isEditor { get { return false; } }
 		public static string loadedLevelName { get { return EngineLoop.scene; } }
-		public static void LoadLevel(string name) { EngineLoop.LoadScene(name); }
 		public static AsyncOperation LoadLevelAsync(string levelName) {
 			var op = new AsyncOperation { scene = levelName };
 			EngineLoop.loads.Add(op);
@@ -75,7 +73,6 @@ namespace UnityEngine {
 	public static class Debug {
 		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Console.Out.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
 	}
 
@@ -91,9 +88,7 @@ namespace UnityEngine {
 	}
 
 	public static class QualitySettings {
-		static int level = 2;
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int index) { level = index; }
+		public static void SetQualityLevel(int index) { }
 	}
 
 	// Blank assets named after the path's last segment; LoadAll gives a fixed number of them, named "0", "1", ...
@@ -134,9 +129,7 @@ namespace UnityEngine {
 		public static int touchCount { get { return EngineLoop.touches.Count; } }
 		public static Touch GetTouch(int index) { return EngineLoop.touches[index]; }
 		public static Vector3 mousePosition { get { return touchCount > 0 ? EngineLoop.touches[0].position : Vector2.zero; } }
-		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
 		public static bool GetKey(KeyCode key) { return false; }
 	}
 }

@@ -37,8 +37,6 @@ namespace UnityEngine {
 			c.Step();
 			return c;
 		}
-		public void StopCoroutine(Coroutine routine) { routine.done = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in EngineLoop.coroutines) if (c.routine == routine) c.done = true; }
 		public void StopAllCoroutines() { foreach (var c in EngineLoop.coroutines) if (c.owner == this) c.done = true; }
 	}
 

@@ -7,7 +7,6 @@ namespace UnityEngine.EventSystems {
 	public class EventSystem : UIBehaviour {
 		public static EventSystem current { get; set; }
 		public GameObject currentSelectedGameObject { get; private set; }
-		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 		public bool IsPointerOverGameObject() { return false; }
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
 		void OnEnable() { current = this; }

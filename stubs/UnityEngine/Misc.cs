@@ -54,7 +54,6 @@ namespace UnityEngine {
 		readonly HashSet<string> triggers = new HashSet<string>();
 		public static int StringToHash(string name) { int h = 17; foreach (var c in name) h = h * 31 + c; return h; }
 		public void SetBool(int id, bool value) { bools[id] = value; }
-		public bool GetBool(int id) { return bools.TryGetValue(id, out var v) && v; }
 		public void SetTrigger(string name) { triggers.Add(name); }
 	}
 
@@ -102,14 +101,4 @@ namespace UnityEngine.Audio {
 		public bool SetFloat(string name, float value) { values[name] = value; return true; }
 		public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
 	}
-}
-
-namespace UnityEngine.SceneManagement {
-	public static class SceneManager {
-		public static void LoadScene(string sceneName) { EngineLoop.LoadScene(sceneName); }
-	}
-}
-
-namespace UnityEngine.SocialPlatforms {
-	public enum TimeScope { Today = 0, Week = 1, AllTime = 2 }
 }

@@ -52,14 +52,12 @@ namespace UnityEngine.UI {
 	public class InputField : Selectable {
 		public enum InputType { Standard = 0, AutoCorrect = 1, Password = 2 }
 		public class OnChangeEvent : UnityEvent<string> { }
-		public class SubmitEvent : UnityEvent<string> { }
 		string _text = "";
 		public string text {
 			get { return _text; }
 			set { value = value ?? ""; if (_text == value) return; _text = value; onValueChanged.Invoke(value); }
 		}
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public bool isFocused { get; internal set; }
 		public InputType inputType { get; set; }
 		public TouchScreenKeyboardType keyboardType { get; set; }
@@ -76,13 +74,6 @@ namespace UnityEngine.UI {
 			get { return _value; }
 			set { value = Mathf.Clamp(value, _min, _max); if (_value == value) return; _value = value; onValueChanged.Invoke(value); }
 		}
-	}
-
-	public class Toggle : Selectable {
-		public class ToggleEvent : UnityEvent<bool> { }
-		bool _isOn;
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-		public bool isOn { get { return _isOn; } set { if (_isOn == value) return; _isOn = value; onValueChanged.Invoke(value); } }
 	}
 
 	public class Scrollbar : Selectable {

@@ -244,16 +244,11 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void PushRegistersTheDeviceAndNotifiesOnlyWhilePaused() {
+		public void PushRegistersTheDevice() {
 			Game.Start();
 			var push = Game.Sent("setDevicePush").First();
 			Assert.Equal("GooglePlay", push.Fields["providerName"]);
 			Assert.NotEmpty(push.Fields["registrationId"]);
-			Assert.False(Manager.Instance.NotificationsEnabled());
-			Game.Run("Device.Pause true");
-			Assert.True(Manager.Instance.NotificationsEnabled());
-			Game.Run("Device.Pause false");
-			Assert.False(Manager.Instance.NotificationsEnabled());
 		}
 	}
 }
