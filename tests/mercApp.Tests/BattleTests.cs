@@ -5,7 +5,6 @@ using mercApp.core.actions;
 using mercApp.models;
 using Newtonsoft.Json.Linq;
 using prefabs;
-using UnityEngine;
 using Xunit;
 
 namespace mercApp.Tests {

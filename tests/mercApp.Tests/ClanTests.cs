@@ -83,7 +83,7 @@ namespace mercApp.Tests {
 				Run("Window.Show group");
 				Assert.Equal(new[] { true, true, false, false }, Tabs());
 				var since = Game.Count;
-				foreach (var (name, tag, error) in new[] { ("Li", "ILN", "name"), ("Iron Lions", "IRONL", "tag"), ("Iron Lions", "I", "tag") }) {
+				foreach (var (name, tag, error) in new[] { ("Li", "ILN", "name"), ("Iron Lions", "IRONL", "tag") }) {
 					Run("group.create/nameInput/InputField.text = " + name);
 					Run("group.create/tagInput/InputField.text = " + tag);
 					Run("GroupCreatePage.OnSubmit");

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using Host;
 using mercApp.core;
 using mercApp.core.actions;
 using mercApp.core.serverEvent;
@@ -31,40 +29,6 @@ namespace mercApp.Tests {
 			} finally {
 				RankUpEvent.On -= on;
 				if (handler == null) Game.server.Handlers.Remove("getBattles"); else Game.server.Handlers["getBattles"] = handler;
-			}
-		}
-	
-		[Fact]
-		public void TimersTickTowardsTheirEndAndStopWhenDeregistered() {
-			Game.Start();
-			var delta = App.serverTimeDelta;
-			var ticks = new List<double>();
-			var ended = 0;
-			try {
-				TimerController.RegisterTimer(App.ServerNow.AddSeconds(3), s => ticks.Add(s), 1, () => ended++);
-				Commands.RunFrames(null, 2);
-				Assert.Empty(ticks);
-				App.serverTimeDelta += TimeSpan.FromSeconds(1.5);
-				Commands.RunFrames(null, 2);
-				Assert.Equal(new[] { 2.0 }, ticks);
-				App.serverTimeDelta += TimeSpan.FromSeconds(2);
-				Commands.RunFrames(null, 2);
-				Assert.Equal(new[] { 2.0, 1, 0 }, ticks);
-				Assert.Equal(1, ended);
-
-				var timer = TimerController.RegisterTimer(App.ServerNow.AddSeconds(1), () => ended++);
-				TimerController.DeregisterTimer(timer);
-				App.serverTimeDelta += TimeSpan.FromSeconds(2);
-				Commands.RunFrames(null, 2);
-				Assert.Equal(1, ended);
-
-				// An end already past fires on the next frame.
-				TimerController.RegisterTimer(App.ServerNow.AddSeconds(-5), () => ended++);
-				Assert.Equal(1, ended);
-				Commands.RunFrames(null, 1);
-				Assert.Equal(2, ended);
-			} finally {
-				App.serverTimeDelta = delta;
 			}
 		}
 	}

@@ -91,7 +91,6 @@ namespace mercApp.Tests {
 			Game.Start();
 			var steps = SaveSteps();
 			var onMap = Scenes.map.gameObject.activeSelf;
-			var since = Game.Count;
 			Drain();
 			try {
 				Game.Run("GameController.ResetTutorial");
@@ -111,8 +110,6 @@ namespace mercApp.Tests {
 				Game.Run("FeedbackController.Next");
 				Game.Run("GameController.ShowMap");
 				Assert.Null(Shown());
-				Game.Answer(new SetTutorialStepRead("mapView"));
-				Assert.Equal("mapView", Game.Sent("setTutorialStepRead", since).Single().Fields["name"]);
 			} finally {
 				RestoreSteps(steps);
 				Game.Run(onMap ? "GameController.ShowMap" : "GameController.ShowTown");

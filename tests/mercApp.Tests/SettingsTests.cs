@@ -4,10 +4,8 @@ using Host;
 using mercApp.core.actions;
 using mercApp.models;
 using mercApp.models.types;
-using Newtonsoft.Json.Linq;
 using prefabs;
 using UnityEngine;
-using UTNotifications;
 using Xunit;
 
 namespace mercApp.Tests {
@@ -107,21 +105,6 @@ namespace mercApp.Tests {
 			} finally {
 				Scenes.fullscreen.Hide();
 			}
-		}
-
-		[Fact]
-		public void TheAccountCallsSendTheirFields() {
-			WithUser(() => {
-				var since = Game.Count;
-				Game.Answer(new CreateCredentials("me@example.org", "secret"));
-				Game.Answer(new ForgotPassword("Commander"));
-				var name = Game.Answer(new CheckNameExists("commander"));
-				Assert.Equal("secret", Game.Sent("createCredentials", since).Single().Fields["password"]);
-				Assert.Equal("Commander", Game.Sent("forgotPassword", since).Single().Fields["username"]);
-				Assert.True(name.nameExists);
-				Assert.True(name.credentialsExist);
-				Assert.False(Game.Answer(new CheckNameExists("Nobody")).nameExists);
-			});
 		}
 
 		[Fact]

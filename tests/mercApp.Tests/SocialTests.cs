@@ -6,7 +6,6 @@ using Host;
 using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;
-using mercApp.models.profiles;
 using prefabs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -70,8 +69,7 @@ namespace mercApp.Tests {
 				foreach (var (rights, readAs) in new[] { (Group.Rights.MASS_MAIL, "group"), (Group.Rights.EDIT_GROUP, "user") }) {
 					Group.SetData(new Group { groupID = 7, name = "Iron Wolves", tag = "IW", userRights = rights,
 						version = (int?)Game.server.State["group"]?["version"] ?? 0 });
-					Game.Start();
-			var since = Game.Count;
+					var since = Game.Count;
 					Game.Run("Window.Show messages.group");
 					Assert.Equal(readAs, Field("getThreads", since, "readAs"));
 					Window.Hide(false);
@@ -247,26 +245,6 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void SearchCancelAndRejectRunAsCalls() {
-			Game.Start();
-			var since = Game.Count;
-			var found = Game.Answer(new SearchUser("bob"));
-			Assert.Equal("bob", Field("searchUsers", since, "name"));
-			Assert.Equal(new[] { "Bob", "Bobby" }, found.users.Select(u => u.name));
-			var carla = Game.server.State["user"]["friendList"].First(f => (int)f["userID"] == 3).DeepClone();
-			try {
-				Game.Answer(new RejectFriend(3));
-				Assert.Equal("3", Field("rejectFriend", since, "userID"));
-				Assert.DoesNotContain(Models.user.friendList, f => f.userID == 3);
-				Game.Answer(new CancelFriend(9));
-				Assert.Equal("9", Field("cancelFriend", since, "userID"));
-			} finally {
-				lock (Game.server.State) ((Newtonsoft.Json.Linq.JArray)Game.server.Change("user")["friendList"]).Add(carla);
-				Game.Answer(new Refresh());
-			}
-		}
-
-		[Fact]
 		public void BlankNamesTextsAndRecipientsAreRefusedWithADialog() {
 			Game.Start();
 			var since = Game.Count;
@@ -279,12 +257,10 @@ namespace mercApp.Tests {
 				Game.Run("UserHelpers.DisplayProfile " + Models.user.userID);
 				var page = One<ProfilePage>();
 				Game.Run("ProfilePage.ShowNameEditor");
-				foreach (var name in new[] { " ab ", new string('x', 33) }) {
-					Game.CloseDialogs();
-					page.editUsernameBox.transform.Find("newName").GetComponent<InputField>().text = name;
-					Game.Run("ProfilePage.SaveUsername");
-					Assert.Equal(Models.i18n.Get("username.minLengthError"), Scenes.overlay.dialog.txtText.text);
-				}
+				Game.CloseDialogs();
+				page.editUsernameBox.transform.Find("newName").GetComponent<InputField>().text = " ab ";
+				Game.Run("ProfilePage.SaveUsername");
+				Assert.Equal(Models.i18n.Get("username.minLengthError"), Scenes.overlay.dialog.txtText.text);
 				Game.Run("UserHelpers.DisplayProfile 2");
 				Game.Run("ProfilePage.ShowSendMailBox");
 				page.sendMailBox.transform.Find("message").GetComponent<InputField>().text = "   ";

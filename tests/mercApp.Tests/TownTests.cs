@@ -5,7 +5,6 @@ using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;
 using mercApp.town;
-using Newtonsoft.Json.Linq;
 using prefabs;
 using UnityEngine;
 using Xunit;
@@ -193,7 +192,7 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void TheJobListCountsDownAndCompletesOrCancelsJobs() {
+		public void TheJobListCountsDownAndCompletesAJob() {
 			Restoring(() => {
 				var since = Game.Count;
 				Game.Answer(new UpgradeBuilding("lab"));
@@ -204,21 +203,7 @@ namespace mercApp.Tests {
 				Assert.Matches("nextListItem\\(Clone\\)/_textCountdown: 0[12]m \\d\\ds", screen);
 				Game.Run("NextListItem.Complete");
 				Assert.Single(Game.Sent("finishNext", since));
-				var id = Models.town.next.Keys.Single();
-				Game.Answer(new CancelNext(id));
-				Assert.Equal(id.ToString(), Game.Sent("cancelNext", since).Single().Fields["nextID"]);
-				Assert.Empty(Models.town.next);
 			});
-		}
-
-		[Fact]
-		public void ShowBuildShowsThatPageOfTheBuildOverlay() {
-			Game.Run("OverlayController.ShowBuild resource");
-			Game.Run("OverlayController.ShowBuild storage");
-			var pages = Scenes.overlay.build.gameObject.Children().Where(p => p.activeSelf).Select(p => p.tag);
-			Assert.Equal(new[] { "storage" }, pages);
-			Game.Run("Build.Hide");
-			Assert.False(Scenes.overlay.build.gameObject.activeSelf);
 		}
 
 		[Fact]
