@@ -4,8 +4,14 @@
 cd "$(dirname "$0")"
 PORT="${PORT:-8085}"
 dotnet build mercApp.sln -nologo -v q "-clp:ErrorsOnly;NoSummary" >&2 || exit 1
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$PORT" >&2 &
+# The host starts once the server has said "listening on" (its log goes on to standard error).
+LOG="$(mktemp -u)"
+mkfifo "$LOG"
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$PORT" > "$LOG" &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT
-for i in $(seq 100); do (echo > "/dev/tcp/127.0.0.1/$PORT") 2>/dev/null && break; sleep 0.2; done
+exec 3< "$LOG"
+rm "$LOG"
+until [[ $line == *"listening on"* ]]; do IFS= read -r line <&3 || exit 1; echo "$line" >&2; done
+cat <&3 >&2 &
 MERC_SERVER_URL="http://127.0.0.1:$PORT/" MERC_DATA="${MERC_DATA:-./data}" dotnet host/bin/Debug/net10.0/Host.dll
