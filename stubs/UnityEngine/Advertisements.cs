@@ -1,5 +1,5 @@
 // Stands in for Unity Ads (UnityEngine.Advertisements): supported and initialised; an interstitial Show
-// does nothing, a rewarded Show (one with a result callback) answers Finished at once
+// logs the interstitial, a rewarded Show (one with a result callback) answers Finished at once
 // (or the result a test chose).
 using System;
 
@@ -25,6 +25,7 @@ namespace UnityEngine.Advertisements {
 
 		public static void Show(string zoneId = null, ShowOptions options = null) {
 			if (options != null && options.resultCallback != null) options.resultCallback(rewardedResult);
+			else Debug.Log("Advertisement: interstitial shown" + (zoneId == null ? "" : " (" + zoneId + ")"));
 		}
 	}
 }
