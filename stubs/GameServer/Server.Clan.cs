@@ -1,4 +1,6 @@
-// Stands in for the game server's clan actions: the user's own clan in State["group"], one other clan to find and apply to.
+// Stands in for the game server's clan actions: the user's own clan in State["group"], the other clans of data/others.json
+// (their members are its users) to find and apply to.
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -16,7 +18,17 @@ namespace GameServer {
 				g["bossName"] = State["user"]["name"];
 				Join(g, true);
 			};
-			Handlers["getGroup"] = (q, r) => r["group"]["applying"] = _applied == (int)r["group"]["groupID"];
+			Handlers["getGroup"] = (q, r) => {
+				var g = Clans().FirstOrDefault(x => (string)x["groupID"] == q.Fields["groupID"]);
+				if (g == null) { Refuse(r, "No such clan."); return; }
+				r["group"] = g.DeepClone();
+				r["group"]["applying"] = _applied == (int)g["groupID"];
+			};
+			Handlers["searchGroups"] = (q, r) => r["groups"] = new JArray(Clans().Where(g => Named(g, q)).Select(g => {
+				var p = ClanProfile(g);
+				p["score"] = g["rankPoints"];
+				return p;
+			}));
 			Handlers["addApplication"] = (q, r) => _applied = int.Parse(q.Fields["groupID"]);
 			Handlers["cancelApplication"] = (q, r) => _applied = 0;
 			foreach (var sync in new[] { "refresh", "searchGroups" }) {
@@ -24,7 +36,7 @@ namespace GameServer {
 				Handlers[sync] = (q, r) => {
 					h?.Invoke(q, r);
 					if (_applied == 0 || State["group"] != null) return;
-					var g = Join((JObject)Load("results/getGroup.json")["group"], false);
+					var g = Join(Clans().First(x => (int)x["groupID"] == _applied), false);
 					q.Events.Add(new JObject { ["$type"] = "groupJoinedEvent", ["tag"] = g["tag"], ["name"] = g["name"] });
 					_applied = 0;
 				};
@@ -55,6 +67,24 @@ namespace GameServer {
 			State["group"]["numMembers"] = ((JObject)State["group"]["members"]).Count;
 		}
 
+		// The other clans, each with its members (the users of its groupID), boss and number, and the user's own clan.
+		IEnumerable<JObject> Clans() {
+			var own = State["group"];
+			var others = ((JArray)Load("others.json")["groups"]).Cast<JObject>().Where(g => own == null || (int)g["groupID"] != (int)own["groupID"]).Select(g => {
+				var members = Users().Where(u => (int?)u["groupID"] == (int)g["groupID"]).ToList();
+				g["members"] = new JObject(members.Select(u => new JProperty((string)u["userID"], new JObject { ["userID"] = u["userID"], ["name"] = u["name"],
+					["image"] = u["image"], ["rank"] = u["rank"], ["boss"] = (int)u["userID"] == (int)g["bossID"], ["online"] = false, ["applicant"] = false })));
+				g["bossName"] = members.First(u => (int)u["userID"] == (int)g["bossID"])["name"];
+				g["numMembers"] = members.Count;
+				return g;
+			});
+			return own == null ? others : others.Append(own);
+		}
+
+		static JObject ClanProfile(JToken g) {
+			return new JObject { ["groupID"] = g["groupID"], ["name"] = g["name"], ["tag"] = g["tag"], ["image"] = g["image"], ["bossName"] = g["bossName"], ["numMembers"] = g["numMembers"] };
+		}
+
 		static JObject Stats(JToken userID) {
 			return new JObject { ["userID"] = userID, ["ops"] = 1, ["killed"] = 10, ["lost"] = 2 };
 		}
@@ -67,11 +97,10 @@ namespace GameServer {
 			g["version"] = 1; g["level"] = 1; g["numUnreadMessages"] = 0; g["userRights"] = boss ? 79 : 0;
 			g["applicants"] = g["applicants"] ?? new JArray();
 			g["numUnreadApplications"] = g["numUnreadApplications"] ?? 0;
-			g["groupMap"] = new JObject { ["units"] = new JObject() };
 			g["groupMapStats"] = new JObject { ["faction"] = "a", ["total"] = 100, ["start"] = "now",
 				["members"] = new JArray(((JObject)g["members"]).Properties().Select(p => Stats(p.Value["userID"]))) };
 			State["group"] = g;
-			Change("user")["group"] = new JObject { ["groupID"] = g["groupID"], ["name"] = g["name"], ["tag"] = g["tag"], ["image"] = g["image"], ["bossName"] = g["bossName"], ["numMembers"] = g["numMembers"] };
+			Change("user")["group"] = ClanProfile(g);
 			return g;
 		}
 	}

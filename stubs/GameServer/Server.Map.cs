@@ -1,4 +1,4 @@
-// Stands in for the game server's map, duel and attack actions: plain changes of the state that let the client's jobs show.
+// Stands in for the game server's map and duel actions: plain changes of the state that let the client's jobs show.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -19,18 +19,19 @@ namespace GameServer {
 				State["group"]["groupMap"]["units"] = NewOpponent(State["group"]["groupMap"]["units"]);
 				Change("group");
 			};
-			// The duel of data/results/getDuelOpponent.json until a change of opponent keeps the one of
-			// data/results/changeDuelOpponent.json in State["duel"]; the change costs the town's fuel production.
+			// The duel of data/results/getDuelOpponent.json until a change of opponent keeps another in State["duel"]: the
+			// next of the other users after the current opponent, defenders and wares by its rank. The change costs the
+			// town's fuel production.
 			Handlers["getDuelOpponent"] = (q, r) => { if (State.GetValueOrDefault("duel") != null) r["duel"] = State["duel"].DeepClone(); };
-			Handlers["changeDuelOpponent"] = (q, r) => { if (Pay(r, "fuel")) State["duel"] = (JObject)r["duel"].DeepClone(); };
-			// The battle of data/results/startBattle.json, fought for the sector sent; each booster used loses a charge.
-			Handlers["startBattle"] = (q, r) => {
-				var p = JObject.Parse(q.Fields.GetValueOrDefault("params", "{}"));
-				r["sectorID"] = p["sectorID"];
-				var boosters = (JObject)State["user"]["boosterItems"];
-				foreach (var b in p["boosters"] ?? new JArray())
-					if ((int?)boosters[(string)b] > 0) boosters[(string)b] = (int)boosters[(string)b] - 1;
-				Change("user");
+			Handlers["changeDuelOpponent"] = (q, r) => {
+				if (!Pay(r, "fuel")) return;
+				var users = Users().ToList();
+				var now = State.GetValueOrDefault("duel") ?? Load("results/getDuelOpponent.json")["duel"];
+				var next = users[(users.FindIndex(u => (int)u["userID"] == (int)now["opponent"]["userID"]) + 1) % users.Count];
+				int rank = (int)next["rank"];
+				State["duel"] = new JObject { ["opponent"] = Profile(next), ["units"] = new JObject { ["trooper2"] = 4 * rank, ["support2"] = 2 * rank },
+					["wares"] = new JObject(WARES.Select(w => new JProperty(w, 100 * rank))), ["skin"] = "LPH" };
+				r["duel"] = State["duel"].DeepClone();
 			};
 		}
 

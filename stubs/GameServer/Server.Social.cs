@@ -1,4 +1,4 @@
-// Stands in for the game server's messages, friends and user profiles.
+// Stands in for the game server's messages, friends and user profiles: the other users are those of data/others.json.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +33,7 @@ namespace GameServer {
 				r["thread"] = new JArray(posts);
 			};
 			Handlers["sendMessage"] = (q, r) => {
-				var pool = Load("results/getSuggestions.json")["suggestions"];
+				var pool = Suggestions();
 				var to = JArray.Parse(q.Fields["recipients"]).Select(x => pool.FirstOrDefault(p => (string)p["$type"] == (string)x["type"]
 					&& (int)(p["userID"] ?? p["groupID"]) == (int)x["id"]) ?? new JObject { ["$type"] = x["type"], [x["type"] + "ID"] = x["id"], ["name"] = "#" + x["id"] });
 				var t = new JObject { ["threadID"] = Threads().Max(x => (int)x["threadID"]) + 1, ["readAs"] = q.Fields["writeAs"], ["dt"] = "now",
@@ -43,22 +43,33 @@ namespace GameServer {
 			};
 			Handlers["getSuggestions"] = (q, r) => {
 				var excluded = JObject.Parse(q.Fields["excluded"]);
-				r["suggestions"] = new JArray(r["suggestions"].Where(p => Named(p, q)
+				r["suggestions"] = new JArray(Suggestions().Where(p => Named(p, q)
 					&& !excluded[(string)p["$type"]].Any(id => (int)id == (int)(p["userID"] ?? p["groupID"]))));
 			};
-			Handlers["searchUsers"] = (q, r) => r["users"] = new JArray(r["users"].Where(u => Named(u, q)));
+			Handlers["searchUsers"] = (q, r) => r["users"] = new JArray(Users().Where(u => Named(u, q)).Select(u => {
+				var p = Profile(u);
+				p.Remove("$type");
+				p["score"] = u["rankPoints"];
+				return p;
+			}));
 			Handlers["getUser"] = (q, r) => {
-				var u = (JObject)r["user"];
-				var f = Friend(q);
-				u["userID"] = int.Parse(q.Fields["userID"]);
-				if (f != null) foreach (var k in new[] { "name", "image", "rank", "iteration" }) u[k] = f[k];
-				u["friendStatus"] = (string)f?["status"] ?? "none";
+				var u = Users().FirstOrDefault(x => (string)x["userID"] == q.Fields["userID"]);
+				if (u == null) { Refuse(r, "No such user."); return; }
+				var p = Profile(u);
+				p.Remove("$type");
+				p["profileText"] = u["profileText"] ?? "";
+				p["latestAchievements"] = u["latestAchievements"] ?? new JArray();
+				p["iteration"] = u["iteration"];
+				p["friendStatus"] = (string)Friend(q)?["status"] ?? "none";
+				p["isGroupBoss"] = p["group"].Type != JTokenType.Null && (string)p["group"]["bossName"] == (string)u["name"];
+				r["user"] = p;
 			};
 			// A request becomes "confirmed" (awaiting the other's answer); accepting one that is "pending" makes it "active".
 			Handlers["addFriend"] = (q, r) => {
 				var f = Friend(q);
-				var u = (JObject)Load("results/getUser.json")["user"];
-				if (f == null) ((JArray)Change("user")["friendList"]).Add(new JObject { ["userID"] = int.Parse(q.Fields["userID"]), ["name"] = u["name"],
+				var u = Users().FirstOrDefault(x => (string)x["userID"] == q.Fields["userID"]);
+				if (u == null) Refuse(r, "No such user.");
+				else if (f == null) ((JArray)Change("user")["friendList"]).Add(new JObject { ["userID"] = u["userID"], ["name"] = u["name"],
 					["image"] = u["image"], ["rank"] = u["rank"], ["online"] = false, ["status"] = "confirmed", ["iteration"] = u["iteration"] });
 				else if ((string)f["status"] == "pending") { Change("user"); f["status"] = "active"; }
 			};
@@ -98,7 +109,23 @@ namespace GameServer {
 
 		JObject Me() {
 			var u = State["user"];
-			return new JObject { ["$type"] = "user", ["userID"] = u["userID"], ["name"] = u["name"], ["image"] = u["image"], ["rank"] = u["rank"] };
+			return new JObject { ["$type"] = "user", ["userID"] = u["userID"], ["name"] = u["name"], ["image"] = u["image"], ["rank"] = u["rank"], ["group"] = u["group"] };
+		}
+
+		// The other users of data/others.json.
+		IEnumerable<JObject> Users() {
+			return ((JArray)Load("others.json")["users"]).Cast<JObject>();
+		}
+
+		// A user as a profile: id, name, image, rank and the clan the user is a member of.
+		JObject Profile(JToken u) {
+			var g = Clans().FirstOrDefault(c => c["members"][(string)u["userID"]] != null);
+			return new JObject { ["$type"] = "user", ["userID"] = u["userID"], ["name"] = u["name"], ["image"] = u["image"], ["rank"] = u["rank"], ["group"] = g == null ? null : ClanProfile(g) };
+		}
+
+		// Whom a message may go to: the other users and the clans.
+		List<JObject> Suggestions() {
+			return Users().Select(Profile).Concat(Clans().Select(g => { var p = ClanProfile(g); p.AddFirst(new JProperty("$type", "group")); return p; })).ToList();
 		}
 
 		JObject Friend(Request q) {

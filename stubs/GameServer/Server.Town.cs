@@ -23,13 +23,13 @@ namespace GameServer {
 				int coins = s <= 0 ? 0 : (int)Math.Max(1, Math.Floor(s <= 60000 ? 0.15 / 60 * s + 1 : 0.016 / 60 * s + 135));
 				if (!Charge(coins, r)) return;
 				n["dtEnd"] = "now-1";
-				FinishDueJobs();
+				FinishDueJobs(q);
 			};
 			Handlers["cancelNext"] = (q, r) => {
 				if (!((JObject)State["town"]["next"]).ContainsKey(q.Fields["nextID"])) { Refuse(r, "No such job."); return; }
 				((JObject)Change("town")["next"]).Remove(q.Fields["nextID"]);
 			};
-			// The building's wares go to the town's stock, up to its storage.
+			// The building's wares go to the town's stock, up to its storage; a collection advances the collection quests.
 			Handlers["transferWares"] = (q, r) => {
 				var b = State["wares"]["buildings"][q.Fields["type"]];
 				if (b == null) { Refuse(r, "No wares to collect."); return; }
@@ -37,6 +37,7 @@ namespace GameServer {
 				var wares = Change("town")["wares"];
 				wares[res] = Math.Min((int)State["town"]["maxWares"][res], (int)wares[res] + (int)b["wares"]);
 				b["wares"] = 0;
+				Advance(q, "collect");
 			};
 		}
 
@@ -44,7 +45,9 @@ namespace GameServer {
 			string type = q.Fields["type"];
 			var b = State["town"]["buildings"][type];
 			if (b == null || Running("building", type) != null) { Refuse(r, "The building cannot be upgraded now."); return; }
-			if (Pay(b["upgradeCosts"], buy, r)) AddNext("building", type, (int)b["level"] + 1, (int)b["upgradeDuration"]);
+			// As the client's Town.GetJobCoins: 10 coins more once two building jobs are queued.
+			int jobCoins = ((JObject)State["town"]["next"]).PropertyValues().Count(n => (string)n["clazz"] == "building") >= 2 ? 10 : 0;
+			if (Pay(b["upgradeCosts"], buy, r, jobCoins)) AddNext("building", type, (int)b["level"] + 1, (int)b["upgradeDuration"]);
 		}
 
 		void StartResearch(Request q, JObject r, bool buy) {
@@ -72,12 +75,13 @@ namespace GameServer {
 			running["dtEnd"] = "now+" + (int)((((DateTime)running["dtEnd"]).ToUniversalTime() - DateTime.UtcNow).TotalSeconds + duration * num);
 		}
 
-		// Takes the cost from the town's wares; short wares refuse, or with buy are paid in coins: one per started 10 missing.
-		bool Pay(JToken cost, bool buy, JObject r) {
+		// Takes the cost from the town's wares; short wares refuse, or with buy are paid in coins: one per started 10 missing
+		// (plus the job coins).
+		bool Pay(JToken cost, bool buy, JObject r, int jobCoins = 0) {
 			var wares = Change("town")["wares"];
 			int missing = WARES.Sum(w => Math.Max(0, (int)cost[w] - (int)wares[w]));
 			if (missing > 0 && !buy) return Refuse(r, "Not enough wares.");
-			if (!Charge((missing + 9) / 10, r)) return false;
+			if (!Charge((missing + 9) / 10 + jobCoins, r)) return false;
 			foreach (var w in WARES) wares[w] = Math.Max(0, (int)wares[w] - (int)cost[w]);
 			return true;
 		}

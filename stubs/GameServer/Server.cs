@@ -62,10 +62,10 @@ namespace GameServer {
 
 		public Server(string dataDir = null) {
 			DataDir = dataDir ?? Path.Combine(AppContext.BaseDirectory, "data");
-			foreach (var m in MODELS) State[m[0]] = Load(m[0] + ".json") as JObject;
+			Reset();
 			Handlers = new Dictionary<string, Action<Request, JObject>> {
-				["initApp"] = (q, r) => { FinishDueJobs(); if (r["hasActivePin"] == null) r["hasActivePin"] = false; },
-				["refresh"] = (q, r) => FinishDueJobs(),
+				["initApp"] = (q, r) => { FinishDueJobs(q); EndBattles(q); if (r["hasActivePin"] == null) r["hasActivePin"] = false; },
+				["refresh"] = (q, r) => { FinishDueJobs(q); EndBattles(q); },
 			};
 			TownHandlers(); MapHandlers(); BattleHandlers(); ClanHandlers(); MessageHandlers(); InfoHandlers(); ShopHandlers(); AccountHandlers();
 		}
@@ -99,8 +99,17 @@ namespace GameServer {
 			return o;
 		}
 
-		// Completes the town's jobs whose dtEnd has passed.
-		public void FinishDueJobs() {
+		// The start: the models of data/*.json, the battles of data/battles.json, nothing else kept (resetUser, deleteUser).
+		public void Reset() {
+			State.Clear();
+			foreach (var m in MODELS) State[m[0]] = Load(m[0] + ".json") as JObject;
+			State["battles"] = Load("battles.json") as JObject;
+			Resolve(State["battles"]);
+			_threads = null; _posts.Clear(); _applied = 0; _pin = null;
+		}
+
+		// Completes the town's jobs whose dtEnd has passed; a finished research unlocks its next level (an event).
+		public void FinishDueJobs(Request q) {
 			var town = State["town"];
 			Resolve(town);
 			bool changed = false;
@@ -110,7 +119,10 @@ namespace GameServer {
 				string type = (string)n["type"];
 				switch ((string)n["clazz"]) {
 					case "building": town["buildings"][type]["level"] = (int)town["buildings"][type]["level"] + 1; break;
-					case "research": town["research"][type] = (int)town["research"][type] + 1; break;
+					case "research":
+						town["research"][type] = (int)town["research"][type] + 1;
+						q.Events.Add(new JObject { ["$type"] = "unlockResearchEvent", ["type"] = type });
+						break;
 					default: town["units"][type] = ((int?)town["units"][type] ?? 0) + (int)n["num"]; break;
 				}
 				p.Remove();

@@ -30,11 +30,24 @@ namespace mercApp.Tests {
 			Notices();
 		}
 
-		// The stand-in's clan accepts an application at the next refresh.
+		// Applies to Iron Wolves on its page; the stand-in's clan accepts at the next search.
 		static void JoinIronWolves() {
-			Game.Answer(new AddApplication(7, APPLICATION));
-			Game.Answer(new Refresh());
+			Run("Window.Show group.list");
+			Run("GroupListPage.Search");
+			Run("GroupListEntry.ShowGroup");
+			Run("GroupView.StartApplication");
+			Run("GroupView.applicationText = " + APPLICATION);
+			Run("GroupView.SubmitApplication");
+			Run("GroupListPage.Search");
 			Assert.Equal(7, Models.group.groupID);
+		}
+
+		// Creates Iron Lions on the create page.
+		static void CreateIronLions() {
+			Run("Window.Show group");
+			Run("ClanCommands.nameInput = Iron Lions");
+			Run("ClanCommands.tagInput = ILN");
+			Run("GroupCreatePage.OnSubmit");
 		}
 
 		// Shows the queued notices one by one and returns their texts.
@@ -58,9 +71,9 @@ namespace mercApp.Tests {
 			try {
 				PlayerPrefs.DeleteKey("group");
 				Run("Window.Show group");
-				// create, list, view, mission: create only from rank 5
-				Assert.Equal(new[] { false, true, false, false }, Tabs());
-				Assert.Contains("Window/title/txtTitle: Search clan", Game.Screen());
+				// create, list, view, mission: create only from rank 5 (the user's)
+				Assert.Equal(new[] { true, true, false, false }, Tabs());
+				Assert.Contains("Window/title/txtTitle: Create clan", Game.Screen());
 				Assert.Contains(Scenes.feedback.GetComponentsInChildren<TutorialFeedback>(true), f => f.text.text == "Create a clan at Captain or join one at Corporal.");
 				JoinIronWolves();
 				Assert.Equal(new[] { false, true, true, true }, Tabs());
@@ -72,7 +85,6 @@ namespace mercApp.Tests {
 		[Fact]
 		public void CreatingAClanChecksNameAndTagSendsCreateGroupAndShowsTheClan() {
 			NoClan();
-			Models.user.rank = Group.MIN_RANK_TO_CREATE;
 			try {
 				Run("Window.Show group");
 				Assert.Equal(new[] { true, true, false, false }, Tabs());
@@ -103,16 +115,21 @@ namespace mercApp.Tests {
 			try {
 				Run("Window.Show group.list");
 				var since = Game.Count;
+				Run("GroupListPage._searchTerm = Lions");
 				Run("GroupListPage.Search");
-				Only("searchGroups", since);
+				Assert.DoesNotContain("groupListEntry(Clone)", Game.Screen());
+				Run("GroupListPage._searchTerm = Wolves");
+				Run("GroupListPage.Search");
+				Assert.Equal(2, Game.Sent("searchGroups", since).Count);
 				var screen = Game.Screen();
 				Assert.Contains("groupListEntry(Clone)/groupName: Iron Wolves", screen);
-				Assert.Contains("groupListEntry(Clone)/groupMembers: 2/20 members", screen);
+				Assert.Contains("groupListEntry(Clone)/groupMembers: 3/20 members", screen);
+				Assert.DoesNotContain("Ravens", screen);
 				Run("GroupListEntry.ShowGroup");
 				Assert.Equal("7", Only("getGroup", since).Fields["groupID"]);
 				screen = Game.Screen();
 				Assert.Contains("viewArea/groupName: [IW] Iron Wolves", screen);
-				Assert.Contains("viewArea/membersLeftCol/groupMember(Clone)/memberName: Wolf", screen);
+				Assert.Contains("groupMember(Clone)/memberName: Wolf", screen);
 			} finally {
 				NoClan();
 			}
@@ -149,9 +166,8 @@ namespace mercApp.Tests {
 		public void TheBossMarksApplicationsReadAcceptsRejectsAndRemoves() {
 			NoClan();
 			try {
-				Game.Answer(new CreateGroup("Iron Lions", "ILN", ""));
 				var since = Game.Count;
-				Run("Window.Show group.view");
+				CreateIronLions();
 				Only("markApplicationsRead", since);
 				Assert.Empty(Game.Sent("markAchievementsRead", since));
 				Assert.Equal(0, Models.group.numUnreadApplications);
@@ -182,7 +198,7 @@ namespace mercApp.Tests {
 		public void TheBossEditsTextLogoAndSearchingAndDeletesTheClan() {
 			NoClan();
 			try {
-				Game.Answer(new CreateGroup("Iron Lions", "ILN", ""));
+				CreateIronLions();
 				Run("Window.Show group.view");
 				var since = Game.Count;
 				// No profile text: the edit box starts empty, not with the placeholder.
@@ -237,7 +253,7 @@ namespace mercApp.Tests {
 				Assert.Null(GroupViewPage._group);
 				Assert.False(Window.IsVisible());
 				Run("Window.Show group");
-				Assert.Equal(new[] { false, true, false, false }, Tabs());
+				Assert.Equal(new[] { true, true, false, false }, Tabs());
 			} finally {
 				NoClan();
 			}

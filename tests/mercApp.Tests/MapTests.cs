@@ -157,10 +157,11 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void AttackingASectorPlacesUnitsAndSendsStartBattleWhoseAnswerPlays() {
+		public void AttackingASectorPlacesUnitsAndSendsStartBattleWhoseAnswerPlaysThemAndEndsInADefeat() {
 			Game.Start();
 			var since = Game.Count;
-			var restore = Swap("user", u => { });
+			var restore = Game.Keep("user", "town", "map", "battles");
+			var troopers = Models.town.units["trooper"];
 			ShowSector(3);
 			try {
 				Game.Run("SectorDetailsPage.OnStartBattle");
@@ -176,10 +177,18 @@ namespace mercApp.Tests {
 				Game.Run("BattleStartController.OnStartButtonClicked");
 				Assert.Equal("{\"sectorID\":3,\"units\":{\"trooper\":5},\"positions\":{\"trooper\":0},\"boosters\":[\"medEvac\"]}",
 					Game.Sent("startBattle", since).Single().Fields["params"]);
-				Assert.True(Scenes.battleController.battlePlay.gameObject.activeSelf);
 				Assert.False(Scenes.battleController.battleStart.gameObject.activeSelf);
+				Assert.Contains("battlePlay/ownNamePlate/start: 5", Game.Screen());
+				Assert.Contains("battlePlay/opponentNamePlate/start: 17", Game.Screen());
+				// The replay ends with a refresh, whose answer ends the battle: 5 against 17 lose, one is evacuated.
+				Host.Commands.RunFrames(() => Game.Sent("refresh", since).Any());
+				Scenes.feedback.Next();
+				Assert.Equal("battleDefeat", Scenes.fullscreen.activeTag);
+				Assert.Contains("battleDefeat/rescued: 1 wounded units were evacuated.", Game.Screen());
+				Assert.Equal(troopers - 4, Models.town.units["trooper"]);
 			} finally {
 				Window.Hide();
+				Scenes.fullscreen.Hide();
 				Scenes.gameController.ShowTown();
 				restore();
 			}

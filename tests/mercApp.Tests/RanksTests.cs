@@ -23,11 +23,11 @@ namespace mercApp.Tests {
 			var screen = Game.Screen();
 			Assert.Contains("rankings.hof/ddlMonth/txtTitle: 2026-01", screen);
 			Assert.Contains("rankings.hof/myRank/_textTop: Commander", screen);
-			Assert.Contains("rankings.hof/myRank/_textPosition: 2", screen);
-			Assert.Contains("rankings.hof/scrollArea/content/rankingEntry(Clone)/_textBottom: [WLF] Wolves", screen);
+			Assert.Contains("rankings.hof/myRank/_textPosition: 3", screen);
+			Assert.Contains("rankings.hof/scrollArea/content/rankingEntry(Clone)/_textBottom: [IW] Iron Wolves", screen);
 			Shown<RankingsPage>()._contentContainer.GetComponentsInChildren<RankingEntry>().First(e => e._textTop.text == "Bob")._button.onClick.Invoke();
 			Commands.RunFrames();
-			Assert.Equal("7", Game.Sent("getUser", since).Single().Fields["userID"]);
+			Assert.Equal("2", Game.Sent("getUser", since).Single().Fields["userID"]);
 			Game.Run("Window.Hide");
 		}
 
@@ -44,7 +44,7 @@ namespace mercApp.Tests {
 			var page = Shown<RankingsPage>();
 			Assert.Equal("-", page._myRank._textPosition.text);
 			Assert.Equal(Models.i18n.Get("ranking.noGroup"), page._myRank._textTop.text);
-			Assert.Equal("Founder: Bob", page._contentContainer.GetComponentInChildren<RankingEntry>()._textMiddle.text);
+			Assert.Equal("Founder: Wolf", page._contentContainer.GetComponentInChildren<RankingEntry>()._textMiddle.text);
 			Assert.False(page._ddlMonth.gameObject.activeSelf);
 			Game.Run("Window.Hide");
 		}

@@ -130,7 +130,11 @@ namespace mercApp.Tests {
 				var since = Game.Count;
 				Game.Run("OverlayController.ShowFullscreen loginWithCredentials");
 				Game.Run("LoginWithCredentials.usernameOrEmailInput = Commander");
-				Game.Run("LoginWithCredentials.OnSendDevicePinClicked");
+				var log = new System.IO.StringWriter();
+				var console = Console.Out;
+				Console.SetOut(log);
+				try { Game.Run("LoginWithCredentials.OnSendDevicePinClicked"); } finally { Console.SetOut(console); }
+				var mailed = System.Text.RegularExpressions.Regex.Match(log.ToString(), @"PIN (\d{4}) mailed to Commander").Groups[1].Value;
 				var pin = Game.Sent("sendDevicePin", since).Single();
 				Assert.Equal(SystemInfo.deviceUniqueIdentifier, pin.Fields["udid"]);
 				Assert.Equal("Commander", pin.Fields["email"]);
@@ -138,9 +142,13 @@ namespace mercApp.Tests {
 				Game.Run("EnterPin.OnCloseClicked");
 				Assert.Equal("loginWithCredentials", Scenes.fullscreen.activeTag);
 				Game.Run("LoginWithCredentials.OnEnterPinClicked");
-				Game.Run("EnterPin.pinInput = 1234");
+				Game.Run("EnterPin.pinInput = " + (mailed == "1234" ? "4321" : "1234"));
 				Game.Run("EnterPin.OnVerifyCodeClicked");
-				Assert.Equal("1234", Game.Sent("addDeviceWithPin", since).Single().Fields["pin"]);
+				Assert.Contains("dialog/txtText: Wrong PIN.", Game.Screen());
+				Game.Run("Dialog.OnButton1Clicked");
+				Game.Run("EnterPin.pinInput = " + mailed);
+				Game.Run("EnterPin.OnVerifyCodeClicked");
+				Assert.Equal(mailed, Game.Sent("addDeviceWithPin", since).Last().Fields["pin"]);
 				Assert.NotEmpty(Game.Sent("refresh", since));
 				Assert.Contains("dialog/txtTitle: Device added", Game.Screen());
 				Assert.False(Scenes.fullscreen.gameObject.activeSelf);
