@@ -156,11 +156,11 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void AttackingASectorPlacesUnitsAndSendsStartBattleWhoseAnswerPlays() {
-			Game.Start();
-			var since = Game.Count;
+		public void AttackingASectorPlacesUnitsAndSendsStartBattleWhoseAnswerPlaysThemAndEndsInADefeat() {
 			// A saved defense medEvac is not pre-selected here: the click below switches it on.
-			var restore = Game.Keep("user") + Swap("town", t => t["defenseBoosters"] = new JArray("medEvac"));
+			var restore = Game.Keep("user", "map", "battles") + Swap("town", t => t["defenseBoosters"] = new JArray("medEvac"));
+			var since = Game.Count;
+			var troopers = Models.town.units["trooper"];
 			ShowSector(3);
 			try {
 				Game.Run("SectorDetailsPage.OnStartBattle");
@@ -176,10 +176,19 @@ namespace mercApp.Tests {
 				Game.Run("BattleStartController.OnStartButtonClicked");
 				Assert.Equal("{\"sectorID\":3,\"units\":{\"trooper\":5},\"positions\":{\"trooper\":2},\"boosters\":[\"medEvac\"]}",
 					Game.Sent("startBattle", since).Single().Fields["params"]);
-				Assert.True(Scenes.battleController.battlePlay.gameObject.activeSelf);
 				Assert.False(Scenes.battleController.battleStart.gameObject.activeSelf);
+				Assert.Contains("battlePlay/ownNamePlate/start: 5", Game.Screen());
+				Assert.Contains("battlePlay/opponentNamePlate/start: 17", Game.Screen());
+				// The replay ends with a refresh, whose answer ends the battle: 5 against 17 lose, one is evacuated.
+				// The notices before it (the welcome steps) are dismissed as a player would.
+				Host.Commands.RunFrames(() => Game.Sent("refresh", since).Any());
+				for (var i = 0; i < 5 && Scenes.fullscreen.activeTag != "battleDefeat"; i++) Game.Run("FeedbackController.Next");
+				Assert.Equal("battleDefeat", Scenes.fullscreen.activeTag);
+				Assert.Contains("battleDefeat/rescued: 1 wounded units were evacuated.", Game.Screen());
+				Assert.Equal(troopers - 4, Models.town.units["trooper"]);
 			} finally {
 				Window.Hide();
+				Scenes.fullscreen.Hide();
 				Scenes.gameController.ShowTown();
 				restore();
 			}
