@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
 using mercApp.core;
 using mercApp.core.actions;
 using mercApp.core.serverEvent;
@@ -30,6 +34,52 @@ namespace mercApp.Tests {
 				RankUpEvent.On -= on;
 				if (handler == null) Game.server.Handlers.Remove("getBattles"); else Game.server.Handlers["getBattles"] = handler;
 			}
+		}
+
+		// A refused request shows the server's msg; a failed one (500) and one answered with no JSON are
+		// logged, and the game goes on.
+		[Fact]
+		public void RefusedFailedAndUnreadableAnswersShowOrLogTheirErrorAndTheGameGoesOn() {
+			Game.Start();
+			var console = Console.Out;
+			var log = new StringWriter();
+			Console.SetOut(log);
+			try {
+				Game.server.Handlers["getNews"] = (q, r) => { r["error"] = true; r["msg"] = "Not now."; };
+				Game.Run("Window.Show news");
+				Assert.Contains("dialog/txtText: Not now.", Game.Screen());
+				Game.Run("Dialog.OnButton1Clicked");
+
+				Game.server.Handlers["getNews"] = (q, r) => throw new InvalidOperationException("down");
+				Game.Run("Window.Show messages");
+				Game.Run("Window.Show news");
+				Assert.Contains("http error - status = 500", log.ToString());
+
+				// For one request, something else answers on the server's port, and not with JSON.
+				Game.Run("Window.Show messages");
+				var port = Game.server.Port;
+				Game.server.Stop();
+				var other = new HttpListener();
+				other.Prefixes.Add(Game.server.Url);
+				other.Start();
+				other.BeginGetContext(a => {
+					var c = other.EndGetContext(a);
+					c.Response.OutputStream.Write(Encoding.UTF8.GetBytes("<html>busy</html>"));
+					c.Response.Close();
+				}, null);
+				Game.Run("Window.Show news");
+				other.Close();
+				Game.server.Start(port);
+				Assert.Contains("json error - ", log.ToString());
+			} finally {
+				Console.SetOut(console);
+				Game.server.Handlers.Remove("getNews");
+			}
+			Game.Run("Window.Show messages");
+			Game.Run("Window.Show news");
+			Assert.Contains("news/_txtNews: New sectors are open for liberation.", Game.Screen());
+			Assert.False(UnityEngine.EngineLoop.quitRequested);
+			Game.Run("Window.Hide");
 		}
 	}
 }
