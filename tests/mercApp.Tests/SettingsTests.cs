@@ -145,7 +145,7 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void AUserWithoutANameGetsNameOrLoginWhichSavesAFreeName() {
+		public void AUserWithoutANameGetsNameOrLoginWhichLogsInRefusesOrSavesTheName() {
 			WithUser(() => {
 				Game.server.Change("user")["name"] = "";
 				Game.Answer(new Refresh());
@@ -154,10 +154,20 @@ namespace mercApp.Tests {
 				Game.Run("NameOrLogin.OnLoginClicked");
 				Assert.Equal("loginWithCredentials", Scenes.fullscreen.activeTag);
 				Game.Run("LoginWithCredentials.OnCloseClicked");
+				// Bob's account has credentials, Alice's has none.
+				Game.Run("NameOrLogin.nameInput = Bob");
+				Game.Run("NameOrLogin.OnNameClicked");
+				Assert.Equal("loginWithCredentials", Scenes.fullscreen.activeTag);
+				Game.Run("LoginWithCredentials.OnCloseClicked");
+				Game.Run("NameOrLogin.nameInput = Alice");
+				Game.Run("NameOrLogin.OnNameClicked");
+				Assert.Contains("dialog/txtTitle: Name taken", Game.Screen());
+				Assert.Equal("nameOrLogin", Scenes.fullscreen.activeTag);
+				Game.Run("Dialog.OnButton1Clicked");
 				var since = Game.Count;
 				Game.Run("NameOrLogin.nameInput = Rex");
 				Game.Run("NameOrLogin.OnNameClicked");
-				Assert.Equal("Rex", Game.Sent("checkNameExists", since).Single().Fields["name"]);
+				Assert.Equal("Rex", Game.Sent("modifyUser", since).Single().Fields["value"]);
 				Assert.Equal("Rex", Models.user.name);
 				Assert.False(Scenes.fullscreen.gameObject.activeSelf);
 			});
