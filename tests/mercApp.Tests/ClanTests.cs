@@ -291,5 +291,49 @@ namespace mercApp.Tests {
 				NoClan();
 			}
 		}
+
+		[Fact]
+		public void TheClanTabOfTheMessagesListsTheClansThreadsOnlyWithTheMassMailRight() {
+			NoClan();
+			try {
+				// The boss of a new clan may mail the clan, a member who joined may not.
+				CreateIronLions();
+				var since = Game.Count;
+				Run("Window.Show messages.group");
+				Assert.Equal("group", Game.Sent("getThreads", since).Last().Fields["readAs"]);
+				NoClan();
+				JoinIronWolves();
+				since = Game.Count;
+				Run("Window.Show messages.group");
+				Assert.Equal("user", Game.Sent("getThreads", since).Last().Fields["readAs"]);
+			} finally {
+				NoClan();
+			}
+		}
+
+		[Fact]
+		public void WinningTheClanSectorShowsTheClanSectorLiberation() {
+			NoClan();
+			var restore = Game.Keep("user", "town", "battles");
+			try {
+				JoinIronWolves();
+				Run("GameController.ShowMap");
+				Run("tap region25/region");
+				Run("SectorDetailsPage.OnStartBattle");
+				Run("tap startPosition(Clone)#1/Hexa");
+				Run("BattleStartUnitPage.input = 40");
+				Run("BattleStartUnitPage.OnSubmit");
+				Run("BattleStartController.OnStartButtonClicked");
+				Run("wait 40");
+				for (var i = 0; i < 6 && Scenes.fullscreen.activeTag != "clanSectorLiberation"; i++) Run("FeedbackController.Next");
+				Assert.Equal("clanSectorLiberation", Scenes.fullscreen.activeTag);
+				Assert.Contains("clanSectorLiberation/members: 4", Game.Screen());
+			} finally {
+				Scenes.fullscreen.Hide();
+				Scenes.gameController.ShowTown();
+				restore();
+				NoClan();
+			}
+		}
 	}
 }

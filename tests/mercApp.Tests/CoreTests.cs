@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using mercApp.core;
 using mercApp.core.actions;
 using mercApp.core.serverEvent;
 using mercApp.models.profiles;

@@ -1,12 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Reflection;
 using Host;
 using mercApp.core.actions;
 using mercApp.models;
 using Newtonsoft.Json.Linq;
 using prefabs;
-using scene.ui;
 using Unibill.Impl;
 using UnityEngine.Advertisements;
 using Xunit;
@@ -119,25 +119,29 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void AdsCountDownToAnInterstitialThenStartANewCountOfEightToFourteen() {
+		public void TogglingTheMapShowsAnInterstitialEveryEightToFourteenTimesWhileAdsAreOn() {
 			Game.Start();
-			var countdown = typeof(UiController).GetField("_adCountdown", BindingFlags.NonPublic | BindingFlags.Instance);
-			var was = countdown.GetValue(Scenes.ui);
-			var showAds = Models.user.showAds;
+			var shown = Toggles(30);
+			Assert.True(shown.Count >= 2);
+			Assert.All(shown.Zip(shown.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, 8, 14));
+			WithUser(u => u["showAds"] = false, () => Assert.Empty(Toggles(16)));
+		}
+
+		// Toggles the map that many times; returns the toggles after which an interstitial was shown.
+		static List<int> Toggles(int times) {
+			var shown = new List<int>();
+			var console = Console.Out;
 			try {
-				Models.user.showAds = false;
-				countdown.SetValue(Scenes.ui, 2);
-				Game.Run("UiController.HandleAdvertising");
-				Assert.Equal(2, countdown.GetValue(Scenes.ui));
-				Models.user.showAds = true;
-				Game.Run("UiController.HandleAdvertising");
-				Assert.Equal(1, countdown.GetValue(Scenes.ui));
-				Game.Run("UiController.HandleAdvertising");
-				Assert.InRange((int)countdown.GetValue(Scenes.ui), 8, 14);
+				for (var i = 0; i < times; i++) {
+					var log = new StringWriter();
+					Console.SetOut(log);
+					Game.Run("GameController.ToggleMap");
+					if (log.ToString().Contains("Advertisement: interstitial shown")) shown.Add(i);
+				}
 			} finally {
-				Models.user.showAds = showAds;
-				countdown.SetValue(Scenes.ui, was);
+				Console.SetOut(console);
 			}
+			return shown;
 		}
 	}
 }

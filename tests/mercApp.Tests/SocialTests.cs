@@ -61,26 +61,6 @@ namespace mercApp.Tests {
 		}
 
 		[Fact]
-		public void TheClanTabListsTheClansThreadsOnlyWithTheMassMailRight() {
-			Game.Start();
-			var old = Models.group;
-			try {
-				// The last case leaves the clan tab disabled, as it is without a clan.
-				foreach (var (rights, readAs) in new[] { (Group.Rights.MASS_MAIL, "group"), (Group.Rights.EDIT_GROUP, "user") }) {
-					Group.SetData(new Group { groupID = 7, name = "Iron Wolves", tag = "IW", userRights = rights,
-						version = (int?)Game.server.State["group"]?["version"] ?? 0 });
-					var since = Game.Count;
-					Game.Run("Window.Show messages.group");
-					Assert.Equal(readAs, Field("getThreads", since, "readAs"));
-					Window.Hide(false);
-				}
-			} finally {
-				Group.SetData(old);
-				Close();
-			}
-		}
-
-		[Fact]
 		public void AReplyShowsTheReturnedPostsAndAdminThreadsTakeNone() {
 			Game.Start();
 			var since = Game.Count;
