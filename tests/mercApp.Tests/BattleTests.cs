@@ -2,7 +2,6 @@ using System.Linq;
 using battle;
 using Host;
 using mercApp.core.actions;
-using mercApp.models;
 using Newtonsoft.Json.Linq;
 using prefabs;
 using Xunit;
@@ -107,6 +106,7 @@ namespace mercApp.Tests {
 		[Fact]
 		public void TheDefenseSavesTheResizedGroupItsPositionAndTheActiveBooster() {
 			var since = Game.Count;
+			var restore = Game.Keep("town");
 			try {
 				Game.Run("GameController.ShowBattle");
 				Game.Run("BattleController.ShowBattleDefense");
@@ -127,8 +127,7 @@ namespace mercApp.Tests {
 				Assert.Contains("defenseUnitUi(Clone)/count: 5", screen);
 				Assert.Contains("battleDefence/saveStateImage: saved", screen);
 			} finally {
-				lock (Game.server.State) Game.server.Change("town")["defenseBoosters"] = new JArray();
-				Game.Answer(new Refresh());
+				restore();
 				Leave();
 			}
 		}
@@ -147,13 +146,14 @@ namespace mercApp.Tests {
 			Game.Run("BattleDefenseUnitPage.input = 3");
 			Game.Run("BattleDefenseUnitPage.OnSubmit");
 			Assert.Contains("defenseUnitUi(Clone)/count: 3", Game.Screen());
-			var units = Models.town.units["trooper2"];
-			Models.town.units["trooper2"] = 0;
+			var restore = Game.Keep("town");
+			Game.server.Change("town")["units"]["trooper2"] = 0;
+			Game.Answer(new Refresh());
 			try {
 				Game.Run("DefensePositionController.OnClick");
 				Assert.Contains("You have no defense units.", Game.Screen());
 			} finally {
-				Models.town.units["trooper2"] = units;
+				restore();
 				Game.CloseDialogs();
 				Leave();
 			}
@@ -162,7 +162,7 @@ namespace mercApp.Tests {
 		[Fact]
 		public void ABoosterWithoutChargesOpensItsPageWhichBuysChargesUnlessCoinsAreShort() {
 			var since = Game.Count;
-			var user = (JObject)Game.server.State["user"].DeepClone();
+			var restore = Game.Keep("user");
 			try {
 				Game.Run("GameController.ShowBattle");
 				Game.Run("BattleController.ShowBattleDefense");
@@ -181,11 +181,7 @@ namespace mercApp.Tests {
 				Assert.Contains("booster/healthDefensive/charges: 2", Game.Screen());
 				Assert.False(Window.IsVisible());
 			} finally {
-				lock (Game.server.State) {
-					user["version"] = (int)Game.server.State["user"]["version"] + 1;
-					Game.server.State["user"] = user;
-				}
-				Game.Answer(new Refresh());
+				restore();
 				Leave();
 			}
 		}
