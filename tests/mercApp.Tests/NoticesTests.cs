@@ -3,7 +3,6 @@ using System.Linq;
 using Host;
 using mercApp.core.actions;
 using mercApp.models;
-using mercApp.models.types;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -127,31 +126,30 @@ namespace mercApp.Tests {
 			Assert.True(Source(sound.soundSource, "buttonClick").isPlaying);
 			Assert.False(Source(sound.soundSource, "coinsSpent").isPlaying);
 
-			var user = Game.server.State["user"];
+			var restore = Game.Keep("user");
 			try {
-				Game.server.Change("user")["coin"] = (int)user["coin"] + 5;
+				var user = Game.server.Change("user");
+				user["coin"] = (int)user["coin"] + 5;
 				user["numUnreadMessages"] = (int)user["numUnreadMessages"] + 1;
 				Game.Answer(new Refresh());
 				Assert.True(Source(sound.soundSource, "coinsSpent").isPlaying);
 				Assert.True(Source(sound.soundSource, "newMessage").isPlaying);
 			} finally {
-				Game.server.Change("user")["coin"] = (int)user["coin"] - 5;
-				user["numUnreadMessages"] = (int)user["numUnreadMessages"] - 1;
-				Game.Answer(new Refresh());
+				restore();
 			}
 
+			Game.Run("Window.Show settings");
 			try {
-				Settings.SOUND.SetValue(false);
-				Settings.MUSIC.SetValue(false);
+				Game.Run("settings/sound/SettingsEntity.OnButtonClicked");
+				Game.Run("settings/music/SettingsEntity.OnButtonClicked");
 				sound.master.GetFloat("soundVol", out var soundVol);
 				Assert.Equal(-80f, soundVol);
 				Source(sound.musicSource, "default").Stop();
 				Source(sound.ambientSource, "default").Stop();
 			} finally {
-				Settings.SOUND.SetValue(true);
-				Settings.MUSIC.SetValue(true);
-				PlayerPrefs.DeleteKey("setting_sound");
-				PlayerPrefs.DeleteKey("setting_music");
+				Game.Run("settings/sound/SettingsEntity.OnButtonClicked");
+				Game.Run("settings/music/SettingsEntity.OnButtonClicked");
+				Game.Run("Window.Hide");
 			}
 			sound.master.GetFloat("ambientVol", out var ambientVol);
 			Assert.Equal(0f, ambientVol);
