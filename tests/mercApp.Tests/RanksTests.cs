@@ -33,12 +33,12 @@ namespace mercApp.Tests {
 		[Fact]
 		public void WithoutAClanTheOwnClanRowSaysSoAndOnlyHallsOfFameHaveMonths() {
 			Game.Start();
-			var group = Game.server.State["group"];
+			var restore = Game.Keep("group");
 			Game.server.State["group"] = null;
 			try {
 				Game.Run("Window.Show rankings.group");
 			} finally {
-				Game.server.State["group"] = group;
+				restore();
 			}
 			var page = Shown<RankingsPage>();
 			Assert.Equal("-", page._myRank._textPosition.text);
@@ -51,11 +51,11 @@ namespace mercApp.Tests {
 		[Fact]
 		public void RanksShowTheLadderAndTheProgressToTheNextRank() {
 			Game.Start();
-			var user = Game.server.State["user"];
-			var (rank, points) = ((int)user["rank"], (int)user["rankPoints"]);
+			var restore = Game.Keep("user");
 			try {
 				Game.Run("Window.Show ranks");
-				Game.server.Change("user")["rank"] = 2;
+				var user = Game.server.Change("user");
+				user["rank"] = 2;
 				user["rankPoints"] = 150;
 				Game.Answer(new Refresh());
 				var items = Shown<RanksPage>().GetComponentsInChildren<RankItem>();
@@ -67,9 +67,7 @@ namespace mercApp.Tests {
 				Assert.Equal(25, Shown<RanksPage>().progress.value);
 				Assert.Equal(25, Scenes.hud.GetComponentInChildren<RankBar>().slider.value);
 			} finally {
-				Game.server.Change("user")["rank"] = rank;
-				user["rankPoints"] = points;
-				Game.Answer(new Refresh());
+				restore();
 				Game.Run("Window.Hide");
 			}
 		}
@@ -121,17 +119,17 @@ namespace mercApp.Tests {
 		[Fact]
 		public void ProfileAndClanAchievementsShowInADialog() {
 			Game.Start();
-			var go = new GameObject("acv", typeof(Image), typeof(ProfileAchievement), typeof(GroupAchievement));
-			go.GetComponent<ProfileAchievement>().Init(2, 2);
-			go.GetComponent<ProfileAchievement>().OnClick();
+			// Carla's second row, and Iron Wolves' row on its clan page.
+			Game.Run("UserHelpers.DisplayProfile 3");
+			Game.Run("profileAchievement(Clone)#2/ProfileAchievement.OnClick");
 			Assert.Equal("Reach headquarters level 10.", Scenes.overlay.dialog.txtText.text);
 			Game.Run("Dialog.OnButton1Clicked");
-			go.GetComponent<GroupAchievement>().Init(3, 2);
-			go.GetComponent<GroupAchievement>().OnClick();
+			Game.Run("GroupHelpers.DisplayProfile 7");
+			Game.Run("GroupAchievement.OnClick");
 			Assert.Equal("Clan warrior", Scenes.overlay.dialog.txtTitle.text);
-			Assert.Equal("Win 5 clan battles.", Scenes.overlay.dialog.txtText.text);
-			UnityEngine.Object.Destroy(go);
+			Assert.Equal("Win 1 clan battles.", Scenes.overlay.dialog.txtText.text);
 			Game.Run("Dialog.OnButton1Clicked");
+			Game.Run("Window.Hide");
 		}
 
 		[Fact]
