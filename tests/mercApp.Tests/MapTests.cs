@@ -20,9 +20,10 @@ namespace mercApp.Tests {
 			return restore;
 		}
 
-		static void ShowSector(int sectorID) {
-			Window.Show<SectorDetailsPage>("sectorDetails", p => p.SetData(sectorID));
-			Host.Commands.RunFrames();
+		// Opens the map and taps there: the current region, then its sector; or the clan region.
+		static void ShowSector(params string[] taps) {
+			Game.Run("GameController.ShowMap");
+			foreach (var tap in taps) Game.Run("tap " + tap);
 		}
 
 		[Fact]
@@ -45,9 +46,7 @@ namespace mercApp.Tests {
 
 		[Fact]
 		public void ATappedRegionShowsItsColouredSectorsAndCountdownAndATappedSectorItsPage() {
-			Game.Start();
-			Scenes.gameController.ShowMap();
-			Host.Commands.RunFrames();
+			Game.Run("GameController.ShowMap");
 			var regions = Scenes.map.regionContainer.GetComponentsInChildren<RegionController>();
 			Color Sector(int i) => regions[1].sectorContainer.transform.GetChild(i).GetComponent<Renderer>().materials[1].color;
 			Color Region(int i) => regions[i].region.GetComponent<Renderer>().material.color;
@@ -110,8 +109,8 @@ namespace mercApp.Tests {
 			Game.Start();
 			var since = Game.Count;
 			var coins = Models.user.coin;
-			var restore = new[] { Swap("map", m => { }), Swap("user", u => { }) };
-			ShowSector(3);
+			var restore = Game.Keep("map", "user");
+			ShowSector("region1/region", "sector3");
 			var icons = Scenes.window.content.GetComponentInChildren<SectorDetailsPage>()._unitContainer;
 			string Defenders() => string.Concat(icons.GetComponentsInChildren<UnityEngine.UI.Image>().Select(i => i.color.a == 1 ? 1 : 0));
 			try {
@@ -127,7 +126,8 @@ namespace mercApp.Tests {
 				Assert.Equal("000110", Defenders());
 			} finally {
 				Window.Hide();
-				foreach (var r in restore) r();
+				Game.Run("GameController.ShowTown");
+				restore();
 			}
 		}
 
@@ -135,23 +135,24 @@ namespace mercApp.Tests {
 		public void ShortCoinsLeaveTheSectorAsItIs() {
 			Game.Start();
 			var since = Game.Count;
+			Action user = () => { };
 			try {
 				// Coins that drop while the confirm is open lead to the coin shop.
-				ShowSector(4);
+				ShowSector("region1/region", "sector4");
 				Game.Run("SectorDetailsPage.OnChangeOpponent");
-				var coins = Models.user.coin;
-				Models.user.coin = 2;
+				user = Swap("user", u => u["coin"] = 2);
 				var output = Game.Run("Dialog.OnButton1Clicked");
 				Assert.True(Scenes.overlay.shop.gameObject.activeSelf, output);
 				// Too few coins from the start: an error Dialog.
 				Game.Run("SectorDetailsPage.OnChangeOpponent");
-				Models.user.coin = coins;
 				Assert.Contains("dialog/txtText: You need 5 coins.", Game.Screen());
 				Assert.Empty(Game.Sent("changeOpponent", since));
 			} finally {
 				Game.CloseDialogs();
 				Scenes.overlay.shop.Hide();
 				Window.Hide();
+				Game.Run("GameController.ShowTown");
+				user();
 			}
 		}
 
@@ -161,7 +162,7 @@ namespace mercApp.Tests {
 			var restore = Game.Keep("user", "map", "battles") + Swap("town", t => t["defenseBoosters"] = new JArray("medEvac"));
 			var since = Game.Count;
 			var troopers = Models.town.units["trooper"];
-			ShowSector(3);
+			ShowSector("region1/region", "sector3");
 			try {
 				Game.Run("SectorDetailsPage.OnStartBattle");
 				Assert.True(Scenes.battleController.battleStart.gameObject.activeSelf);
@@ -180,9 +181,9 @@ namespace mercApp.Tests {
 				Assert.Contains("battlePlay/ownNamePlate/start: 5", Game.Screen());
 				Assert.Contains("battlePlay/opponentNamePlate/start: 17", Game.Screen());
 				// The replay ends with a refresh, whose answer ends the battle: 5 against 17 lose, one is evacuated.
-				// The notices before it (the welcome steps) are dismissed as a player would.
+				// The notices before it (the welcome and map steps) are dismissed as a player would.
 				Host.Commands.RunFrames(() => Game.Sent("refresh", since).Any());
-				for (var i = 0; i < 5 && Scenes.fullscreen.activeTag != "battleDefeat"; i++) Game.Run("FeedbackController.Next");
+				for (var i = 0; i < 5 && !Scenes.fullscreen.gameObject.activeSelf; i++) Game.Run("FeedbackController.Next");
 				Assert.Equal("battleDefeat", Scenes.fullscreen.activeTag);
 				Assert.Contains("battleDefeat/rescued: 1 wounded units were evacuated.", Game.Screen());
 				Assert.Equal(troopers - 4, Models.town.units["trooper"]);
@@ -197,8 +198,8 @@ namespace mercApp.Tests {
 		[Fact]
 		public void TheUnitPageClampsToTheFreeUnitsAndZeroClearsThePosition() {
 			Game.Start();
-			Scenes.battleController.ShowBattleStart(new battle.BattleTargetModel(2, new mercApp.models.profiles.NpcProfile(), Models.map.sectors[2].units, "LPH"));
-			Host.Commands.RunFrames();
+			ShowSector("region1/region", "sector2");
+			Game.Run("SectorDetailsPage.OnStartBattle");
 			try {
 				var free = UnitClass.BATTLE.GetUnitCount();
 				Game.Run("StartPositionController.OnClick");
@@ -285,15 +286,14 @@ namespace mercApp.Tests {
 		public void TheClanMissionShowsTheClanMapsStatsAndTheClanSectorChangesItsOpponent() {
 			Game.Start();
 			var since = Game.Count;
-			var group = Game.server.State["group"];
-			Game.server.State["group"] = JObject.Parse(@"{'version':" + (((int?)group?["version"] ?? 0) + 1) + @",'groupID':5,'name':'Wolves','tag':'WLF','image':'1.2.3',
+			var restore = Game.Keep("group", "user");
+			Game.server.State["group"] = JObject.Parse(@"{'version':" + (((int?)Game.server.State["group"]?["version"] ?? 0) + 1) + @",'groupID':5,'name':'Wolves','tag':'WLF','image':'1.2.3',
 				'members':{'1':{'userID':1,'name':'Commander','image':'1.1.1','rank':1,'boss':true},'7':{'userID':7,'name':'Bob','image':'2.2.2','rank':3}},
 				'groupMap':{'units':{'trooper2':12,'gunner':8}},
 				'groupMapStats':{'faction':'rebels','total':40,'start':'now-3600','members':[{'userID':1,'ops':3,'killed':4,'lost':2},{'userID':7,'ops':5,'killed':6,'lost':1}]}}");
 			try {
 				Game.Answer(new Refresh());
-				Window.Show("group.mission");
-				Host.Commands.RunFrames();
+				Game.Run("Window.Show group.mission");
 				var screen = Game.Screen();
 				Assert.Contains("group.mission/totalRatio: " + 0.25f.ToString("P2"), screen);
 				Assert.Contains("group.mission/totalProgress: 10 / 40", screen);
@@ -301,7 +301,7 @@ namespace mercApp.Tests {
 				Assert.Contains("memberStats(Clone)/ratio: " + 0.6f.ToString("P1"), screen);
 				Window.Hide();
 
-				ShowSector(Group.SECTOR_ID);
+				ShowSector("region25/region");
 				Assert.Contains("Window/title/txtTitle: Clan sector", Game.Screen());
 				Assert.Contains("sectorDetails/_txtUnitNum: 20", Game.Screen());
 				Game.Run("SectorDetailsPage.OnChangeOpponent");
@@ -310,12 +310,12 @@ namespace mercApp.Tests {
 				Assert.Empty(Game.Sent("changeOpponent", since));
 				Assert.Contains("sectorDetails/_txtUnitNum: 24", Game.Screen());
 			} finally {
-				Window.Hide();
-				Game.server.Change("user")["coin"] = Models.user.coin + 5;
-				if (group != null) group["version"] = (int)Game.server.State["group"]["version"] + 1;
-				Game.server.State["group"] = group;
-				if (group == null) Group.SetData(null);
-				Game.Answer(new Refresh());
+				// The player, its boss, deletes the clan.
+				Game.Run("Window.Show group.view");
+				Game.Run("press deleteGroup");
+				Game.Run("Dialog.OnButton1Clicked");
+				Game.Run("GameController.ShowTown");
+				restore();
 			}
 		}
 	}
