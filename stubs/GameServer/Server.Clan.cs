@@ -70,7 +70,8 @@ namespace GameServer {
 		// The other clans, each with its members (the users of its groupID), boss and number, and the user's own clan.
 		IEnumerable<JObject> Clans() {
 			var own = State["group"];
-			var others = ((JArray)Load("others.json")["groups"]).Cast<JObject>().Where(g => own == null || (int)g["groupID"] != (int)own["groupID"]).Select(g => {
+			var others = ((JArray)State["others"]["groups"]).Cast<JObject>().Where(g => own == null || (int)g["groupID"] != (int)own["groupID"]).Select(g => {
+				g = (JObject)g.DeepClone();
 				var members = Users().Where(u => (int?)u["groupID"] == (int)g["groupID"]).ToList();
 				g["members"] = new JObject(members.Select(u => new JProperty((string)u["userID"], new JObject { ["userID"] = u["userID"], ["name"] = u["name"],
 					["image"] = u["image"], ["rank"] = u["rank"], ["boss"] = (int)u["userID"] == (int)g["bossID"], ["online"] = false, ["applicant"] = false })));

@@ -30,7 +30,7 @@ namespace GameServer {
 				r["player"] = rows.FirstOrDefault(p => own != null && (int)p[id] == (int)own[id])?.DeepClone()
 					?? new JObject { ["$type"] = groups ? "groupRank" : "userRank", [id] = 0, ["position"] = 0 };
 				if (hof) {
-					r["yearMonth"] = Load("others.json")["yearMonth"];
+					r["yearMonth"] = State["others"]["yearMonth"];
 					r["yearMonthIndex"] = month;
 				}
 			};

@@ -114,7 +114,7 @@ namespace GameServer {
 
 		// The other users of data/others.json.
 		IEnumerable<JObject> Users() {
-			return ((JArray)Load("others.json")["users"]).Cast<JObject>();
+			return ((JArray)State["others"]["users"]).Cast<JObject>();
 		}
 
 		// A user as a profile: id, name, image, rank and the clan the user is a member of.

@@ -99,12 +99,14 @@ namespace GameServer {
 			return o;
 		}
 
-		// The start: the models of data/*.json, the battles of data/battles.json, nothing else kept (resetUser, deleteUser).
+		// The start: the models of data/*.json, the battles of data/battles.json, the other users and clans of
+		// data/others.json, nothing else kept (resetUser, deleteUser).
 		public void Reset() {
 			State.Clear();
 			foreach (var m in MODELS) State[m[0]] = Load(m[0] + ".json") as JObject;
 			State["battles"] = Load("battles.json") as JObject;
 			Resolve(State["battles"]);
+			State["others"] = Load("others.json") as JObject;
 			_threads = null; _posts.Clear(); _applied = 0; _pin = null;
 		}
 
