@@ -42,6 +42,15 @@ namespace mercApp.Tests {
 			while (Scenes.overlay.dialog.gameObject.activeSelf) Scenes.overlay.dialog.SlideOut();
 		}
 
+		// What the game and the server stand-in write to the console while run runs.
+		public static string Log(Action run) {
+			var console = Console.Out;
+			var log = new StringWriter();
+			Console.SetOut(log);
+			try { run(); } finally { Console.SetOut(console); }
+			return log.ToString();
+		}
+
 		public static int Count { get { return server.Requests.Count; } }
 
 		// Copies those models of the server stand-in; the returned action puts them back (with a newer

@@ -113,11 +113,8 @@ namespace mercApp.Tests {
 				var since = Game.Count;
 				Game.Run("OverlayController.ShowFullscreen loginWithCredentials");
 				Game.Run("LoginWithCredentials.usernameOrEmailInput = Commander");
-				var log = new System.IO.StringWriter();
-				var console = Console.Out;
-				Console.SetOut(log);
-				try { Game.Run("LoginWithCredentials.OnSendDevicePinClicked"); } finally { Console.SetOut(console); }
-				var mailed = System.Text.RegularExpressions.Regex.Match(log.ToString(), @"PIN (\d{4}) mailed to Commander").Groups[1].Value;
+				var log = Game.Log(() => Game.Run("LoginWithCredentials.OnSendDevicePinClicked"));
+				var mailed = System.Text.RegularExpressions.Regex.Match(log, @"PIN (\d{4}) mailed to Commander").Groups[1].Value;
 				var pin = Game.Sent("sendDevicePin", since).Single();
 				Assert.Equal(SystemInfo.deviceUniqueIdentifier, pin.Fields["udid"]);
 				Assert.Equal("Commander", pin.Fields["email"]);

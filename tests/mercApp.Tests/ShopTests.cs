@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using mercApp.core.actions;
@@ -130,17 +129,8 @@ namespace mercApp.Tests {
 		// Toggles the map that many times; returns the toggles after which an interstitial was shown.
 		static List<int> Toggles(int times) {
 			var shown = new List<int>();
-			var console = Console.Out;
-			try {
-				for (var i = 0; i < times; i++) {
-					var log = new StringWriter();
-					Console.SetOut(log);
-					Game.Run("GameController.ToggleMap");
-					if (log.ToString().Contains("Advertisement: interstitial shown")) shown.Add(i);
-				}
-			} finally {
-				Console.SetOut(console);
-			}
+			for (var i = 0; i < times; i++)
+				if (Game.Log(() => Game.Run("GameController.ToggleMap")).Contains("Advertisement: interstitial shown")) shown.Add(i);
 			return shown;
 		}
 	}

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Facebook.Unity;
 using Host;
@@ -17,14 +15,6 @@ namespace mercApp.Tests {
 		static T One<T>() where T : Component { return Scenes.window.GetComponentInChildren<T>(); }
 		static ThreadItem Thread(string writer) { return All<ThreadItem>().First(i => i.writerName.text == writer); }
 		static string Field(string action, int since, string field) { return Game.Sent(action, since).Last().Fields[field]; }
-
-		static string Log(Action run) {
-			var console = Console.Out;
-			var log = new StringWriter();
-			Console.SetOut(log);
-			try { run(); } finally { Console.SetOut(console); }
-			return log.ToString();
-		}
 
 		static void Close() {
 			Window.Hide(false);
@@ -131,14 +121,14 @@ namespace mercApp.Tests {
 					Assert.Equal(friend.status != "active", item._pendingLayer.activeSelf);
 				}
 				Game.Run("press addFriendButton(Clone)");
-				Assert.Contains("OpenURL mailto:?subject=Join me&body=" + Models.user.name + " invites you", Log(() => Game.Run("press _btnMail")));
+				Assert.Contains("OpenURL mailto:?subject=Join me&body=" + Models.user.name + " invites you", Game.Log(() => Game.Run("press _btnMail")));
 				Assert.StartsWith("error: _btnWhatsApp is inactive", Game.Run("press _btnWhatsApp"));
 				if (!FB.IsLoggedIn) {
 					Game.Run("press _btnFacebook");
 					Assert.Equal(Models.i18n.Get("friends.errFbNotLoggedIn"), Scenes.overlay.dialog.txtText.text);
 				}
 				FacebookHelper.GetAccessToken(t => { });
-				Assert.Contains("FB.AppRequest Join me: " + Models.user.name + " invites you", Log(() => Game.Run("press _btnFacebook")));
+				Assert.Contains("FB.AppRequest Join me: " + Models.user.name + " invites you", Game.Log(() => Game.Run("press _btnFacebook")));
 			} finally {
 				typeof(AccessToken).GetProperty("CurrentAccessToken").SetValue(null, token);
 				One<InvitationPopup>()?.gameObject.SetActive(false);
