@@ -113,6 +113,8 @@ namespace Host
             var name = FullscreenPage<NameOrLogin>("nameOrLogin");
             name.nameInput = Add<InputField>(name.gameObject, "nameInput");
             overlay.sectorLiberation = FullscreenPage<SectorLiberation>("sectorLiberation");
+            // Its close is FeedbackController.Next (the feedback is inactive while the window shows).
+            Add<Button>(overlay.sectorLiberation.gameObject, "closeButton").onClick.AddListener(() => feedback.Next());
             overlay.clanSectorLiberation = FullscreenPage<ClanSectorLiberation>("clanSectorLiberation");
             overlay.battleVictory = FullscreenPage<BattleResultController>("battleVictory");
             overlay.battleDefeat = FullscreenPage<BattleResultController>("battleDefeat");

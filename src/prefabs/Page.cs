@@ -92,8 +92,8 @@ namespace prefabs
             // new _active for its title and size.
             HideTab();
             _active = tab;
-            _window.UpdateWindow();
             ShowTab();
+            _window.UpdateWindow();
         }
 
         private void ShowTab()

@@ -86,8 +86,10 @@ namespace GameServer {
 			return new JObject { ["groupID"] = g["groupID"], ["name"] = g["name"], ["tag"] = g["tag"], ["image"] = g["image"], ["bossName"] = g["bossName"], ["numMembers"] = g["numMembers"] };
 		}
 
-		static JObject Stats(JToken userID) {
-			return new JObject { ["userID"] = userID, ["ops"] = 1, ["killed"] = 10, ["lost"] = 2 };
+		// A member's clan map stats: the user starts at none, the others have fought a little.
+		JObject Stats(JToken userID) {
+			int n = (int)userID == (int)State["user"]["userID"] ? 0 : 1;
+			return new JObject { ["userID"] = userID, ["ops"] = n, ["killed"] = 10 * n, ["lost"] = 2 * n };
 		}
 
 		// Makes the clan the user's own, with the user as boss or member.

@@ -38,8 +38,8 @@ namespace GameServer {
 
 		// A won battle ("pve" against a sector or the clan sector, "pvp" in a duel) advances the battle achievements of that
 		// subtype and the quests of an achievement; a collection ("collect") the quests of none. A reached stage or a
-		// done quest is an event (and unread); a done quest starts its next level, which for a quest of an achievement needs
-		// that achievement's next stage.
+		// done quest is an event (and unread); a done quest starts again, a levelled one at its next level, which for a
+		// quest of an achievement needs that achievement's next stage.
 		void Advance(Request q, string what) {
 			var user = Change("user");
 			var con = State["con"];
@@ -61,7 +61,7 @@ namespace GameServer {
 				if ((int)quest["progress"] < (int)quest["required"]) continue;
 				user["numUnreadQuests"] = (int)user["numUnreadQuests"] + 1;
 				q.Events.Add(new JObject { ["$type"] = "questEvent", ["quest"] = quest.DeepClone() });
-				quest["level"] = (int)quest["level"] + 1;
+				if ((bool?)con["quests"][(string)quest["questID"]]["isLevel"] != false) quest["level"] = (int)quest["level"] + 1;
 				quest["progress"] = 0;
 				if (acvID > 0) quest["required"] = con["achievements"][acvID.ToString()]["stages"].ElementAtOrDefault((int)quest["level"] - 1) ?? quest["required"];
 			}

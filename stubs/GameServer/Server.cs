@@ -54,6 +54,7 @@ namespace GameServer {
 		public readonly Dictionary<string, Action<Request, JObject>> Handlers;
 
 		readonly List<Request> _requests = new List<Request>();
+		readonly HashSet<string> _evented = new HashSet<string>();
 		HttpListener _listener;
 
 		public int Port { get; private set; }
@@ -64,7 +65,7 @@ namespace GameServer {
 			DataDir = dataDir ?? Path.Combine(AppContext.BaseDirectory, "data");
 			Reset();
 			Handlers = new Dictionary<string, Action<Request, JObject>> {
-				["initApp"] = (q, r) => { FinishDueJobs(q); EndBattles(q); if (r["hasActivePin"] == null) r["hasActivePin"] = false; },
+				["initApp"] = (q, r) => { FinishDueJobs(q); EndBattles(q); r["hasActivePin"] = _pin != null; },
 				["refresh"] = (q, r) => { FinishDueJobs(q); EndBattles(q); },
 			};
 			TownHandlers(); MapHandlers(); BattleHandlers(); ClanHandlers(); MessageHandlers(); InfoHandlers(); ShopHandlers(); AccountHandlers();
@@ -107,7 +108,7 @@ namespace GameServer {
 			State["battles"] = Load("battles.json") as JObject;
 			Resolve(State["battles"]);
 			State["others"] = Load("others.json") as JObject;
-			_threads = null; _posts.Clear(); _applied = 0; _pin = null;
+			_threads = null; _posts.Clear(); _applied = 0; _pin = null; _evented.Clear();
 		}
 
 		// Completes the town's jobs whose dtEnd has passed; a finished research unlocks its next level (an event).
@@ -188,7 +189,8 @@ namespace GameServer {
 						answer[m[0]] = model.DeepClone();
 					}
 				}
-				if (Load("events/" + q.Action + ".json") is JArray events) q.Events.Merge(events);
+				// The events of data/events go out once, with the first answer to their action.
+				if (_evented.Add(q.Action) && Load("events/" + q.Action + ".json") is JArray events) q.Events.Merge(events);
 			}
 			answer["events"] = q.Events;
 			Resolve(answer);

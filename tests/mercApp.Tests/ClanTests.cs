@@ -83,6 +83,8 @@ namespace mercApp.Tests {
 				Assert.Contains(Scenes.feedback.GetComponentsInChildren<TutorialFeedback>(true), f => f.text.text == "Create a clan at Captain or join one at Corporal.");
 				JoinIronWolves();
 				Assert.Equal(new[] { false, true, true, true }, Tabs());
+				Run("press groupTabs/groupTab(Clone)#3");
+				Assert.Contains("Window/title/txtTitle: Iron Wolves", Game.Screen());
 			} finally {
 				NoClan();
 			}

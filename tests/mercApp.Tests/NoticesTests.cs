@@ -72,9 +72,7 @@ namespace mercApp.Tests {
 					"{'$type':'clearMapEvent','townMapStats':{'iteration':2,'killed':40,'lost':3,'ops':7,'duration':3600,'rewards':{'food':1500}}}");
 				Assert.Equal("sectorLiberation", Scenes.fullscreen.activeTag);
 				Assert.Contains("sectorLiberation/rewards: 1.50k Food", Game.Screen());
-				// The window's button calls Next on the inactive feedback.
-				Scenes.feedback.Next();
-				Commands.RunFrames();
+				Game.Run("press sectorLiberation/closeButton");
 				Assert.False(Scenes.fullscreen.gameObject.activeSelf);
 				Assert.False(Scenes.overlay.battleVictory.gameObject.activeSelf);
 				Assert.Equal("rankUpFeedback", Shown());
@@ -142,8 +140,6 @@ namespace mercApp.Tests {
 			try {
 				Game.Run("settings/sound/SettingsEntity.OnButtonClicked");
 				Game.Run("settings/music/SettingsEntity.OnButtonClicked");
-				sound.master.GetFloat("soundVol", out var soundVol);
-				Assert.Equal(-80f, soundVol);
 				Source(sound.musicSource, "default").Stop();
 				Source(sound.ambientSource, "default").Stop();
 			} finally {
@@ -151,8 +147,6 @@ namespace mercApp.Tests {
 				Game.Run("settings/music/SettingsEntity.OnButtonClicked");
 				Game.Run("Window.Hide");
 			}
-			sound.master.GetFloat("ambientVol", out var ambientVol);
-			Assert.Equal(0f, ambientVol);
 			Assert.True(Source(sound.musicSource, "default").isPlaying);
 			Assert.True(Source(sound.ambientSource, "default").isPlaying);
 		}

@@ -89,6 +89,21 @@ namespace mercApp.Tests {
 			Assert.Contains("questEntity(Clone)/progress/text: 1 / 3", screen);
 			Assert.Contains("questEntity(Clone)/_textRewardVal: 5", screen);
 			Game.Run("Window.Hide");
+
+			// The daily quest, done by its last collection, starts again at its level; the page opens as before.
+			var restore = Game.Keep("user", "town", "wares");
+			try {
+				lock (Game.server.State) Game.server.Change("user")["quests"]["2"]["progress"] = 2;
+				Game.Answer(new Refresh());
+				Game.Run("tap fuel/icon");
+				Game.Run("Window.Show quests");
+				Assert.Contains("questEntity(Clone)/_textTitle: Daily collection", Game.Screen());
+				Assert.Contains("questEntity(Clone)/progress/text: 0 / 3", Game.Screen());
+				Assert.Contains("questEntity(Clone)/_textRewardVal: 5", Game.Screen());
+			} finally {
+				restore();
+				Game.Run("Window.Hide");
+			}
 		}
 
 		[Fact]

@@ -121,11 +121,9 @@ namespace mercApp.Tests {
 				Assert.Equal("enterPin", Scenes.fullscreen.activeTag);
 				Game.Run("EnterPin.OnCloseClicked");
 				Assert.Equal("loginWithCredentials", Scenes.fullscreen.activeTag);
-				Game.Run("LoginWithCredentials.OnEnterPinClicked");
-				Game.Run("EnterPin.pinInput = " + (mailed == "1234" ? "4321" : "1234"));
-				Game.Run("EnterPin.OnVerifyCodeClicked");
-				Assert.Contains("dialog/txtText: Wrong PIN.", Game.Screen());
-				Game.Run("Dialog.OnButton1Clicked");
+				// A start while the PIN waits asks for it.
+				Game.Answer(new InitApp());
+				Assert.Equal("enterPin", Scenes.fullscreen.activeTag);
 				Game.Run("EnterPin.pinInput = " + mailed);
 				Game.Run("EnterPin.OnVerifyCodeClicked");
 				Assert.Equal(mailed, Game.Sent("addDeviceWithPin", since).Last().Fields["pin"]);

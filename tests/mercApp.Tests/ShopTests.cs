@@ -30,7 +30,7 @@ namespace mercApp.Tests {
 			try {
 				Assert.Contains("shop/shop_coins/shopCoinsItem(Clone)/txtProduct: 550 Coins  $4.99", Game.Screen());
 				int coin = Models.user.coin, since = Game.Count;
-				Game.Run("press shopCoinsItem(Clone)#2");
+				Assert.Contains("purchase of coins_550 started", Game.Log(() => Game.Run("press shopCoinsItem(Clone)#2")));
 				Assert.Equal(since, Game.Count);
 				Assert.Equal(coin, Models.user.coin);
 			} finally {

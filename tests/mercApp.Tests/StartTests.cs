@@ -1,6 +1,5 @@
 using System.Linq;
 using Host;
-using mercApp.core.actions;
 using mercApp.models;
 using UnityEngine;
 using Xunit;
@@ -34,20 +33,6 @@ namespace mercApp.Tests {
 			Assert.Equal(Models.con.version.ToString(), refresh.Fields["c"]);
 			Assert.Equal(Models.con.version, Constants.TryReadFromFile().version);
 			Assert.Equal(Models.i18n.version, Localization.TryReadFromFile().version);
-		}
-
-		[Fact]
-		public void AnAnswerWithAnActivePinOpensEnterPin() {
-			Game.Start();
-			var handler = Game.server.Handlers["initApp"];
-			Game.server.Handlers["initApp"] = (q, r) => r["hasActivePin"] = true;
-			try {
-				Game.Answer(new InitApp());
-			} finally {
-				Game.server.Handlers["initApp"] = handler;
-			}
-			Assert.Equal("enterPin", Scenes.fullscreen.activeTag);
-			Scenes.fullscreen.Hide();
 		}
 	}
 }
