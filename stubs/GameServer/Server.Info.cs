@@ -55,13 +55,14 @@ namespace GameServer {
 				q.Events.Add(new JObject { ["$type"] = "achievementEvent", ["achievement"] = new JObject { ["acvID"] = a["acvID"], ["stage"] = a["stage"] } });
 			}
 			foreach (var quest in ((JObject)user["quests"]).PropertyValues()) {
-				int acvID = (int)con["quests"][(string)quest["questID"]]["acvID"];
+				var cq = con["quests"][(string)quest["questID"]];
+				int acvID = (int)cq["acvID"];
 				if (acvID > 0 ? (string)con["achievements"][acvID.ToString()]["subtype"] != what : what != "collect") continue;
 				quest["progress"] = (int)quest["progress"] + 1;
 				if ((int)quest["progress"] < (int)quest["required"]) continue;
 				user["numUnreadQuests"] = (int)user["numUnreadQuests"] + 1;
 				q.Events.Add(new JObject { ["$type"] = "questEvent", ["quest"] = quest.DeepClone() });
-				if ((bool?)con["quests"][(string)quest["questID"]]["isLevel"] != false) quest["level"] = (int)quest["level"] + 1;
+				if ((bool?)cq["isLevel"] != false) quest["level"] = (int)quest["level"] + 1;
 				quest["progress"] = 0;
 				if (acvID > 0) quest["required"] = con["achievements"][acvID.ToString()]["stages"].ElementAtOrDefault((int)quest["level"] - 1) ?? quest["required"];
 			}

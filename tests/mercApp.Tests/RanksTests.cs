@@ -97,9 +97,10 @@ namespace mercApp.Tests {
 				Game.Answer(new Refresh());
 				Game.Run("tap fuel/icon");
 				Game.Run("Window.Show quests");
-				Assert.Contains("questEntity(Clone)/_textTitle: Daily collection", Game.Screen());
-				Assert.Contains("questEntity(Clone)/progress/text: 0 / 3", Game.Screen());
-				Assert.Contains("questEntity(Clone)/_textRewardVal: 5", Game.Screen());
+				screen = Game.Screen();
+				Assert.Contains("questEntity(Clone)/_textTitle: Daily collection", screen);
+				Assert.Contains("questEntity(Clone)/progress/text: 0 / 3", screen);
+				Assert.Contains("questEntity(Clone)/_textRewardVal: 5", screen);
 			} finally {
 				restore();
 				Game.Run("Window.Hide");
