@@ -18,7 +18,7 @@ namespace Host
     public static partial class Scenes
     {
         // Map regions (sort 1..REGIONS, plus one clan region) and sectors per region: the server stand-in's map has SECTORS.
-        public const int REGIONS = 24, SECTORS = 8;
+        public const int REGIONS = 25, SECTORS = 8;
         public static readonly string[] productionBuildings = { "fuel", "fuel_bonus", "food", "food_bonus", "ammo", "ammo_bonus", "buildingMat", "buildingMat_bonus" };
 
         public static GameObject game, prefabRoot, pvpButton;

@@ -223,6 +223,7 @@ namespace mercApp {
 			switch (state) {
 				case HTTPRequestStates.ConnectionTimedOut:
 				case HTTPRequestStates.TimedOut:
+				case HTTPRequestStates.Error:
 					ShowNetworkNotReachable();
 					break;
 

@@ -320,7 +320,7 @@ namespace mercApp.Tests {
 			try {
 				JoinIronWolves();
 				Run("GameController.ShowMap");
-				Run("tap region25/region");
+				Run("tap region26/region");
 				Run("SectorDetailsPage.OnStartBattle");
 				Run("tap startPosition(Clone)#1/Hexa");
 				Run("BattleStartUnitPage.input = 40");

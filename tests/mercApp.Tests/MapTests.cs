@@ -71,12 +71,16 @@ namespace mercApp.Tests {
 				Game.Run("Dialog.OnButton1Clicked");
 				Game.Run("tap region2/sectors/sector4");
 				Assert.Contains("sectorDetails/_txtUnitNum: 20", Game.Screen());
+				// Iteration 25 makes the last region current.
+				lock (Game.server.State) { Game.server.Change("user")["iteration"] = 25; Game.server.Change("map"); }
+				Game.Answer(new Refresh());
+				Assert.Equal((Color)new Color32(36, 145, 210, 1), Region(24));
 			} finally {
 				App.serverTimeDelta -= TimeSpan.FromSeconds(1.5);
 				restoreUser();
 				restoreMap();
 				Window.Hide();
-				regions[1].SetDisplayMode();
+				foreach (var region in regions.Skip(1)) region.SetDisplayMode();
 				regions[1].HideSectors();
 				Scenes.map.sectorDetails.gameObject.SetActive(false);
 				Scenes.gameController.ShowTown();
@@ -301,7 +305,7 @@ namespace mercApp.Tests {
 				Assert.Contains("memberStats(Clone)/ratio: " + 0.6f.ToString("P1"), screen);
 				Window.Hide();
 
-				ShowSector("region25/region");
+				ShowSector("region26/region");
 				Assert.Contains("Window/title/txtTitle: Clan sector", Game.Screen());
 				Assert.Contains("sectorDetails/_txtUnitNum: 20", Game.Screen());
 				Game.Run("SectorDetailsPage.OnChangeOpponent");

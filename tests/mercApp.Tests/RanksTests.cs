@@ -91,7 +91,7 @@ namespace mercApp.Tests {
 			Game.Run("Window.Hide");
 
 			// The daily quest, done by its last collection, starts again at its level; the page opens as before.
-			var restore = Game.Keep("user", "town", "wares");
+			var restore = Game.Keep("user", "town", "wares", "con");
 			try {
 				lock (Game.server.State) Game.server.Change("user")["quests"]["2"]["progress"] = 2;
 				Game.Answer(new Refresh());
@@ -101,6 +101,12 @@ namespace mercApp.Tests {
 				Assert.Contains("questEntity(Clone)/_textTitle: Daily collection", screen);
 				Assert.Contains("questEntity(Clone)/progress/text: 0 / 3", screen);
 				Assert.Contains("questEntity(Clone)/_textRewardVal: 5", screen);
+				Game.Run("Window.Hide");
+				// An achievement's single reward is that of each of its stages (the quest's row holds it behind the achievement's icon).
+				lock (Game.server.State) Game.server.Change("con")["achievements"]["1"]["coinRewards"] = new Newtonsoft.Json.Linq.JArray(7);
+				Game.Answer(new Refresh());
+				Game.Run("Window.Show quests");
+				Assert.Contains(Scenes.window.GetComponentsInChildren<QuestEntity>(), q => q._textRewardVal.text == "7");
 			} finally {
 				restore();
 				Game.Run("Window.Hide");

@@ -188,6 +188,12 @@ namespace mercApp.Tests {
 				App.serverTimeDelta += TimeSpan.FromSeconds(31);
 				Commands.RunFrames(null, 2);
 				Assert.Equal(units + 1, Models.town.units["trooper"]);
+				// Two more of the type move the job's end 60 seconds later: the units go on arriving after the old end.
+				Game.Run("RecruitUnitsPage.OnRecruitButtonClick");
+				units = Models.town.units["trooper"];
+				App.serverTimeDelta += TimeSpan.FromSeconds(91);
+				Commands.RunFrames(null, 2);
+				Assert.Equal(units + 3, Models.town.units["trooper"]);
 			});
 		}
 
@@ -240,6 +246,26 @@ namespace mercApp.Tests {
 					Models.town.next.Remove(98);
 					UnityEngine.Object.Destroy(b.gameObject);
 				}
+			});
+		}
+
+		// A destroyed building or video icon follows no later setting or user change.
+		[Fact]
+		public void DestroyedBuildingsAndVideoIconsFollowNoLaterChange() {
+			Restoring(() => {
+				var b = Scenes.Add<BuildingController>(Scenes.town.gameObject, "probe", "main");
+				var ad = Scenes.Add<VideoAdIcon>(Scenes.town.gameObject, "probeAd").gameObject.AddComponent<VideoAdController>();
+				Commands.RunFrames(null, 2);
+				var shown = b.infoText.gameObject.activeSelf;
+				UnityEngine.Object.Destroy(b.gameObject);
+				UnityEngine.Object.Destroy(ad.gameObject);
+				Commands.RunFrames(null, 2);
+				mercApp.models.types.Settings.BUILDING_LEVEL.SetValue(!mercApp.models.types.Settings.BUILDING_LEVEL.IsEnabled());
+				Assert.Equal(shown, b.infoText.gameObject.activeSelf);
+				mercApp.models.types.Settings.BUILDING_LEVEL.SetValue(!mercApp.models.types.Settings.BUILDING_LEVEL.IsEnabled());
+				lock (Game.server.State) Game.server.Change("user")["videoTokens"] = new Newtonsoft.Json.Linq.JArray();
+				Game.Answer(new Refresh());
+				Assert.True(ad.gameObject.activeSelf);
 			});
 		}
 	}

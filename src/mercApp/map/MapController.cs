@@ -63,8 +63,11 @@ namespace mercApp.map
             {
                 ProcessTouch(Input.GetTouch(0).position);
             }
-            // Relies on _iterationRegion, which only UpdateIterationCount assigns.
-            regionMarker.transform.position = Camera.main.WorldToScreenPoint(_iterationRegion.transform.position);
+            // Follows _iterationRegion, which only UpdateIterationCount assigns.
+            if (_iterationRegion != null)
+            {
+                regionMarker.transform.position = Camera.main.WorldToScreenPoint(_iterationRegion.transform.position);
+            }
         }
 
         //event triggered after Map sync update
@@ -76,13 +79,14 @@ namespace mercApp.map
 
         private void UpdateIterationCount()
         {
-            // Iterations wrap every 25. For example, iteration 27 gives 2, so sort 1 is conquered
-            // and sort 2 is current.
-            int iterations = Models.user.iteration % 25;
+            // Iterations wrap every 25 onto sorts 1 to 25. For example, iteration 25 gives 25 and
+            // iteration 27 gives 2, so sort 1 is conquered and sort 2 is current.
+            int iterations = (Models.user.iteration - 1) % 25 + 1;
             foreach (RegionController region in _regions)
             {
                 // Regions after the current one, and clan regions while there is no group, keep
-                // whatever mode they already had.
+                // whatever mode they already had, except that the region current before a wrap
+                // goes back to the default.
                 if (region.sort > 0 && region.sort < iterations)
                 {
                     region.SetDisplayMode(RegionController.DisplayMode.CONQUERED);
@@ -96,6 +100,10 @@ namespace mercApp.map
                 else if(region.isClan && Models.group != null)
                 {
                     region.SetDisplayMode(RegionController.DisplayMode.GROUP);
+                }
+                else if (region.isCurrentIteration)
+                {
+                    region.SetDisplayMode();
                 }
             }
         }

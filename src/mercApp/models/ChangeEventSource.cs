@@ -47,7 +47,7 @@ namespace mercApp.models
             // The local copy keeps the delegate from going null between the check and the call.
             var changed = _changed;
             if (changed == null) return;
-            changed(null, new ChangedArgs<T>(old, instance));
+            changed(null, new ChangedArgs<T>(old, now));
         }
 
         protected ChangeEventSource()

@@ -382,10 +382,10 @@ namespace mercApp.models
 
 			public float GetReward(int level) {
 				float result = 0.0f;
-				// A positive acvID takes the reward from the linked achievement's coinRewards at
-				// index level. Otherwise the level is used as a key into awards.
+				// A positive acvID takes the linked achievement's reward for the stage level.
+				// Otherwise the level is used as a key into awards.
 				if (acvID > 0) {
-					result = Models.con.achievements[acvID].coinRewards[level];
+					result = Models.con.achievements[acvID].GetReward(level);
 				} else {
 					result = awards[level];
 				}

@@ -59,8 +59,8 @@ namespace mercApp.models {
         }
 
         public int GetNextUnitCount() {
-            // Units still pending across every queued job of this class.
-            return Models.town.next.Values.Where(n => n.clazz == _nextClass).Sum(n => n.GetNumLeft());
+            // Units still pending across every queued job of this class; a job past its end counts none.
+            return Models.town.next.Values.Where(n => n.clazz == _nextClass).Sum(n => Math.Max(0, n.GetNumLeft()));
         }
 
         public Town.NextEntry GetNext() {

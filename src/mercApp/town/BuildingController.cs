@@ -26,10 +26,17 @@ namespace mercApp.town
             // upgrade even when the setting is off.
             infoText.gameObject.SetActive(Settings.BUILDING_LEVEL.IsEnabled() || _upgradeTotalSeconds > 0);
 
-            Settings.BUILDING_LEVEL.Changed += (object sender, Settings.SettingChangedEvent e) =>
-            {
-                infoText.gameObject.SetActive(Settings.BUILDING_LEVEL.IsEnabled() || _upgradeTotalSeconds > 0);
-            };   
+            Settings.BUILDING_LEVEL.Changed += OnBuildingLevelChanged;
+        }
+
+        private void OnBuildingLevelChanged(object sender, Settings.SettingChangedEvent e)
+        {
+            infoText.gameObject.SetActive(Settings.BUILDING_LEVEL.IsEnabled() || _upgradeTotalSeconds > 0);
+        }
+
+        private void OnDestroy()
+        {
+            Settings.BUILDING_LEVEL.Changed -= OnBuildingLevelChanged;
         }
 
         private void OnDisable()

@@ -99,7 +99,7 @@ namespace mercApp.town
         {
             // The building type must be a key in _buildings, otherwise the lookup throws.
             Transform icon = _buildings[buildingType].transform.Find("icon");
-            if (icon == null || Models.wares == null)
+            if (icon == null || Models.wares == null || Models.town == null)
             {
                 return;
             }

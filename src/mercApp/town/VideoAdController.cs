@@ -13,6 +13,11 @@ namespace mercApp.town
             ChangeEventSource<User>.Changed += OnUserChanged;
         }
 
+        void OnDestroy()
+        {
+            ChangeEventSource<User>.Changed -= OnUserChanged;
+        }
+
         private void OnUserChanged(object sender, ChangedArgs<User> args)
         {
             // Visible only while the user has a next video token.

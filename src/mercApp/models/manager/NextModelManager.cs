@@ -81,6 +81,12 @@ namespace mercApp.models.manager
 
             public void UpdateModel(Town.NextEntry model)
             {
+                // More units of the type move the end later, so the timer runs on to the new end.
+                if (model.dtEnd != this.model.dtEnd)
+                {
+                    Deregister();
+                    _unitTimer = TimerController.RegisterTimer(model.dtEnd, OnUnitFinish, Models.con.units[model.type].duration);
+                }
                 this.model = model;
                 AdjustModelByPasedTime();
             }
