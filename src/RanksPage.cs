@@ -53,23 +53,21 @@ public class RanksPage : Page {
 	}
 
 	private void UpdateCurrentRank(User user) {
-		// At the highest rank there is no next threshold, so nothing is updated, including the
-		// highlight.
-		if (user.rank == Models.con.ranks.Count) {
-			return;
-		}
+		// At the highest rank there is no next threshold: the step ends at the points earned, so
+		// the text reads for example "500 / 500" with a full bar, and both icons show that rank.
+		bool highestRank = user.rank == Models.con.ranks.Count;
 
 		_currentProgress = user.rankProgress;
 		progress.value = _currentProgress;
 		// ranks[r-1] is the point threshold of rank r. The text shows the points earned within the
 		// current step, for example with thresholds 100 and 250 and 180 points, "80 / 150".
 		int rankPointsFrom = Models.con.ranks [user.rank - 1];
-		int rankPointsTo = Models.con.ranks [user.rank];
+		int rankPointsTo = highestRank ? user.rankPoints : Models.con.ranks [user.rank];
 		int currentRankPoints = user.rankPoints;
 		rankPoints.text = string.Format("{0} / {1}", currentRankPoints - rankPointsFrom, rankPointsTo - rankPointsFrom);
 
 		currentRankIcon.sprite = Models.con.GetRankSprite (user.rank);
-		nextRankIcon.sprite = Models.con.GetRankSprite (user.rank + 1);
+		nextRankIcon.sprite = Models.con.GetRankSprite (highestRank ? user.rank : user.rank + 1);
 
 		// The highlight moves only when the rank changes; the previous row gets its striped colors
 		// back.

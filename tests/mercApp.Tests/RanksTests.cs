@@ -66,6 +66,15 @@ namespace mercApp.Tests {
 				Assert.NotEqual(items[1].GetComponent<Image>().color, items[0].GetComponent<Image>().color);
 				Assert.Equal(25, Shown<RanksPage>().progress.value);
 				Assert.Equal(25, Scenes.hud.GetComponentInChildren<RankBar>().slider.value);
+				// At the highest rank the highlight moves on and the step shows full.
+				user = Game.server.Change("user");
+				user["rank"] = Models.con.ranks.Count;
+				user["rankPoints"] = 50500;
+				Game.Answer(new Refresh());
+				Assert.Contains("ranks/rankPoints: 500 / 500", Game.Screen());
+				Assert.Equal((Color)new Color32(0, 170, 61, 255), items[9].GetComponent<Image>().color);
+				Assert.NotEqual(items[9].GetComponent<Image>().color, items[1].GetComponent<Image>().color);
+				Assert.Equal(100, Shown<RanksPage>().progress.value);
 			} finally {
 				restore();
 				Game.Run("Window.Hide");
