@@ -140,8 +140,9 @@ namespace mercApp.Tests {
 			try {
 				Game.Run("settings/sound/SettingsEntity.OnButtonClicked");
 				Game.Run("settings/music/SettingsEntity.OnButtonClicked");
-				Source(sound.musicSource, "default").Stop();
-				Source(sound.ambientSource, "default").Stop();
+				Assert.False(Source(sound.musicSource, "default").isPlaying);
+				Assert.False(Source(sound.ambientSource, "default").isPlaying);
+				Assert.False(Source(sound.soundSource, "newMessage").isPlaying);
 			} finally {
 				Game.Run("settings/sound/SettingsEntity.OnButtonClicked");
 				Game.Run("settings/music/SettingsEntity.OnButtonClicked");

@@ -129,7 +129,11 @@ namespace scene.audio {
 
         public static void StopSounds()
         {
-            _instance.soundSource.Stop();
+            // The children play, so each of them is stopped, not only the parent.
+            foreach (var source in _instance.soundSource.GetComponentsInChildren<AudioSource>())
+            {
+                source.Stop();
+            }
         }
 
         public void PlayButtonClickSound()
@@ -171,7 +175,10 @@ namespace scene.audio {
 
         public static void StopMusic()
         {
-            _instance.musicSource.Stop();
+            foreach (var source in _instance.musicSource.GetComponentsInChildren<AudioSource>())
+            {
+                source.Stop();
+            }
         }
 
         public static void PlayAmbient(AmbientSound ambient)
@@ -207,7 +214,10 @@ namespace scene.audio {
 
         public static void StopAmbients()
         {
-            _instance.ambientSource.Stop();
+            foreach (var source in _instance.ambientSource.GetComponentsInChildren<AudioSource>())
+            {
+                source.Stop();
+            }
         }
         #endregion
 
