@@ -40,15 +40,15 @@ public class InvitationPopup : MonoBehaviour {
         string subject = Models.i18n.Get("friends.inviteMailTitle");
         string text = Models.i18n.Get("friends.inviteMailText", "name", Models.user.name, "storeUrl", Models.con.game.storeUrl);
 
-        // The subject and body are added to the mailto link without URL encoding.
-        Application.OpenURL("mailto:?subject=" + subject + "&body=" + text);
+        // The subject and body are URL encoded, so an ampersand or hash in them stays text.
+        Application.OpenURL("mailto:?subject=" + System.Uri.EscapeDataString(subject) + "&body=" + System.Uri.EscapeDataString(text));
     }
 
     private void SendWhatsAppInvitation() {
         string text = Models.i18n.Get("friends.inviteWhatsAppText", "storeUrl", Models.con.game.storeUrl);
 
-        // The text is added to the WhatsApp link without URL encoding.
-        Application.OpenURL("whatsapp://send?text=" + text);
+        // The text is URL encoded, so the store address's own query stays part of it.
+        Application.OpenURL("whatsapp://send?text=" + System.Uri.EscapeDataString(text));
     }
 
 }

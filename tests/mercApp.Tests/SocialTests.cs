@@ -112,6 +112,7 @@ namespace mercApp.Tests {
 		public void FriendsShowTheirOwnRankIconAndTheInvitationsGoOut() {
 			Game.Start();
 			var token = AccessToken.CurrentAccessToken;
+			var store = Models.con.game.androidAppStore;
 			try {
 				Game.Run("Window.Show friends");
 				Assert.NotEmpty(Models.user.friendList);
@@ -121,7 +122,11 @@ namespace mercApp.Tests {
 					Assert.Equal(friend.status != "active", item._pendingLayer.activeSelf);
 				}
 				Game.Run("press addFriendButton(Clone)");
-				Assert.Contains("OpenURL mailto:?subject=Join me&body=" + Models.user.name + " invites you", Game.Log(() => Game.Run("press _btnMail")));
+				// A store address with a query stays whole in the links.
+				Models.con.game.androidAppStore = "https://store.example/details?id=merc&hl=en";
+				var url = "https%3A%2F%2Fstore.example%2Fdetails%3Fid%3Dmerc%26hl%3Den";
+				Assert.Contains("OpenURL mailto:?subject=Join%20me&body=" + Models.user.name + "%20invites%20you%20to%20play%3A%20" + url + "\n", Game.Log(() => Game.Run("press _btnMail")));
+				Assert.Contains("OpenURL whatsapp://send?text=Play%20with%20me%3A%20" + url + "\n", Game.Log(() => Game.Run("InvitationPopup.SendMessage SendWhatsAppInvitation")));
 				Assert.StartsWith("error: _btnWhatsApp is inactive", Game.Run("press _btnWhatsApp"));
 				if (!FB.IsLoggedIn) {
 					Game.Run("press _btnFacebook");
@@ -131,6 +136,7 @@ namespace mercApp.Tests {
 				Assert.Contains("FB.AppRequest Join me: " + Models.user.name + " invites you", Game.Log(() => Game.Run("press _btnFacebook")));
 			} finally {
 				typeof(AccessToken).GetProperty("CurrentAccessToken").SetValue(null, token);
+				Models.con.game.androidAppStore = store;
 				One<InvitationPopup>()?.gameObject.SetActive(false);
 				Close();
 			}
