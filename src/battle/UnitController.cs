@@ -120,12 +120,18 @@ namespace battle
       };
 
       _animationSound = Settings.SOUND.IsEnabled();
-      // This static subscription is never removed and keeps a reference to this unit after it is
-      // destroyed.
-      Settings.SOUND.Changed += (sender, e) =>
-      {
-        _animationSound = e.setting.IsEnabled();
-      };
+      // Removed again in OnDestroy, so the static setting keeps no destroyed unit.
+      Settings.SOUND.Changed += OnSoundChanged;
+    }
+
+    private void OnSoundChanged(object sender, Settings.SettingChangedEvent e)
+    {
+      _animationSound = e.setting.IsEnabled();
+    }
+
+    private void OnDestroy()
+    {
+      Settings.SOUND.Changed -= OnSoundChanged;
     }
 
     /// <summary>

@@ -54,6 +54,11 @@ namespace scene
             ChangeEventSource<User>.Changed += OnUserChanged;
         }
 
+        void OnDisable()
+        {
+            ChangeEventSource<User>.Changed -= OnUserChanged;
+        }
+
         private void OnUserChanged(object sender, ChangedArgs<User> e)
         {
             // If the user has no name yet, show the Name and Login selection control.

@@ -30,10 +30,11 @@ namespace scene {
             var op = Application.LoadLevelAsync("Game");
 
             while (!op.isDone) {
-                // While progress is at or below 0.17, each pass yields one extra frame. The slider
-                // is still set to op.progress afterwards.
+                // While progress is at or below 0.17, the pass only waits a frame, so the slider
+                // stays at its initial 17% instead of jumping back.
                 if (op.progress <= INITIAL_PROGRESS) {
                     yield return null;
+                    continue;
                 }
 
                 slider.value = op.progress;

@@ -100,7 +100,9 @@ namespace scene.ui
 
         private void OnDestroy()
         {
-            // Drops handlers still waiting, so none of them fire after this controller is gone.
+            // Drops the localization handler and the handlers still waiting, so none of them fire
+            // after this controller is gone.
+            ChangeEventSource<Localization>.Changed -= OnLocalizationChanged;
             if(_initialized != null)
             {
                 foreach(InitializedDelegate handler in _initialized.GetInvocationList())
