@@ -41,8 +41,11 @@ namespace prefabs {
         }
 
         public void OnInputChange() {
-            // This throws on empty or non-numeric text. The value is clamped by the slider range.
-            slider.value = float.Parse(input.text);
+            // Empty or non-numeric text leaves the slider as it is. The value is clamped by the
+            // slider range.
+            float value;
+            if (float.TryParse(input.text, out value))
+                slider.value = value;
             UpdateCoins();
         }
 

@@ -107,9 +107,11 @@ namespace prefabs {
         }
 
         public void OnInputChange() {
-            // This throws on empty or non-numeric text. The slider clamps any number to its range,
-            // and its change event writes the clamped value back into the field.
-            slider.value = float.Parse(input.text);
+            // Empty or non-numeric text leaves the slider as it is. The slider clamps any number to
+            // its range, and its change event writes the clamped value back into the field.
+            float value;
+            if (float.TryParse(input.text, out value))
+                slider.value = value;
         }
 
         public void OnSliderChange() {

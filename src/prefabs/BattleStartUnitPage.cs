@@ -47,7 +47,8 @@ namespace prefabs {
             input.text = slider.value.ToString();
 
             // The last free, researched type in button order ends up selected. With none,
-            // _selectedUnit stays null.
+            // _selectedUnit is null, not the type of the position opened before.
+            _selectedUnit = null;
             if (position.model == null) {
                 foreach (UnitSelector button in buttons) {
                     if (controller.isTypeAssigned(button.name)) continue;
@@ -100,9 +101,11 @@ namespace prefabs {
         }
 
         public void OnInputChange() {
-            // float.Parse throws on empty or non-numeric text. The slider clamps the value and
+            // Empty or non-numeric text leaves the slider as it is. The slider clamps the value and
             // echoes it back through OnSliderChange.
-            slider.value = float.Parse(input.text);
+            float value;
+            if (float.TryParse(input.text, out value))
+                slider.value = value;
         }
 
         public void OnSliderChange() {
@@ -110,7 +113,9 @@ namespace prefabs {
         }
 
         public void OnSubmit() {
-            _controller.OnUnitPageSubmit(_position, _selectedUnit.type, (int)slider.value);
+            // With no unit selected there is nothing to place; the page just closes.
+            if (_selectedUnit != null)
+                _controller.OnUnitPageSubmit(_position, _selectedUnit.type, (int)slider.value);
             Close();
         }
     }

@@ -205,6 +205,9 @@ namespace mercApp.Tests {
 				Game.Run("StartPositionController.OnClick");
 				Game.Run("BattleStartUnitPage.input = 9999");
 				Assert.Contains("battleStartUnit/input: " + free, Game.Screen());
+				// A cleared field keeps the slider.
+				Assert.Equal("", Game.Run("BattleStartUnitPage.input = "));
+				Assert.Equal(free, Scenes.window.GetComponentInChildren<BattleStartUnitPage>().slider.value);
 				Game.Run("BattleStartUnitPage.OnSubmit");
 				Assert.True(Scenes.battleController.battleStart.startButton.gameObject.activeSelf);
 				Assert.True(Scenes.battleController.battleStart.isTypeAssigned("trooper"));
