@@ -1,3 +1,4 @@
+using System.Linq;
 using mercApp.models;
 
 namespace prefabs
@@ -6,7 +7,8 @@ namespace prefabs
   {
 
     /// <summary>
-    /// Group changes may add or remove tabs, so the tabs are rebuilt on every change while enabled.
+    /// Group changes may add or remove tabs, so the tabs are rebuilt on every change while enabled;
+    /// a shown tab that a change removes gives way to the first enabled one.
     /// </summary>
     void OnEnable()
     {
@@ -21,6 +23,8 @@ namespace prefabs
     private void OnGroupChanged(object sender, ChangedArgs<Group> e)
     {
       UpdateTabs();
+      if (_tabContainer.activeSelf && !_active.enabled)
+        SetTabActive(_tabs.First(t => t.enabled));
     }
 
   }

@@ -81,7 +81,7 @@ namespace prefabs
             }
         }
 
-        private void SetTabActive(Tab tab)
+        protected void SetTabActive(Tab tab)
         {
             if (tab == _active)
             {

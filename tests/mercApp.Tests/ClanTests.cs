@@ -36,15 +36,19 @@ namespace mercApp.Tests {
 			Notices();
 		}
 
-		// Applies to Iron Wolves on its page; the stand-in's clan accepts at the next search.
-		static void JoinIronWolves() {
+		// Applies to Iron Wolves on its page; the stand-in's clan accepts at the next search (or refresh,
+		// here on the create tab).
+		static void JoinIronWolves(bool onCreateTab = false) {
 			Run("Window.Show group.list");
 			Run("GroupListPage.Search");
 			Run("GroupListEntry.ShowGroup");
 			Run("GroupView.StartApplication");
 			Run("GroupView.applicationText = " + APPLICATION);
 			Run("GroupView.SubmitApplication");
-			Run("GroupListPage.Search");
+			if (onCreateTab) {
+				Run("press groupTabs/groupTab(Clone)#1");
+				Game.Answer(new Refresh());
+			} else Run("GroupListPage.Search");
 			Assert.Equal(7, Models.group.groupID);
 		}
 
@@ -81,8 +85,10 @@ namespace mercApp.Tests {
 				Assert.Equal(new[] { true, true, false, false }, Tabs());
 				Assert.Contains("Window/title/txtTitle: Create clan", Game.Screen());
 				Assert.Contains(Scenes.feedback.GetComponentsInChildren<TutorialFeedback>(true), f => f.text.text == "Create a clan at Captain or join one at Corporal.");
-				JoinIronWolves();
+				JoinIronWolves(true);
 				Assert.Equal(new[] { false, true, true, true }, Tabs());
+				// The create tab, shown when the clan came, gave way to the search.
+				Assert.Contains("Window/title/txtTitle: Search clan", Game.Screen());
 				Run("press groupTabs/groupTab(Clone)#3");
 				Assert.Contains("Window/title/txtTitle: Iron Wolves", Game.Screen());
 			} finally {
@@ -303,6 +309,10 @@ namespace mercApp.Tests {
 				var since = Game.Count;
 				Run("Window.Show messages.group");
 				Assert.Equal("group", Game.Sent("getThreads", since).Last().Fields["readAs"]);
+				// Losing the right while the clan tab is shown shows the user's messages instead.
+				Game.server.Change("group")["userRights"] = 0;
+				Game.Answer(new Refresh());
+				Assert.Contains("Window/title/txtTitle: Messages", Game.Screen());
 				NoClan();
 				JoinIronWolves();
 				since = Game.Count;
