@@ -15,6 +15,11 @@ namespace prefabs
             App.OnStartRequest += Show;
             App.OnEndRequest += Hide;
         }
+        private void OnDestroy()
+        {
+            App.OnStartRequest -= Show;
+            App.OnEndRequest -= Hide;
+        }
         private void OnEnable()
         {
             // Starts hidden; Show enables it with a request open.

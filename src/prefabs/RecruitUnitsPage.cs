@@ -121,7 +121,10 @@ namespace prefabs {
 				return;
 			}
 			
-			int num = Int32.Parse(_inputNum.text);
+			// Text that is no number leaves num at 0; Refresh then puts the recruitable maximum
+			// in the field.
+			int num;
+			Int32.TryParse(_inputNum.text, out num);
 			int max = _unitClass.GetRecruitableUnitCount();
 			if (num > max) {
 				num = max;
@@ -132,7 +135,11 @@ namespace prefabs {
 		}
 		
 		public void OnRecruitButtonClick() {
-			int num = Int32.Parse(_inputNum.text);
+			// An empty field recruits nothing.
+			int num;
+			if (!Int32.TryParse(_inputNum.text, out num)) {
+				return;
+			}
 			if (_buyAndStartCoins > 0) {
 				if (mercApp.models.Models.user.coin < _buyAndStartCoins) {
 				    scene.ui.UiController.overlay.shop.ShowPage("shop_coins");

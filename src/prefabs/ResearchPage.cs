@@ -216,7 +216,7 @@ namespace prefabs
                     break;
                 case FormState.NEXT:
                     var next = Models.town.GetNextResearch(_current.type);
-                    if( Models.user.coin < next.GetCompletionCoins() ) {
+                    if( next != null && Models.user.coin < next.GetCompletionCoins() ) {
                         scene.ui.UiController.overlay.shop.ShowPage("shop_coins");
                     } else if( next != null ) {
                         new FinishNext(next.nextID).Run();

@@ -78,13 +78,16 @@ namespace prefabs
             // UnityEngine.Object's boolean test also treats a destroyed page as absent.
             if (_current)
             {
-                HideCurrent();
+                HideCurrent(false);
             }
         }
 
-        private void HideCurrent()
+        private void HideCurrent(bool withSound = true)
         {
-            SoundController.PlaySound(Sound.WINDOW_CLOSE);
+            if (withSound)
+            {
+                SoundController.PlaySound(Sound.WINDOW_CLOSE);
+            }
             _current.Hide();
             _current = null;
         }
@@ -114,7 +117,7 @@ namespace prefabs
                     HideCurrent();
                     return;
                 }
-                HideCurrent();
+                HideCurrent(false);
             }
 
             if (!_pages.ContainsKey(tag2))
