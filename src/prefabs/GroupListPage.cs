@@ -42,8 +42,8 @@ namespace prefabs
 		
 		void OnEnable ()
 		{
-			// A new handler is added on every enable and never removed, so each later
-			// InitializedEvent runs one Search per earlier enable.
+			// Once the UI is initialized the event runs the handler at once and keeps none, so
+			// each enable runs one Search.
 			UiController.InitializedEvent += () => Search();
 			viewArea.gameObject.SetActive(false);
 			// A group passed in through SetGroup is shown once on the next enable and then

@@ -26,8 +26,8 @@ namespace prefabs
 
         void OnEnable()
         {
-            // This handler is never unsubscribed, so each enable adds another title and sprite
-            // refresh.
+            // Once the UI is initialized the event runs the handler at once and keeps none, so
+            // each enable refreshes the title and sprite once.
             UiController.InitializedEvent += () =>
             {
                 _textTitle.text = Models.i18n.Get("profile.logo." + _layerName);

@@ -36,8 +36,8 @@ namespace prefabs
 
 		private void OnEnable()
 		{
-			// A new lambda is added on every enable and never removed, so each enable adds one
-			// more ShowRanking call to the event.
+			// Once the UI is initialized the event runs the lambda at once and keeps none, so
+			// each enable runs one ShowRanking.
 			UiController.InitializedEvent += () => ShowRanking(GetRanking.RankingType.FromString(rankingType));
 		}
 		#endregion
