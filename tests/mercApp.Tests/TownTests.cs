@@ -260,9 +260,10 @@ namespace mercApp.Tests {
 				UnityEngine.Object.Destroy(b.gameObject);
 				UnityEngine.Object.Destroy(ad.gameObject);
 				Commands.RunFrames(null, 2);
-				mercApp.models.types.Settings.BUILDING_LEVEL.SetValue(!mercApp.models.types.Settings.BUILDING_LEVEL.IsEnabled());
+				var level = mercApp.models.types.Settings.BUILDING_LEVEL;
+				level.SetValue(!level.IsEnabled());
 				Assert.Equal(shown, b.infoText.gameObject.activeSelf);
-				mercApp.models.types.Settings.BUILDING_LEVEL.SetValue(!mercApp.models.types.Settings.BUILDING_LEVEL.IsEnabled());
+				level.SetValue(!level.IsEnabled());
 				lock (Game.server.State) Game.server.Change("user")["videoTokens"] = new Newtonsoft.Json.Linq.JArray();
 				Game.Answer(new Refresh());
 				Assert.True(ad.gameObject.activeSelf);
