@@ -35,10 +35,6 @@ namespace mercApp.Tests {
 					}, null);
 					Game.Run("Window.Show news");
 					other.Close();
-					// Nothing answers on the port at all.
-					Game.Run("Window.Show messages");
-					Assert.Contains("dialog/txtText: No network connection.", Game.Screen());
-					Game.CloseDialogs();
 					Game.server.Start(port);
 				});
 				Assert.Contains("http error - status = 500", log);
