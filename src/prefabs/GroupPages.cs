@@ -1,4 +1,3 @@
-using System.Linq;
 using mercApp;
 using mercApp.models;
 using mercApp.tutorial;
@@ -8,8 +7,7 @@ using UnityEngine;
 namespace prefabs {
     /// <summary>
     /// Tab collection for the group screens. Tabs are rebuilt whenever the group model changes
-    /// while the collection is shown; a shown tab that a change removes gives way to the first
-    /// enabled one.
+    /// while the collection is shown.
     /// </summary>
     public class GroupPages : PageCollection {
 
@@ -29,8 +27,6 @@ namespace prefabs {
 
         private void OnGroupChanged(object sender, ChangedArgs<Group> e) {
             UpdateTabs();
-            if (_tabContainer.activeSelf && !_active.enabled)
-                SetTabActive(_tabs.First(t => t.enabled));
         }
 
     }

@@ -1,4 +1,3 @@
-using System.Linq;
 using mercApp.models;
 
 namespace prefabs
@@ -7,8 +6,7 @@ namespace prefabs
   {
 
     /// <summary>
-    /// Group changes may add or remove tabs, so the tabs are rebuilt on every change while enabled;
-    /// a shown tab that a change removes gives way to the first enabled one.
+    /// Group changes may add or remove tabs, so the tabs are rebuilt on every change while enabled.
     /// </summary>
     void OnEnable()
     {
@@ -23,8 +21,6 @@ namespace prefabs
     private void OnGroupChanged(object sender, ChangedArgs<Group> e)
     {
       UpdateTabs();
-      if (_tabContainer.activeSelf && !_active.enabled)
-        SetTabActive(_tabs.First(t => t.enabled));
     }
 
   }

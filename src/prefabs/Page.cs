@@ -81,7 +81,7 @@ namespace prefabs
             }
         }
 
-        protected void SetTabActive(Tab tab)
+        private void SetTabActive(Tab tab)
         {
             if (tab == _active)
             {
@@ -200,6 +200,12 @@ namespace prefabs
             foreach (var tab in _tabs)
             {
                 tab.SetEnabled(tab.page.IsEnabled());
+            }
+
+            // A shown tab that the update disables gives way to the first enabled one.
+            if (_tabContainer.activeSelf && !_active.enabled)
+            {
+                SetTabActive(_tabs.First(t => t.enabled));
             }
         }
 

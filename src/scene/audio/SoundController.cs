@@ -129,8 +129,15 @@ namespace scene.audio {
 
         public static void StopSounds()
         {
-            // The children play, so each of them is stopped, not only the parent.
-            foreach (var source in _instance.soundSource.GetComponentsInChildren<AudioSource>())
+            StopAll(_instance.soundSource);
+        }
+
+        /// <summary>
+        /// The children play, so each of them is stopped, not only the parent.
+        /// </summary>
+        private static void StopAll(AudioSource parent)
+        {
+            foreach (var source in parent.GetComponentsInChildren<AudioSource>())
             {
                 source.Stop();
             }
@@ -175,10 +182,7 @@ namespace scene.audio {
 
         public static void StopMusic()
         {
-            foreach (var source in _instance.musicSource.GetComponentsInChildren<AudioSource>())
-            {
-                source.Stop();
-            }
+            StopAll(_instance.musicSource);
         }
 
         public static void PlayAmbient(AmbientSound ambient)
@@ -214,10 +218,7 @@ namespace scene.audio {
 
         public static void StopAmbients()
         {
-            foreach (var source in _instance.ambientSource.GetComponentsInChildren<AudioSource>())
-            {
-                source.Stop();
-            }
+            StopAll(_instance.ambientSource);
         }
         #endregion
 
