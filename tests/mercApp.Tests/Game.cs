@@ -54,13 +54,18 @@ namespace mercApp.Tests {
 		public static int Count { get { return server.Requests.Count; } }
 
 		// Copies those models of the server stand-in; the returned action puts them back (with a newer
-		// version, so the client takes them) and refreshes.
+		// version, so the client takes them) and refreshes. A model that the job took back to an older version
+		// (a reset) is put back too, newer than the one the client may have cached.
 		public static Action Keep(params string[] models) {
 			Start();
-			var saved = models.ToDictionary(m => m, m => server.State[m]?.DeepClone() as Newtonsoft.Json.Linq.JObject);
+			var saved = server.State.Where(kv => models.Contains(kv.Key) || kv.Value?["version"] != null)
+				.ToDictionary(kv => kv.Key, kv => kv.Value?.DeepClone() as Newtonsoft.Json.Linq.JObject);
 			return () => {
 				lock (server.State) foreach (var kv in saved) {
-					if (kv.Value?["version"] != null) kv.Value["version"] = (int)server.State[kv.Key]["version"] + 1;
+					var now = server.State.GetValueOrDefault(kv.Key);
+					int version = (int?)now?["version"] ?? 0, was = (int?)kv.Value?["version"] ?? 0;
+					if (!models.Contains(kv.Key) && version >= was) continue;
+					if (kv.Value?["version"] != null) kv.Value["version"] = Math.Max(version, was) + 1;
 					server.State[kv.Key] = kv.Value;
 				}
 				Answer(new core.actions.Refresh());
