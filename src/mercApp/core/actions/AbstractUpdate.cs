@@ -148,23 +148,23 @@ namespace mercApp.core.actions {
 			UpdateModels(response);
 			// The next refresh runs at the auto-refresh interval, or sooner if a queue entry ends
 			// earlier.
-			var now = App.ServerNow.Add(App.REQUEST_AUTO_REFRESH_MINUTES);
+			var nextRefresh = App.ServerNow.Add(App.REQUEST_AUTO_REFRESH_MINUTES);
 			foreach(var entry in Models.town.next.Values) {
-				if(entry.dtEnd < now) {
-					now = entry.dtEnd;
+				if(entry.dtEnd < nextRefresh) {
+					nextRefresh = entry.dtEnd;
 				}
 			}
 			foreach(var sector in Models.map.sectors) {
 				if(sector.dtBattleEnd != null) {
-					if(sector.dtBattleEnd < now) {
+					if(sector.dtBattleEnd < nextRefresh) {
 						// Battle and liberation ends get 10 extra seconds, presumably so the
 						// server has resolved them before the refresh.
-						now = sector.dtBattleEnd.Value.AddSeconds(10);
+						nextRefresh = sector.dtBattleEnd.Value.AddSeconds(10);
 					}
 				}
 				if(sector.dtLiberation != null) {
-					if(sector.dtLiberation < now) {
-						now = sector.dtLiberation.Value.AddSeconds(10);
+					if(sector.dtLiberation < nextRefresh) {
+						nextRefresh = sector.dtLiberation.Value.AddSeconds(10);
 					}
 				}
 			}
@@ -173,7 +173,7 @@ namespace mercApp.core.actions {
 			if(App.refreshTimer != null) {
 				TimerController.DeregisterTimer(App.refreshTimer);
 			}
-			App.refreshTimer = TimerController.RegisterTimer(now, () => {
+			App.refreshTimer = TimerController.RegisterTimer(nextRefresh, () => {
 				new Refresh().Run();
 			});
 			if(response.events != null) {
