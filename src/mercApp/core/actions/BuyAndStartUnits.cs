@@ -1,5 +1,4 @@
 using System;
-using Analytics = UnityEngine.Analytics.Analytics;
 
 namespace mercApp.core.actions {
 	
