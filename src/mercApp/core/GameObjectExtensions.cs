@@ -23,7 +23,7 @@ namespace mercApp.core {
 		/// Clones the prefab and puts the clone under parent as its last child.
 		/// </summary>
 		public static GameObject AddInstance(this GameObject parent, GameObject prefab) {
-			var instance = (GameObject)Object.Instantiate(prefab);
+			var instance = Object.Instantiate(prefab);
 			instance.transform.SetParent(parent.transform, false);
 			return instance;
 		}
