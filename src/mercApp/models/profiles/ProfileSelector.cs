@@ -1,5 +1,3 @@
-using scg = System.Collections.Generic;
-
 namespace mercApp.models.profiles {
 	/// <summary>
 	/// Visitor that maps a profile to a value of T. Each kind throws NotImplementedException until

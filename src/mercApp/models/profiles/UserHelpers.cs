@@ -1,4 +1,3 @@
-using scg = System.Collections.Generic;
 using prefabs;
 
 namespace mercApp.models.profiles {

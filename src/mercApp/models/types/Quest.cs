@@ -1,5 +1,3 @@
-using scg = System.Collections.Generic;
-
 namespace mercApp.models.types {
 	public class Quest {
 		public int questID; //Relation to Quest Constant entry
