@@ -57,8 +57,7 @@ namespace mercApp.models
         #region Implementation of IProfile
         public void Accept(IProfileView view)
         {
-            // The cast picks the Visit overload for user profiles.
-            view.Visit((IUserProfile)this);
+            view.Visit(this);
         }
         #endregion
 
