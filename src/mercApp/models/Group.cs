@@ -56,10 +56,10 @@ namespace mercApp.models
 				Ware ware = new Ware(0, 0, 0, 0);
 				Constants.Unit unit = Models.con.battleUnits[0];
 				int defenderTotal = units.Sum(u => u.Value);
-				ware.food = Mathf.RoundToInt((float)(unit.costs.food * defenderTotal * LOOT_FACTOR));
-				ware.fuel = Mathf.RoundToInt((float)(unit.costs.fuel * defenderTotal * LOOT_FACTOR));
+				ware.food = Mathf.RoundToInt(unit.costs.food * defenderTotal * LOOT_FACTOR);
+				ware.fuel = Mathf.RoundToInt(unit.costs.fuel * defenderTotal * LOOT_FACTOR);
 				ware.ammo = Mathf.RoundToInt((unit.costs.ammo * defenderTotal * LOOT_FACTOR));
-				ware.buildingMat = Mathf.RoundToInt(((float)unit.costs.buildingMat * (float)defenderTotal * LOOT_FACTOR));
+				ware.buildingMat = Mathf.RoundToInt(((float)unit.costs.buildingMat * defenderTotal * LOOT_FACTOR));
 				return ware;
 			}
 
