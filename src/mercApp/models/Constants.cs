@@ -320,13 +320,11 @@ namespace mercApp.models
 			public int GetReward(int stage) {
 				// A single entry applies to every stage. Otherwise the stage is a zero-based
 				// index, unlike GetStage.
-				int num = coinRewards.Count == 1 ? coinRewards[0] : coinRewards[stage];
-				return num;
+				return coinRewards.Count == 1 ? coinRewards[0] : coinRewards[stage];
 			}
 
 			public int GetScore(int stage) {
-				int num = scores.Count == 1 ? scores[0] : scores[stage];
-				return num;
+				return scores.Count == 1 ? scores[0] : scores[stage];
 			}
 
 			public string GetScoreText(int stage) {
@@ -337,8 +335,7 @@ namespace mercApp.models
 			public int GetStage(int stage) {
 				// Stages here are one-based: stage 2 reads stages[1]. Stage 0, negative stages and
 				// single-entry lists all give stages[0].
-				int num = stages.Count == 1 || stage < 1 ? stages[0] : stages[stage - 1];
-				return num;
+				return stages.Count == 1 || stage < 1 ? stages[0] : stages[stage - 1];
 			}
 
 			public Sprite GetIcon() {
