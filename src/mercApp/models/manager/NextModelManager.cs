@@ -22,16 +22,15 @@ namespace mercApp.models.manager
         {
             foreach (var entry in e.Now.next.Values)
             {
-                var current = entry;
                 // Only unit classes are tracked, and they are matched by type, so each type has at
                 // most one entry.
-                if (current.clazz == "unitBattle" || current.clazz == "unitDefense")
+                if (entry.clazz == "unitBattle" || entry.clazz == "unitDefense")
                 {
-                    var unitEntry = _unitNextEntries.FirstOrDefault(elem => elem.model.type == current.type);
+                    var unitEntry = _unitNextEntries.FirstOrDefault(elem => elem.model.type == entry.type);
                     if (unitEntry == null)
-                        _unitNextEntries.Add(new UnitNextEntry(current));
+                        _unitNextEntries.Add(new UnitNextEntry(entry));
                     else
-                        unitEntry.UpdateModel(current);
+                        unitEntry.UpdateModel(entry);
                 }
             }
 
