@@ -541,8 +541,8 @@ namespace mercApp.models
 
 			Sprite[] researchSprites = Resources.LoadAll<Sprite>("research/icons");
 			foreach (Research res in research.Values) {
-				int[] ris = _researchIconSpriteIndex[res.type];
-				res.SetData(researchSprites[ris[1]], researchSprites[ris[0]]);
+				int[] spriteIndices = _researchIconSpriteIndex[res.type];
+				res.SetData(researchSprites[spriteIndices[1]], researchSprites[spriteIndices[0]]);
 			}
 			// Requirement lists missing from the data are replaced by one shared empty dictionary.
 			// Adding to it would affect every research item that received it.
@@ -576,12 +576,12 @@ namespace mercApp.models
 				new string[] { "specops", "response" }
 			};
 			Sprite[] unitSprites = Resources.LoadAll<Sprite>("units-100x100");
-			int u = -1;
-			foreach (string[] ul in unitMap) {
-				u++;
-				foreach (string ut in ul) {
+			int row = -1;
+			foreach (string[] unitTypes in unitMap) {
+				row++;
+				foreach (string unitType in unitTypes) {
 					// Throws when any listed unit type is missing from units.
-					units[ut].typeIcon = unitSprites[u];
+					units[unitType].typeIcon = unitSprites[row];
 				}
 			}
 			foreach (var unit in units) {
