@@ -72,7 +72,7 @@ namespace mercApp.models {
                 /// <summary>
                 /// m is given per minute and stored per second.
                 /// </summary>
-                private Parameter(double t1, double m1, double b1) { t = t1; m = m1/60; b = b1; }
+                private Parameter(double threshold, double coinsPerMinute, double baseCoins) { t = threshold; m = coinsPerMinute/60; b = baseCoins; }
 
                 public static implicit operator double(Parameter p) { return p.t; }
 
@@ -185,8 +185,8 @@ namespace mercApp.models {
             return r.costs[level] <= Models.town.wares;
         }
 
-        public NextEntry GetNextResearch(string s) {
-            return GetNext("research", s);
+        public NextEntry GetNextResearch(string type) {
+            return GetNext("research", type);
         }
 
         public NextEntry GetNextUnits(string nextClass) {
