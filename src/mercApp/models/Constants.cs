@@ -320,13 +320,11 @@ namespace mercApp.models
 			public int GetReward(int stage) {
 				// A single entry applies to every stage. Otherwise the stage is a zero-based
 				// index, unlike GetStage.
-				int num = coinRewards.Count == 1 ? coinRewards[0] : coinRewards[stage];
-				return num;
+				return coinRewards.Count == 1 ? coinRewards[0] : coinRewards[stage];
 			}
 
 			public int GetScore(int stage) {
-				int num = scores.Count == 1 ? scores[0] : scores[stage];
-				return num;
+				return scores.Count == 1 ? scores[0] : scores[stage];
 			}
 
 			public string GetScoreText(int stage) {
@@ -337,8 +335,7 @@ namespace mercApp.models
 			public int GetStage(int stage) {
 				// Stages here are one-based: stage 2 reads stages[1]. Stage 0, negative stages and
 				// single-entry lists all give stages[0].
-				int num = stages.Count == 1 || stage < 1 ? stages[0] : stages[stage - 1];
-				return num;
+				return stages.Count == 1 || stage < 1 ? stages[0] : stages[stage - 1];
 			}
 
 			public Sprite GetIcon() {
@@ -544,8 +541,8 @@ namespace mercApp.models
 
 			Sprite[] researchSprites = Resources.LoadAll<Sprite>("research/icons");
 			foreach (Research res in research.Values) {
-				int[] ris = _researchIconSpriteIndex[res.type];
-				res.SetData(researchSprites[ris[1]], researchSprites[ris[0]]);
+				int[] spriteIndices = _researchIconSpriteIndex[res.type];
+				res.SetData(researchSprites[spriteIndices[1]], researchSprites[spriteIndices[0]]);
 			}
 			// Requirement lists missing from the data are replaced by one shared empty dictionary.
 			// Adding to it would affect every research item that received it.
@@ -579,12 +576,12 @@ namespace mercApp.models
 				new string[] { "specops", "response" }
 			};
 			Sprite[] unitSprites = Resources.LoadAll<Sprite>("units-100x100");
-			int u = -1;
-			foreach (string[] ul in unitMap) {
-				u++;
-				foreach (string ut in ul) {
+			int row = -1;
+			foreach (string[] unitTypes in unitMap) {
+				row++;
+				foreach (string unitType in unitTypes) {
 					// Throws when any listed unit type is missing from units.
-					units[ut].typeIcon = unitSprites[u];
+					units[unitType].typeIcon = unitSprites[row];
 				}
 			}
 			foreach (var unit in units) {
