@@ -24,9 +24,7 @@ namespace prefabs
 
         public void OnPinValueChanged()
         {
-            // This check uses the literal 4 rather than PIN_LENGTH, so changing the constant alone
-            // changes nothing.
-            if (pinInput.text.Length == 4)
+            if (pinInput.text.Length == PIN_LENGTH)
                 pinInput.GetComponent<Image>().color = Color.green;
             else
                 pinInput.GetComponent<Image>().color = Color.red;
@@ -34,7 +32,7 @@ namespace prefabs
 
         public void OnVerifyCodeClicked()
         {
-            if (pinInput.text.Length == 4)
+            if (pinInput.text.Length == PIN_LENGTH)
             {
                 new AddDeviceWithPin(pinInput.text).Run(a =>
                 {

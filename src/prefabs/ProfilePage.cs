@@ -212,7 +212,7 @@ namespace prefabs
 		/// </summary>
 		public void SaveUsername() {
 			string strNewName = editUsernameBox.transform.Find ("newName").GetComponent<InputField> ().text.Trim();
-			if (strNewName.Length < 3 || strNewName.Length > 32) {
+			if (strNewName.Length < User.USERNAME_MIN_LENGTH || strNewName.Length > User.USERNAME_MAX_LENGTH) {
 				Dialog.Show (Models.i18n.Get("error"), Models.i18n.Get("username.minLengthError"));
 				return;
 			}

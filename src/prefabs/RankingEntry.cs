@@ -98,8 +98,8 @@ namespace prefabs
 			_imgRank.gameObject.SetActive(false);
 			if (_textBottom != null)
 			{
-				// The member capacity is always shown as 20.
-				_textBottom.text = String.Format("{0}: {1}/{2}", Models.i18n.Get("groupMembers"), group.numMembers, "20");
+				// The member capacity is always shown as Group.MAX_MEMBERS.
+				_textBottom.text = String.Format("{0}: {1}/{2}", Models.i18n.Get("groupMembers"), group.numMembers, Group.MAX_MEMBERS);
 			}
 			if (_button != null)
 			{
