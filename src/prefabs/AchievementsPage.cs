@@ -6,7 +6,6 @@ using mercApp.models;
 using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;
-using Constants = mercApp.models.Constants;
 
 namespace prefabs
 {

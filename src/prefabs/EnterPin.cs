@@ -5,7 +5,6 @@ using mercApp.models;
 using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace prefabs
 {

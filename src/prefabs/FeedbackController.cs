@@ -10,8 +10,6 @@ using scene;
 using scene.audio;
 using scene.ui;
 using UnityEngine;
-using Random = UnityEngine.Random;
-using Object = UnityEngine.Object;
 
 namespace prefabs
 {

@@ -2,7 +2,6 @@ using mercApp.models;
 using System;
 using UnityEngine.UI;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace prefabs
 {

@@ -6,7 +6,6 @@ using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;
 using mercApp.models.profiles;
-using Object = UnityEngine.Object;
 using scene.ui;
 
 namespace prefabs

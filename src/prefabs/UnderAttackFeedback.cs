@@ -5,7 +5,6 @@ using scene.audio;
 using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;
-using Random = UnityEngine.Random;
 using battle;
 
 namespace prefabs

@@ -6,8 +6,6 @@ using scene;
 using scene.audio;
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
-using Random = UnityEngine.Random;
 
 namespace prefabs
 {
