@@ -22,9 +22,8 @@ namespace prefabs
             // give min 1 and max 3.
             var min = 1f;
             var max = 1f;
-            foreach (var o in list)
+            foreach (var opponent in list)
             {
-                var opponent = (Constants.Unit) o;
                 var num = unit.power[opponent.type];
                 var denum = opponent.power[unit.type];
                 var ratio = ((float) num/(float) denum);

@@ -27,7 +27,7 @@ namespace prefabs {
 			}
 			
 			// scale layers
-			_preview.GetComponent<Logo>().transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+			_preview.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			foreach (Transform child in _selectorContainer.transform) {
 				child.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			}

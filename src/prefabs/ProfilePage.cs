@@ -87,7 +87,7 @@ namespace prefabs
 		}
 		private void RefreshLogo() {
 			editLogoButton.gameObject.SetActive(_parent.user.IsMyUser());
-			userIcon.GetComponent<Logo>().SetData (_parent.user, false);
+			userIcon.SetData (_parent.user, false);
 			logoEditor.GetComponent<LogoBuilderPage>().SetLogo("user", _parent.user.image);
 		}
 		private void RefreshRank() {

@@ -42,9 +42,8 @@ namespace prefabs
         {
             var user = Models.user;
             image.sprite = Models.con.GetRankSprite(user.rank);
-            // Assumes the slider range matches the scale of rankProgress; the cast only narrows
-            // the type.
-            slider.value = (float) user.rankProgress;
+            // Assumes the slider range matches the scale of rankProgress.
+            slider.value = user.rankProgress;
         }
         //---------------------------------------------------
     }

@@ -75,13 +75,12 @@ namespace prefabs
             _researchs.Clear();
             foreach (var research in Models.con.research.Values)
             {
-                var res = research;
                 var level = Models.town.research[research.type];
                 var icon = iconContainer.AddInstance<ResearchIcon>(iconPrefab);
-                icon.SetData(this,res,level);
-                _researchs.Add(res.type,icon);
+                icon.SetData(this,research,level);
+                _researchs.Add(research.type,icon);
                 if (_current == null) {
-                    _current = res;
+                    _current = research;
                 }
             }
             // Re-selecting the current research recomputes costs and state, since any town change
