@@ -35,7 +35,7 @@ namespace prefabs
         /// its transform under showContainer.
         /// </summary>
         private Queue<Transform> _feedbackQueue = new Queue<Transform>();
-        private Queue<FullscreenWindow> _fullScreenList = new Queue<FullscreenWindow>();
+        private Queue<FullscreenWindow> _fullscreenQueue = new Queue<FullscreenWindow>();
 
         /// <summary>
         /// Each call adds the handlers again, so calling this twice would queue every event twice.
@@ -67,7 +67,7 @@ namespace prefabs
 
         private void EnqueueFullscreen(FullscreenWindow win)
         {
-            _fullScreenList.Enqueue(win);
+            _fullscreenQueue.Enqueue(win);
         }
 
         public void Show()
@@ -80,14 +80,14 @@ namespace prefabs
                 return;
             }
 
-            if (_feedbackQueue.Count == 0 && _fullScreenList.Count == 0) // no feedback left hide
+            if (_feedbackQueue.Count == 0 && _fullscreenQueue.Count == 0) // no feedback left hide
             {
                 gameObject.SetActive(false);
                 return;
             }
 
             // Full-screen windows are served before any notice, even ones queued earlier.
-            if (_fullScreenList.Count > 0)
+            if (_fullscreenQueue.Count > 0)
             {
                 NextFullscreen();
                 return;
@@ -104,7 +104,7 @@ namespace prefabs
         /// </summary>
         public void Next()
         {
-            if (_fullScreenList.Count > 0)
+            if (_fullscreenQueue.Count > 0)
             {
                 NextFullscreen();
                 return;
@@ -144,15 +144,15 @@ namespace prefabs
 
             // A sector or clan liberation window takes precedence: if one is queued, it is shown
             // and every other pending window, such as a battle result, is dropped.
-            var win = _fullScreenList.FirstOrDefault(e => e.GetType() == typeof (SectorLiberation) || e.GetType() == typeof (ClanSectorLiberation));
+            var win = _fullscreenQueue.FirstOrDefault(e => e.GetType() == typeof (SectorLiberation) || e.GetType() == typeof (ClanSectorLiberation));
             if (win == null)
             {
                 // With no liberation window queued, windows are shown in arrival order.
-                win = _fullScreenList.Dequeue();
+                win = _fullscreenQueue.Dequeue();
             }
             else
             {
-                _fullScreenList.Clear();
+                _fullscreenQueue.Clear();
             }
 
             win.Show();

@@ -31,7 +31,7 @@ namespace prefabs
         public UpgradeResource duration;
         public UpgradeButton button;
 
-        private IDictionary<string,ResearchIcon> _researchs = new Dictionary<string, ResearchIcon>();
+        private IDictionary<string,ResearchIcon> _researchIcons = new Dictionary<string, ResearchIcon>();
         /// <summary>
         /// NEXT means a research job is already running for this type, END means no further level
         /// is configured; onSubmit reads the state set by the last ChangeActive.
@@ -68,17 +68,17 @@ namespace prefabs
         /// </summary>
         void Refresh()
         {
-            foreach (var icon in _researchs.Values)
+            foreach (var icon in _researchIcons.Values)
             {
                 Destroy(icon.gameObject);
             }
-            _researchs.Clear();
+            _researchIcons.Clear();
             foreach (var research in Models.con.research.Values)
             {
                 var level = Models.town.research[research.type];
                 var icon = iconContainer.AddInstance<ResearchIcon>(iconPrefab);
                 icon.SetData(this,research,level);
-                _researchs.Add(research.type,icon);
+                _researchIcons.Add(research.type,icon);
                 if (_current == null) {
                     _current = research;
                 }
