@@ -80,14 +80,14 @@ namespace prefabs
         private void UpdateData()
         {
             // Rows with no user record keep their locked display.
-            foreach (var storageItemKey in _achievements.Keys)
+            foreach (var acvID in _achievements.Keys)
             {
-                var conAcv = Models.con.achievements[storageItemKey];
+                var conAcv = Models.con.achievements[acvID];
                 var userAcv = conAcv.GetUserAchievement();
 
                 if (userAcv != null)
                 {
-                    _achievements[storageItemKey].SetData(conAcv, userAcv);
+                    _achievements[acvID].SetData(conAcv, userAcv);
                 }
             }
 
@@ -105,8 +105,8 @@ namespace prefabs
                 var position = 1-(Mathf.Abs(achievement.transform.localPosition.y/contentHeight));
                 // A row is kept active inside a window from 0.125 below to 0.1 above the scroll
                 // value.
-                var val = position > (v.y - 0.125f) && position < (v.y + 0.1f);
-                achievement.SetActive(val);
+                var visible = position > (v.y - 0.125f) && position < (v.y + 0.1f);
+                achievement.SetActive(visible);
             }
         }
 

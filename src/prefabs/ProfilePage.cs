@@ -137,33 +137,33 @@ namespace prefabs
 			}
 		}
 		private void SetFriendAction(string friendStatus) {
-			Text t1 = addFriend.transform.Find ("caption").GetComponent<Text>();
-			Text t2 = removeFriend.transform.Find ("caption").GetComponent<Text>();
+			Text addCaption = addFriend.transform.Find ("caption").GetComponent<Text>();
+			Text removeCaption = removeFriend.transform.Find ("caption").GetComponent<Text>();
 			switch (friendStatus) {
 			case "none":
 				// no friend relationship - add friend
 				addFriend.SetActive (true);
 				removeFriend.SetActive (false);
-				t1.text = Models.i18n.Get("profile.addFriend");
+				addCaption.text = Models.i18n.Get("profile.addFriend");
 				break;
 			case "confirmed":
 				// friend request sent, awaiting confirmation - cancel request
 				addFriend.SetActive (false);
 				removeFriend.SetActive (true);
-				t2.text = Models.i18n.Get("profile.cancelFriend");
+				removeCaption.text = Models.i18n.Get("profile.cancelFriend");
 				break;
 			case "pending":
 				// friend request for my account
 				addFriend.SetActive (true);
 				removeFriend.SetActive (true);
-				t1.text = Models.i18n.Get("profile.acceptFriend");
-				t2.text = Models.i18n.Get("profile.rejectFriend");
+				addCaption.text = Models.i18n.Get("profile.acceptFriend");
+				removeCaption.text = Models.i18n.Get("profile.rejectFriend");
 				break;
 			case "active":
 				// active friend
 				addFriend.SetActive (false);
 				removeFriend.SetActive (true);
-				t2.text = Models.i18n.Get("profile.removeFriend");
+				removeCaption.text = Models.i18n.Get("profile.removeFriend");
 				break;
 			}
 		}
@@ -230,8 +230,8 @@ namespace prefabs
 		/// "a.b.c"; the preview must have at least three layers with sprites.
 		/// </summary>
 		public void SaveImage() {
-			Logo _preview = logoEditor.GetComponent<LogoBuilderPage>()._preview;
-			string strNewImage = _preview._layer [0].sprite.name + "." + _preview._layer [1].sprite.name + "." + _preview._layer [2].sprite.name;
+			Logo preview = logoEditor.GetComponent<LogoBuilderPage>()._preview;
+			string strNewImage = preview._layer [0].sprite.name + "." + preview._layer [1].sprite.name + "." + preview._layer [2].sprite.name;
 			new ModifyUser("image", strNewImage).Run(delegate (DefaultResult r) {
 				RefreshLogo();
 			});

@@ -49,8 +49,8 @@ namespace prefabs
 
 			foreach (User.UserQuest quest in Models.user.quests.Values)
 			{
-				QuestEntity co = contentContainer.AddInstance<QuestEntity>(questPrefab);
-				co.SetData(quest.GetCon(), quest);
+				QuestEntity entry = contentContainer.AddInstance<QuestEntity>(questPrefab);
+				entry.SetData(quest.GetCon(), quest);
 			}
 		}
 

@@ -26,10 +26,10 @@ namespace prefabs
 
         private void OnUserChanged(object sender, ChangedArgs<User> args)
         {
-            var bOld = args.Old;
-            var bNow = args.Now;
+            var oldUser = args.Old;
+            var newUser = args.Now;
             // A null Old marks the first snapshot, so it always draws once.
-            if (bOld != null && bOld.rankPoints == bNow.rankPoints)
+            if (oldUser != null && oldUser.rankPoints == newUser.rankPoints)
             {
                 return;
             }

@@ -83,8 +83,8 @@ namespace prefabs
 
 			foreach (IProfile profile in ranking)
 			{
-                RankingEntry co = _contentContainer.AddInstance<RankingEntry>(_rankingPrefab);
-				profile.Accept(co);
+                RankingEntry entry = _contentContainer.AddInstance<RankingEntry>(_rankingPrefab);
+				profile.Accept(entry);
 			}
 		}
 		

@@ -106,8 +106,7 @@ namespace prefabs
             gameObject.SetActive(false);
             // Only the part before the first '.' picks the page; the full tag goes on to the page,
             // e.g. "a.b" opens page "a" and passes "a.b".
-            var v = tag.Split('.');
-            var tag2 = v[0];
+            var pageTag = tag.Split('.')[0];
 
             if (_current)
             {
@@ -120,22 +119,22 @@ namespace prefabs
                 HideCurrent(false);
             }
 
-            if (!_pages.ContainsKey(tag2))
+            if (!_pages.ContainsKey(pageTag))
             {
-                throw new System.InvalidOperationException("window tag not found (tag = " + tag2 + ")");
+                throw new System.InvalidOperationException("window tag not found (tag = " + pageTag + ")");
             }
 
 
-            var wc = _pages[tag2];
+            var page = _pages[pageTag];
 
             // An already visible page is hidden instead of reshown, which works as a toggle.
-            if (wc.gameObject.activeSelf)
+            if (page.gameObject.activeSelf)
             {
-                wc.Hide();
+                page.Hide();
                 return;
             }
 
-            Show(wc, tag, windowContentInit);
+            Show(page, tag, windowContentInit);
         }
 
         private void Show<T>(Page page, string tag, Page.InitDelegate<T> pageInitDelegate)
