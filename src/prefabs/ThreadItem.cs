@@ -84,7 +84,7 @@ namespace prefabs
     private void SetParticipants(Thread thread)
     {
       // Counts the participants listed, leaving out the writer and the current user.
-      int maxLength = 0;
+      int listedCount = 0;
       string toSkip = string.Empty;
 
       for (int i = 0; i < thread.participants.Length; i++) {
@@ -117,12 +117,12 @@ namespace prefabs
         }
 
         participantList.text += profileNameSelector.Select(thread.participants[i]);
-        maxLength++;
+        listedCount++;
       }
 
-      if (maxLength > 0)
+      if (listedCount > 0)
       {
-        participantCount.text = "+" + maxLength;
+        participantCount.text = "+" + listedCount;
       }
       else
       { // hide the entire element if there are no participants (yet)
