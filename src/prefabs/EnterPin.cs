@@ -5,7 +5,6 @@ using mercApp.models;
 using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace prefabs
 {
@@ -24,9 +23,7 @@ namespace prefabs
 
         public void OnPinValueChanged()
         {
-            // This check uses the literal 4 rather than PIN_LENGTH, so changing the constant alone
-            // changes nothing.
-            if (pinInput.text.Length == 4)
+            if (pinInput.text.Length == PIN_LENGTH)
                 pinInput.GetComponent<Image>().color = Color.green;
             else
                 pinInput.GetComponent<Image>().color = Color.red;
@@ -34,7 +31,7 @@ namespace prefabs
 
         public void OnVerifyCodeClicked()
         {
-            if (pinInput.text.Length == 4)
+            if (pinInput.text.Length == PIN_LENGTH)
             {
                 new AddDeviceWithPin(pinInput.text).Run(a =>
                 {

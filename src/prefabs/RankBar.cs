@@ -26,10 +26,10 @@ namespace prefabs
 
         private void OnUserChanged(object sender, ChangedArgs<User> args)
         {
-            var bOld = args.Old;
-            var bNow = args.Now;
+            var oldUser = args.Old;
+            var newUser = args.Now;
             // A null Old marks the first snapshot, so it always draws once.
-            if (bOld != null && bOld.rankPoints == bNow.rankPoints)
+            if (oldUser != null && oldUser.rankPoints == newUser.rankPoints)
             {
                 return;
             }
@@ -42,9 +42,8 @@ namespace prefabs
         {
             var user = Models.user;
             image.sprite = Models.con.GetRankSprite(user.rank);
-            // Assumes the slider range matches the scale of rankProgress; the cast only narrows
-            // the type.
-            slider.value = (float) user.rankProgress;
+            // Assumes the slider range matches the scale of rankProgress.
+            slider.value = user.rankProgress;
         }
         //---------------------------------------------------
     }

@@ -6,7 +6,6 @@ using mercApp.core;
 using mercApp.core.actions;
 using mercApp.models;
 using mercApp.models.profiles;
-using Object = UnityEngine.Object;
 using scene.ui;
 
 namespace prefabs
@@ -84,8 +83,8 @@ namespace prefabs
 
 			foreach (IProfile profile in ranking)
 			{
-                RankingEntry co = _contentContainer.AddInstance<RankingEntry>(_rankingPrefab);
-				profile.Accept(co);
+                RankingEntry entry = _contentContainer.AddInstance<RankingEntry>(_rankingPrefab);
+				profile.Accept(entry);
 			}
 		}
 		
