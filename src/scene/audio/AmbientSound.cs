@@ -20,7 +20,7 @@ namespace scene.audio {
 		public static AmbientSound DEFAULT = new AmbientSound("default");
 
 		public static void Mute(AudioMixer mixer) {
-			mixer.SetFloat(VOLUME_NAME, -80f);
+			mixer.SetFloat(VOLUME_NAME, SoundController.VOLUME_OFF);
 		}
 
 		public static void Unmute(AudioMixer mixer) {

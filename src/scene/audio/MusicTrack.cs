@@ -17,7 +17,7 @@ namespace scene.audio {
 		/// Music sets only musicVol; sound and ambient levels stay unchanged.
 		/// </summary>
 		public static void Mute(AudioMixer mixer) {
-			mixer.SetFloat(VOLUME_NAME, -80f);
+			mixer.SetFloat(VOLUME_NAME, SoundController.VOLUME_OFF);
 		}
 
 		public static void Unmute(AudioMixer mixer) {

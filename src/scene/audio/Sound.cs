@@ -39,7 +39,7 @@ namespace scene.audio {
 		/// -80 dB is the mixer's floor, so this is silent but keeps the channel routed.
 		/// </summary>
 		public static void Mute(AudioMixer mixer) {
-			mixer.SetFloat(VOLUME_NAME, -80f);
+			mixer.SetFloat(VOLUME_NAME, SoundController.VOLUME_OFF);
 		}
 
 		public static void Unmute(AudioMixer mixer) {
