@@ -51,9 +51,9 @@ public class TransferWaresAni : MonoBehaviour
         var ms = (DateTime.UtcNow - _dtStart).TotalMilliseconds;
         // 750 + 700 - 400 + 500 = 1550 ms total; the fade starts at 1050 ms, before the flight
         // ends at 1450 ms.
-        var time_end = ANI_OFFSET + ANI_DURATION + ANI_FADE_OFFSET + ANI_FADETIME;
+        var timeEnd = ANI_OFFSET + ANI_DURATION + ANI_FADE_OFFSET + ANI_FADETIME;
        
-        if (ms > time_end)
+        if (ms > timeEnd)
         {
             Stop();
             return;
@@ -61,8 +61,8 @@ public class TransferWaresAni : MonoBehaviour
 
         if (ms > ANI_OFFSET)
         {
-            var orgMs = ms - ANI_OFFSET;
-            var t = (double)orgMs / ANI_DURATION;
+            var flightMs = ms - ANI_OFFSET;
+            var t = flightMs / ANI_DURATION;
             t = Math.Min(1d, Math.Max(0d, t));
             // Shrinks the font from 56 to 16 during the flight.
             amount.fontSize = (int) (ANI_FONTSIZE_START - ANI_FONTSIZE_CHANGE*t);
@@ -70,7 +70,7 @@ public class TransferWaresAni : MonoBehaviour
         else
         {
             // First 100 ms: the font grows from 0 to 56, then holds until the flight at 750 ms.
-            var t = Math.Min(1d, (double) ms / ANI_POPUP_TIME);
+            var t = Math.Min(1d, ms / ANI_POPUP_TIME);
             amount.fontSize = (int) (ANI_FONTSIZE_START*t);
         }
 
