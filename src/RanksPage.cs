@@ -45,8 +45,8 @@ public class RanksPage : Page {
 	private void Init() {
 		_ranks = new List<RankItem>();
 		for (int i = 1 ; i <= Models.con.ranks.Count; i++) {
-			GameObject _parentObj = i <= Models.con.ranks.Count / 2 ? leftCol : rightCol;
-			RankItem ri = _parentObj.AddInstance<RankItem>(rankPrefab);
+			GameObject column = i <= Models.con.ranks.Count / 2 ? leftCol : rightCol;
+			RankItem ri = column.AddInstance<RankItem>(rankPrefab);
 			ri.Init(i);
 			_ranks.Add (ri);
 		}

@@ -244,15 +244,15 @@ namespace battle
     {
       rotating = true;
       
-      var _rotationProgress = 0f;
-      while (_rotationProgress < 1f)
+      var rotationProgress = 0f;
+      while (rotationProgress < 1f)
       {
         // With ROTATION_SPEED 1 the turn takes about one second; slerping from the current
         // rotation each frame eases it out toward the end.
-        _rotationProgress += ROTATION_SPEED * Time.deltaTime;
+        rotationProgress += ROTATION_SPEED * Time.deltaTime;
         
         transform.rotation = Quaternion.Slerp(transform.rotation, rotation,
-          Math.Min(1f, _rotationProgress));
+          Math.Min(1f, rotationProgress));
         
         UpdateUiRotation();
         
