@@ -222,10 +222,10 @@ namespace battle.defense
         // unitPrefabs must be in the same order as Models.con.defenseUnits, since the index
         // selects the prefab.
         var unitPrefabIndex = Models.con.defenseUnits.FindIndex(e => e.type == unitType);
-        var unity = position.SetUnit(unitPrefabs[unitPrefabIndex], battleUnit, true);
-        unity.RotateUiToCamera(worldCamera);
-        unity.SetSkin(Models.user.currentSkin);
-        var ui = unity.SetDisplayUi(unitUiPrefab) as BattleDefenseUnitUi;
+        var unitController = position.SetUnit(unitPrefabs[unitPrefabIndex], battleUnit, true);
+        unitController.RotateUiToCamera(worldCamera);
+        unitController.SetSkin(Models.user.currentSkin);
+        var ui = unitController.SetDisplayUi(unitUiPrefab) as BattleDefenseUnitUi;
 
         if (ui == null)
         {

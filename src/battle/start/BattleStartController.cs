@@ -163,10 +163,10 @@ namespace battle.start
         _assignments.Add(positionValue, new PositionUnitModel(positionValue, battleUnit));
 
         var unitPrefabIndex = Models.con.battleUnits.FindIndex(e => e.type == unitType);
-        var unity = position.SetUnit(unitPrefabs[unitPrefabIndex], battleUnit, true);
-        unity.RotateUiToCamera(worldCamera);
-        unity.SetSkin(Models.user.currentSkin);
-        var ui = (BattleDefenseUnitUi) unity.SetDisplayUi(unitUiPrefab);
+        var unitController = position.SetUnit(unitPrefabs[unitPrefabIndex], battleUnit, true);
+        unitController.RotateUiToCamera(worldCamera);
+        unitController.SetSkin(Models.user.currentSkin);
+        var ui = (BattleDefenseUnitUi) unitController.SetDisplayUi(unitUiPrefab);
         ui.SetData(battleUnit, UnitClass.BATTLE.GetUnitCount());
       }
 
