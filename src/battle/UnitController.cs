@@ -27,7 +27,7 @@ namespace battle
     /// </summary>
     public readonly int ANIMATOR_DEAD = Animator.StringToHash("dead");
     public readonly int ANIMATOR_SHOOTING = Animator.StringToHash("shooting");
-    public readonly int ANIMTATOR_RUNNING = Animator.StringToHash("running");
+    public readonly int ANIMATOR_RUNNING = Animator.StringToHash("running");
 
     public GameObject uiContainer;
     public Animator animator;
@@ -104,7 +104,7 @@ namespace battle
 
       animator.SetBool(ANIMATOR_DEAD, false);
       animator.SetBool(ANIMATOR_SHOOTING, false);
-      animator.SetBool(ANIMTATOR_RUNNING, false);
+      animator.SetBool(ANIMATOR_RUNNING, false);
       // A handler is added on every SetData call and never removed, so the model keeps this
       // controller reachable for as long as the model lives.
       model.AmountChanged += (sender, e) =>
@@ -304,7 +304,7 @@ namespace battle
 
       // The shooting animation is held back while the unit is still running.
       animator.SetBool(ANIMATOR_SHOOTING, (shooting && !running));
-      animator.SetBool(ANIMTATOR_RUNNING, running);
+      animator.SetBool(ANIMATOR_RUNNING, running);
       
       if (running && _animationSound && !runAudioSource.isPlaying)
       {
