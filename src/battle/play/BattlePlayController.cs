@@ -115,7 +115,7 @@ namespace battle.play
         var unitIndex = Models.con.battleUnits.FindIndex(element => element.type == e.Key);
         var unitController = positionController.SetUnit(unitPrefabs[unitIndex], unitModel);
         _movingUnits++;
-        unitController.DestinationReached += OnUnitDestinationReched;
+        unitController.DestinationReached += OnUnitDestinationReached;
         unitController.SetSkin(_battle.battle.attacker.skin);
         unitController.RotateUiToCamera(worldCamera);
 
@@ -150,7 +150,7 @@ namespace battle.play
         var unitIndex = Models.con.defenseUnits.FindIndex(element => element.type == e.Key);
         var unitController = positionController.SetUnit(unitPrefabs[unitIndex], unitModel);
         _movingUnits++;
-        unitController.DestinationReached += OnUnitDestinationReched;
+        unitController.DestinationReached += OnUnitDestinationReached;
         unitController.SetSkin(_battle.battle.defender.skin);
         unitController.RotateUiToCamera(worldCamera);
 
@@ -183,25 +183,25 @@ namespace battle.play
       {
         var turn = new BattleTurn();
 
-        foreach (var aktionAttacker in battleTurn["a"])
+        foreach (var attackerAction in battleTurn["a"])
         {
-          var shooter = _attackerUnits[aktionAttacker[0]];
-          var target = _defenderUnits[aktionAttacker[1]];
-          turn.AddAttackerPlay(new BattleRoundAtomicPlay(shooter, target, aktionAttacker[2]));
+          var shooter = _attackerUnits[attackerAction[0]];
+          var target = _defenderUnits[attackerAction[1]];
+          turn.AddAttackerPlay(new BattleRoundAtomicPlay(shooter, target, attackerAction[2]));
         }
 
-        foreach (var aktionDefender in battleTurn["d"])
+        foreach (var defenderAction in battleTurn["d"])
         {
-          var shooter = _defenderUnits[aktionDefender[0]];
-          var target = _attackerUnits[aktionDefender[1]];
-          turn.AddDefenderPlay(new BattleRoundAtomicPlay(shooter, target, aktionDefender[2]));
+          var shooter = _defenderUnits[defenderAction[0]];
+          var target = _attackerUnits[defenderAction[1]];
+          turn.AddDefenderPlay(new BattleRoundAtomicPlay(shooter, target, defenderAction[2]));
         }
 
         _battlePlay.AddTurn(turn);
       }
     }
 
-    private void OnUnitDestinationReched(object sender, UnitController.UnitReachedDestinationEvent e)
+    private void OnUnitDestinationReached(object sender, UnitController.UnitReachedDestinationEvent e)
     {
       // Starts the replay when the last unit arrives; if no unit was placed this never fires and
       // nothing plays.
@@ -282,7 +282,7 @@ namespace battle.play
 
       public float GetBattleActionSec()
       {
-        var count = _battleTurns.Sum(t => t.GetAktionCount());
+        var count = _battleTurns.Sum(t => t.GetActionCount());
 
         return count < 20 ? BATTLE_ACTION_SEC_SHORT_BATTLE : BATTLE_ACTION_SEC_LONG_BATTLE;
       }
@@ -306,7 +306,7 @@ namespace battle.play
           controller.StartCoroutine(_current.AttackerCoroutine(battleActionSec));
           controller.StartCoroutine(_current.DefenderCoroutine(battleActionSec));
 
-          yield return new WaitForSeconds(_current.GetAktionCount() * battleActionSec);
+          yield return new WaitForSeconds(_current.GetActionCount() * battleActionSec);
         }
 
         state = STATE.DONE;
@@ -370,7 +370,7 @@ namespace battle.play
         }
       }
 
-      public int GetAktionCount()
+      public int GetActionCount()
       {
         // A turn lasts as many action slots as the busier side needs.
         return Math.Max(_attackerPlays.Count(), _defenderPlays.Count());
