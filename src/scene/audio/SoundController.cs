@@ -168,9 +168,8 @@ namespace scene.audio {
                     continue;
                 }
 
-                var comp = child.GetComponent<AudioSource>();
                 // If several children share the name, each one plays and the last becomes current.
-                _instance._currentMusic = comp;
+                _instance._currentMusic = child.GetComponent<AudioSource>();
                 _instance._currentMusic.Play();
             }
         }
@@ -205,8 +204,7 @@ namespace scene.audio {
                     continue;
                 }
 
-                var comp = child.GetComponent<AudioSource>();
-                _instance._currentAmbient = comp;
+                _instance._currentAmbient = child.GetComponent<AudioSource>();
                 _instance._currentAmbient.Play();
             }
         }
