@@ -18,7 +18,7 @@ namespace prefabs
 
         /// <summary>
         /// Pages are collected once UI initialisation finishes. Show must not run before then,
-        /// because _pages is still null and line 718 would throw.
+        /// because _pages is still null and its tag lookup would throw.
         /// </summary>
         private void OnEnable()
         {
